@@ -1,0 +1,9 @@
+/// <summary>
+/// Plain record pairing a race id with a ranking position.
+/// </summary>
+public class BestTimeRanking {
+
+    public string RaceId;
+    
+    public int Ranking;
+}

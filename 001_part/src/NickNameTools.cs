@@ -1,0 +1,63 @@
+using UnityEngine;
+
+public static class NickNameTools
+{
+	#region Validation
+
+	/// <summary>
+	/// Returning '\0' rejects the typed character.
+	/// </summary>
+	public static char ValidateInput(string text, int charIndex, char addedChar)
+	{
+		// lastChar and nextChar are read at charIndex and charIndex+1, clamped into the text. On
+		// empty text they default to a space and a newline, so a leading space is refused.
+		var lastChar = text.Length > 0 ? text[Mathf.Clamp(charIndex,0, text.Length-1)] : ' ';
+		var nextChar = text.Length > 0 ? text[Mathf.Clamp(charIndex + 1,0, text.Length-1)] : '\n';
+
+		// Validation.
+		if (char.IsLetterOrDigit(addedChar))
+			return addedChar;
+
+		// Only one apostrophe is allowed in the whole text, and never beside another.
+		if (addedChar == '\'')
+		{
+			var isEmpty = !char.IsWhiteSpace(addedChar);
+			var isRowingUp = lastChar != '\'';
+			var isRowingDown = nextChar != '\'';
+			var noApostropheInText = !text.Contains("'");
+
+			var isCorrectApostrofe = isEmpty && isRowingUp && isRowingDown && noApostropheInText;
+
+			if (isCorrectApostrofe)
+				return addedChar;
+		}
+		else if (addedChar == '-')
+		{
+			var isSameCharInRow = IsSameCharInRow(addedChar, lastChar, nextChar);
+
+			if (!isSameCharInRow)
+				return addedChar;
+		}
+		else if (char.IsWhiteSpace(addedChar))
+		{
+			// A space is refused next to whitespace or an apostrophe.
+			var isReverseMove = char.IsWhiteSpace(lastChar) || lastChar == '\'';
+			var isReverseMove2 = char.IsWhiteSpace(nextChar) || nextChar == '\'';
+
+			var isCorrectSpace = !isReverseMove && !isReverseMove2;
+
+			if(isCorrectSpace)
+				return addedChar;
+		}
+
+		return '\0';
+	}
+
+	private static bool IsSameCharInRow(char currentChar, char lastChar, char nextChar)
+	{
+		return lastChar == currentChar || currentChar == nextChar;
+	}
+
+    #endregion Validation
+    
+}
