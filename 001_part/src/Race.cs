@@ -42,4 +42,5 @@ public class Lap
 {
     public float Time;
     public int CheckpointsPassed;
+    public List<float> CheckpointTimes = new List<float>();
 }

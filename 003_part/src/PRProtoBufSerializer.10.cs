@@ -2,7 +2,6 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
-using ProtocolModel;
 
 public sealed partial class PRProtoBufSerializer : TypeModel
 {
@@ -833,7 +832,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		return -1;
 	}
 
-	protected internal override void Serialize(int key, object value, ProtoWriter dest)
+	protected override void Serialize(int key, object value, ProtoWriter dest)
 	{
 		// Keys here must match those GetKeyImpl hands out from knownTypes and the cases in
 		// Deserialize. A key with no case writes nothing at all.
@@ -1042,7 +1041,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		}
 	}
 
-	protected internal override object Deserialize(int key, object value, ProtoReader source)
+	protected override object Deserialize(int key, object value, ProtoReader source)
 	{
 		switch (key)
 		{

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PortalRacerProtoBuf;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
@@ -67,7 +66,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			ProtoWriter.SetPackedField(1, writer);
 			foreach (int value in positionRotationShadowPositionRotation)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 				ProtoWriter.WriteInt32(value, writer);
 			}
 			ProtoWriter.EndSubItem(subItemToken, writer);
@@ -77,7 +76,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		// which keeps idle frames small.
 		if (frameEvent != 0)
 		{
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			int eventValue = (int)frameEvent;
 			// Only event values 0 to 5 are encodable, and any other cast value throws rather than
 			// writing a number the reader would reject.
@@ -93,7 +92,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		bool isKeyframe = frame.IsKeyframe;
 		if (isKeyframe)
 		{
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(isKeyframe, writer);
 		}
 	}
@@ -119,7 +118,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				if (reader.WireType == WireType.String)
 				{
 					SubItemToken subItemToken = ProtoReader.StartSubItem(reader);
-					while (ProtoReader.HasSubValue(WireType.Varint, reader))
+					while (ProtoReader.HasSubValue(WireType.Variant, reader))
 					{
 						values.Add(reader.ReadInt32());
 					}
@@ -180,7 +179,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		int captureInterval = captureData.CaptureInterval;
 		if (captureInterval != 0)
 		{
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(captureInterval, writer);
 		}
 		List<GhostCaptureFrame> data = captureData.Data;
@@ -197,7 +196,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		int precisionFactor = captureData.PrecisionFactor;
 		if (precisionFactor != 0)
 		{
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(precisionFactor, writer);
 		}
 	}
@@ -267,13 +266,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		int maxLapCount = race.MaxLapCount;
 		if (maxLapCount != 0)
 		{
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(maxLapCount, writer);
 		}
 		int position = race.Position;
 		if (position != 0)
 		{
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(position, writer);
 		}
 		SubItemToken subItemToken;
@@ -348,7 +347,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		RaceResult raceResult = race.RaceResult;
 		if (raceResult != 0)
 		{
-			ProtoWriter.WriteFieldHeader(13, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer);
 			// Only result values 0 to 2 can be written, matching the reader's check on field 13.
 			int resultValue = (int)raceResult;
 			if (resultValue >= 0 && resultValue <= 2)
@@ -374,7 +373,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		bool isOfficial = race.IsOfficial;
 		if (isOfficial)
 		{
-			ProtoWriter.WriteFieldHeader(15, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(isOfficial, writer);
 		}
 	}

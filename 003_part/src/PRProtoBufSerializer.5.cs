@@ -9,11 +9,11 @@ using ProtoBuf.Meta;
 #pragma warning disable CS0612, CS1591, CS3021
 public sealed partial class PRProtoBufSerializer : TypeModel
 {
-    private static void Write(global::Gameplay.Tournament.Serialization.TournamentParameters obj, ProtoWriter dest)
+    private static void Write(global::TournamentParameters obj, ProtoWriter dest)
     {
         // Only the exact type is accepted. A subclass instance throws here because its extra
         // members would not be written and could not be rebuilt on read.
-        if (obj.GetType() != typeof(global::Gameplay.Tournament.Serialization.TournamentParameters)) TypeModel.ThrowUnexpectedSubtype(typeof(global::Gameplay.Tournament.Serialization.TournamentParameters), obj.GetType());
+        if (obj.GetType() != typeof(global::TournamentParameters)) TypeModel.ThrowUnexpectedSubtype(typeof(global::TournamentParameters), obj.GetType());
         {
             // Each member is written only when it is not null, zero or false. A reader that finds
             // the field missing keeps whatever the new object already holds, so these defaults
@@ -49,7 +49,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
         {
             // A null list and an empty list both write nothing, so after reading they cannot be
             // told apart. The member stays as the reader's new object left it.
-            global::System.Collections.Generic.List<global::MyCar.DataDrivenStuff.Gameplay.Race.RaceParameters> val = obj.Races;
+            global::System.Collections.Generic.List<global::RaceParameters> val = obj.Races;
             if (val != null)
             {
                 foreach (var item in val)
@@ -120,7 +120,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
         {
-            global::Gameplay.Tournament.Serialization.Data.Data_Vector3 val = obj.PositionInGraph;
+            global::Data_Vector3 val = obj.PositionInGraph;
             if (val != null)
             {
                 ProtoWriter.WriteFieldHeader(11, WireType.String, dest);
@@ -154,7 +154,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
     /// its members are filled. When a non-null obj is passed in, incoming fields are merged into it
     /// rather than replacing it.
     /// </summary>
-    private static global::Gameplay.Tournament.Serialization.TournamentParameters Read(global::Gameplay.Tournament.Serialization.TournamentParameters obj, ProtoReader source)
+    private static global::TournamentParameters Read(global::TournamentParameters obj, ProtoReader source)
     {
         int fieldNumber;
         // ReadFieldHeader returns zero at the end of the current sub-message or stream, which ends
@@ -166,7 +166,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                 case 1:
                     // The same create-and-note step is repeated in every case, because any field
                     // may arrive first or be the only one present.
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.String val = obj.Id;
                         val = source.ReadString();
@@ -176,7 +176,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 2:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.String val = obj.Name;
                         val = source.ReadString();
@@ -184,7 +184,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 3:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Int32 val = obj.RequiredXP;
                         val = source.ReadInt32();
@@ -192,9 +192,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 4:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
-                        global::System.Collections.Generic.List<global::MyCar.DataDrivenStuff.Gameplay.Race.RaceParameters> list = obj.Races, origList = list;
+                        global::System.Collections.Generic.List<global::RaceParameters> list = obj.Races, origList = list;
                         // If the object already holds a list, read items are appended to it rather
                         // than replacing its contents. Data read into a pre-filled object
                         // therefore accumulates.
@@ -209,7 +209,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                             SubItemToken token = ProtoReader.StartSubItem(source);
                             // Each race is read into a fresh object, not merged into an existing
                             // entry.
-                            var tmp = Read((global::MyCar.DataDrivenStuff.Gameplay.Race.RaceParameters)null, source);
+                            var tmp = Read((global::RaceParameters)null, source);
                             ProtoReader.EndSubItem(token, source);
                             list.Add(tmp);
                         } while (source.TryReadFieldHeader(field));
@@ -219,7 +219,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 5:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Int32 val = obj.Difficulty;
                         val = source.ReadInt32();
@@ -227,7 +227,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 6:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Int32 val = obj.Price;
                         val = source.ReadInt32();
@@ -235,7 +235,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 7:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Int32 val = obj.Prize;
                         val = source.ReadInt32();
@@ -243,7 +243,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 8:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Boolean val = obj.IsTeamEvent;
                         val = source.ReadBoolean();
@@ -251,7 +251,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 9:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Collections.Generic.List<global::System.String> list = obj.Parents, origList = list;
                         if (list == null) list = new();
@@ -264,7 +264,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 10:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Collections.Generic.List<global::System.String> list = obj.Children, origList = list;
                         if (list == null) list = new();
@@ -277,9 +277,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 11:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
-                        global::Gameplay.Tournament.Serialization.Data.Data_Vector3 origVal = obj.PositionInGraph;
+                        global::Data_Vector3 origVal = obj.PositionInGraph;
                         SubItemToken token = ProtoReader.StartSubItem(source);
                         // The nested vector is merged into the current value when there is one.
                         // Otherwise a new one is created.
@@ -289,7 +289,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 12:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.String val = obj.CareerIndex;
                         val = source.ReadString();
@@ -297,7 +297,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 13:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     {
                         global::System.Collections.Generic.List<global::System.String> list = obj.RaceIds, origList = list;
                         if (list == null) list = new();
@@ -313,22 +313,22 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                 // fields still loads. The object is created even then, so a message holding only
                 // unknown fields still yields an instance.
                 default:
-                    if(obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+                    if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
                     source.SkipField();
                     continue;
             }
         }
         // An empty message with no fields at all still returns a new default instance, never null.
-        if(obj == null) ProtoReader.NoteObject(obj = new global::Gameplay.Tournament.Serialization.TournamentParameters(), source);
+        if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentParameters(), source);
         return obj;
     }
     /// <summary>
     /// Field numbers are the wire contract. Changing or reusing one would make existing saved data
     /// load into the wrong member.
     /// </summary>
-    private static void Write(global::Data.Tournament.TeamData obj, ProtoWriter dest)
+    private static void Write(global::TeamData obj, ProtoWriter dest)
     {
-        if (obj.GetType() != typeof(global::Data.Tournament.TeamData)) TypeModel.ThrowUnexpectedSubtype(typeof(global::Data.Tournament.TeamData), obj.GetType());
+        if (obj.GetType() != typeof(global::TeamData)) TypeModel.ThrowUnexpectedSubtype(typeof(global::TeamData), obj.GetType());
         {
             global::System.String val = obj.TeamId;
             if (val != null)
@@ -354,7 +354,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
         {
-            global::System.Collections.Generic.List<global::Data.Tournament.TeamMember> val = obj.Members;
+            global::System.Collections.Generic.List<global::TeamMember> val = obj.Members;
             if (val != null)
             {
                 foreach (var item in val)
@@ -369,7 +369,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
         {
             // A null dictionary writes nothing. Each entry is written as its own field 5
             // sub-message holding the key and the value.
-            global::System.Collections.Generic.Dictionary<global::System.String, global::Data.Tournament.TournamentResults> val = obj.TeamCupResults;
+            global::System.Collections.Generic.Dictionary<global::System.String, global::TournamentResults> val = obj.TeamCupResults;
             if (val != null)
             {
                 foreach (var item in val)
@@ -392,7 +392,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
     }
-    private static global::Data.Tournament.TeamData Read(global::Data.Tournament.TeamData obj, ProtoReader source)
+    private static global::TeamData Read(global::TeamData obj, ProtoReader source)
     {
         int fieldNumber;
         while ((fieldNumber = source.ReadFieldHeader()) > 0)
@@ -400,7 +400,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             switch (fieldNumber)
             {
                 case 1:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
                         global::System.String val = obj.TeamId;
                         val = source.ReadString();
@@ -408,7 +408,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 2:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
                         global::System.String val = obj.TeamName;
                         val = source.ReadString();
@@ -416,7 +416,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 3:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
                         global::System.Int32 val = obj.XP;
                         val = source.ReadInt32();
@@ -424,15 +424,15 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 4:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
-                        global::System.Collections.Generic.List<global::Data.Tournament.TeamMember> list = obj.Members, origList = list;
+                        global::System.Collections.Generic.List<global::TeamMember> list = obj.Members, origList = list;
                         if (list == null) list = new();
                         int field = source.FieldNumber;
                         do
                         {
                             SubItemToken token = ProtoReader.StartSubItem(source);
-                            var tmp = Read((global::Data.Tournament.TeamMember)null, source);
+                            var tmp = Read((global::TeamMember)null, source);
                             ProtoReader.EndSubItem(token, source);
                             list.Add(tmp);
                         } while (source.TryReadFieldHeader(field));
@@ -440,10 +440,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 5:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
                         // Entries are added to the existing dictionary when there is one.
-                        global::System.Collections.Generic.Dictionary<global::System.String, global::Data.Tournament.TournamentResults> dict = obj.TeamCupResults, origDict = dict;
+                        global::System.Collections.Generic.Dictionary<global::System.String, global::TournamentResults> dict = obj.TeamCupResults, origDict = dict;
                         if (dict == null) dict = new();
                         int field = source.FieldNumber;
                         do
@@ -451,17 +451,17 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                             // Adding through ICollection throws when a key is already present, so
                             // a duplicate key in the data, or one already in the existing
                             // dictionary, fails the whole read.
-                            global::System.Collections.Generic.KeyValuePair<global::System.String, global::Data.Tournament.TournamentResults> kvp = default;
+                            global::System.Collections.Generic.KeyValuePair<global::System.String, global::TournamentResults> kvp = default;
                             SubItemToken token = ProtoReader.StartSubItem(source);
                             var tmp = Read(kvp, source);
                             ProtoReader.EndSubItem(token, source);
-                            ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<global::System.String, global::Data.Tournament.TournamentResults>>)dict).Add(tmp);
+                            ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<global::System.String, global::TournamentResults>>)dict).Add(tmp);
                         } while (source.TryReadFieldHeader(field));
                         if (!ReferenceEquals(origDict, dict)) obj.TeamCupResults = dict;
                     }
                     continue;
                 case 6:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     {
                         global::System.Int32 val = obj.SharedTickets;
                         val = source.ReadInt32();
@@ -469,22 +469,22 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 default:
-                    if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+                    if(obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
                     source.SkipField();
                     continue;
             }
         }
-        if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TeamData(), source);
+        if(obj == null) ProtoReader.NoteObject(obj = new global::TeamData(), source);
         return obj;
     }
     /// <summary>
     /// Results are keyed by string in TeamData. TournamentId and PlayerId here are separate members
     /// and are not checked against that key.
     /// </summary>
-    private static void Write(global::Data.Tournament.TournamentResults obj, ProtoWriter dest)
+    private static void Write(global::TournamentResults obj, ProtoWriter dest)
     {
         // Only the exact type is accepted, for the same reason as above.
-        if (obj.GetType() != typeof(global::Data.Tournament.TournamentResults)) TypeModel.ThrowUnexpectedSubtype(typeof(global::Data.Tournament.TournamentResults), obj.GetType());
+        if (obj.GetType() != typeof(global::TournamentResults)) TypeModel.ThrowUnexpectedSubtype(typeof(global::TournamentResults), obj.GetType());
         {
             global::System.String val = obj.TournamentId;
             if (val != null)
@@ -511,7 +511,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
     }
-    private static global::Data.Tournament.TournamentResults Read(global::Data.Tournament.TournamentResults obj, ProtoReader source)
+    private static global::TournamentResults Read(global::TournamentResults obj, ProtoReader source)
     {
         int fieldNumber;
         while ((fieldNumber = source.ReadFieldHeader()) > 0)
@@ -519,7 +519,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             switch (fieldNumber)
             {
                 case 1:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentResults(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentResults(), source);
                     {
                         global::System.String val = obj.TournamentId;
                         val = source.ReadString();
@@ -527,7 +527,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 2:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentResults(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentResults(), source);
                     {
                         global::System.String val = obj.PlayerId;
                         val = source.ReadString();
@@ -535,7 +535,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 3:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentResults(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentResults(), source);
                     {
                         global::System.Int32 val = obj.BestFinish;
                         val = source.ReadInt32();
@@ -543,23 +543,23 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 default:
-                    if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentResults(), source);
+                    if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentResults(), source);
                     source.SkipField();
                     continue;
             }
         }
-        if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentResults(), source);
+        if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentResults(), source);
         return obj;
     }
     /// <summary>
     /// This type uses field numbers 1, 3, 4, 7 and 8. The numbers in between are unused here, and
     /// data carrying them is skipped on read.
     /// </summary>
-    private static void Write(global::Data.Tournament.TournamentData obj, ProtoWriter dest)
+    private static void Write(global::TournamentData obj, ProtoWriter dest)
     {
-        if (obj.GetType() != typeof(global::Data.Tournament.TournamentData)) TypeModel.ThrowUnexpectedSubtype(typeof(global::Data.Tournament.TournamentData), obj.GetType());
+        if (obj.GetType() != typeof(global::TournamentData)) TypeModel.ThrowUnexpectedSubtype(typeof(global::TournamentData), obj.GetType());
         {
-            global::Gameplay.Tournament.Serialization.TournamentParameters val = obj.Parameters;
+            global::TournamentParameters val = obj.Parameters;
             if (val != null)
             {
                 ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
@@ -598,7 +598,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
         {
             // PlayerData is written through its own overload as a nested sub-message. Null leaves
             // the field out entirely.
-            global::MyCar.DataDrivenStuff.Gameplay.Players.PlayerData val = obj.PlayerData;
+            global::PlayerData val = obj.PlayerData;
             if (val != null)
             {
                 ProtoWriter.WriteFieldHeader(8, WireType.String, dest);
@@ -608,7 +608,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
     }
-    private static global::Data.Tournament.TournamentData Read(global::Data.Tournament.TournamentData obj, ProtoReader source)
+    private static global::TournamentData Read(global::TournamentData obj, ProtoReader source)
     {
         int fieldNumber;
         while ((fieldNumber = source.ReadFieldHeader()) > 0)
@@ -616,9 +616,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             switch (fieldNumber)
             {
                 case 1:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     {
-                        global::Gameplay.Tournament.Serialization.TournamentParameters origVal = obj.Parameters;
+                        global::TournamentParameters origVal = obj.Parameters;
                         SubItemToken token = ProtoReader.StartSubItem(source);
                         var newVal = Read(origVal, source);
                         ProtoReader.EndSubItem(token, source);
@@ -628,7 +628,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 3:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     {
                         global::System.Int32 val = obj.Score;
                         val = source.ReadInt32();
@@ -636,7 +636,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 4:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     {
                         global::System.Int32 val = obj.Position;
                         val = source.ReadInt32();
@@ -644,7 +644,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 7:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     {
                         global::System.Collections.Generic.List<global::System.String> list = obj.RaceDataIds, origList = list;
                         if (list == null) list = new();
@@ -657,9 +657,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 case 8:
-                    if (obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if (obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     {
-                        global::MyCar.DataDrivenStuff.Gameplay.Players.PlayerData origVal = obj.PlayerData;
+                        global::PlayerData origVal = obj.PlayerData;
                         SubItemToken token = ProtoReader.StartSubItem(source);
                         var newVal = Read(origVal, source);
                         ProtoReader.EndSubItem(token, source);
@@ -667,23 +667,23 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     }
                     continue;
                 default:
-                    if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+                    if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
                     source.SkipField();
                     continue;
             }
         }
-        if(obj == null) ProtoReader.NoteObject(obj = new global::Data.Tournament.TournamentData(), source);
+        if(obj == null) ProtoReader.NoteObject(obj = new global::TournamentData(), source);
         return obj;
     }
     /// <summary>
     /// A saved tournament nests TournamentData, which nests TournamentParameters, so one save
     /// writes the whole tree in a single pass.
     /// </summary>
-    private static void Write(global::Data.Tournament.TournamentSaved obj, ProtoWriter dest)
+    private static void Write(global::TournamentSaved obj, ProtoWriter dest)
     {
-        if (obj.GetType() != typeof(global::Data.Tournament.TournamentSaved)) TypeModel.ThrowUnexpectedSubtype(typeof(global::Data.Tournament.TournamentSaved), obj.GetType());
+        if (obj.GetType() != typeof(global::TournamentSaved)) TypeModel.ThrowUnexpectedSubtype(typeof(global::TournamentSaved), obj.GetType());
         {
-            global::Data.Tournament.TournamentData val = obj.TournamentData;
+            global::TournamentData val = obj.TournamentData;
             if (val != null)
             {
                 ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
@@ -693,7 +693,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
             }
         }
         {
-            global::System.Collections.Generic.List<global::Data.Tournament.TournamentParticipant> val = obj.ParticipantStates;
+            global::System.Collections.Generic.List<global::TournamentParticipant> val = obj.ParticipantStates;
             if (val != null)
             {
                 foreach (var item in val)
@@ -708,7 +708,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
         {
             // Participants reuses the TournamentData writer per element. Each element must be
             // exactly TournamentData, or the type check throws partway through the write.
-            global::System.Collections.Generic.List<global::Data.Tournament.TournamentData> val = obj.Participants;
+            global::System.Collections.Generic.List<global::TournamentData> val = obj.Participants;
             if (val != null)
             {
                 foreach (var item in val)

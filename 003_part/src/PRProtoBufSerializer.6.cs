@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProtocolModel;
 using ProtoBuf;
 using ProtoBuf.Meta;
 

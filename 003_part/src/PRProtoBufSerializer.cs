@@ -64,7 +64,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 
 	/// <summary>
 	/// Writes a VMessage as protobuf fields in ascending field-number order. A field holding its
-	/// default value (0, null or Ok) is left out, so a reader must take a missing field as that
+	/// default value (0, null or ERROR) is left out, so a reader must take a missing field as that
 	/// default.
 	/// </summary>
 	private static void Write(VMessage recv, ProtoWriter dest)
@@ -82,8 +82,8 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			ProtoWriter.WriteUInt32(messageType, dest);
 		}
 		ResponseCode responseCode = recv.ResponseCode;
-		// Ok is the default and is never written, so it has no wire value of its own here.
-		if (responseCode != ResponseCode.Ok)
+		// ERROR is the default and is never written, so it has no wire value of its own here.
+		if (responseCode != ResponseCode.ERROR)
 		{
 			ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
 			// Each enum member is written as a fixed number rather than its underlying value.
@@ -91,19 +91,19 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			// adding a member needs a case here.
 			switch (responseCode)
 			{
-			case ResponseCode.NotFound:
+			case ResponseCode.OK:
 				ProtoWriter.WriteInt32(1, dest);
 				break;
-			case ResponseCode.AlreadyExists:
+			case ResponseCode.GO_OFFLINE_OLD_CLIENT:
 				ProtoWriter.WriteInt32(2, dest);
 				break;
-			case ResponseCode.MismatchedData:
+			case ResponseCode.GO_OFFLINE_BUSY:
 				ProtoWriter.WriteInt32(3, dest);
 				break;
-			case ResponseCode.InsuffientPermissions:
+			case ResponseCode.NEW_VERSION_AVAILABLE:
 				ProtoWriter.WriteInt32(4, dest);
 				break;
-			case ResponseCode.UnknownError:
+			case ResponseCode.OK_HANDSHAKE:
 				ProtoWriter.WriteInt32(5, dest);
 				break;
 			default:

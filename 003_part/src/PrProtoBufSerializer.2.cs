@@ -720,31 +720,31 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 										{
 											reader.ThrowEnumException(typeof(ResponseCode), num4);
 										}
-										responseCode2 = ResponseCode.RC_InternalError;
+										responseCode2 = ResponseCode.OK_HANDSHAKE;
 									}
 									else
 									{
-										responseCode2 = ResponseCode.RC_InternalMaintenance;
+										responseCode2 = ResponseCode.NEW_VERSION_AVAILABLE;
 									}
 								}
 								else
 								{
-									responseCode2 = ResponseCode.RC_RaceDataNotFound;
+									responseCode2 = ResponseCode.GO_OFFLINE_BUSY;
 								}
 							}
 							else
 							{
-								responseCode2 = ResponseCode.RC_UnknownGeneric;
+								responseCode2 = ResponseCode.GO_OFFLINE_OLD_CLIENT;
 							}
 						}
 						else
 						{
-							responseCode2 = ResponseCode.RC_Invalid;
+							responseCode2 = ResponseCode.OK;
 						}
 					}
 					else
 					{
-						responseCode2 = ResponseCode.RC_OK;
+						responseCode2 = ResponseCode.ERROR;
 					}
 					VMessage21.ResponseCode = responseCode2;
 				}
