@@ -16,14 +16,14 @@ public class CloudStorageTests
 			result = data;
 			done = true;
 		};
-		Assert.True (Engine.Pump (() => done), "the request never completed");
+		Assert.True (TestLoop.Pump (() => done), "the request never completed");
 		return result;
 	}
 
 	[Fact]
 	public void ClientGoesOnlineStoresAndLoadsThenOfflineThenWrongVersion ()
 	{
-		Engine.Init ();
+		TestLoop.Init ();
 		if (Object.FindObjectOfType<MainLoopHelper> () == null)
 			new GameObject ("MainLoopHelper").AddComponent<MainLoopHelper> ();
 		GameServer server = new GameServer (0, global::Version.PROTOCOL_A, "none");
@@ -34,7 +34,7 @@ public class CloudStorageTests
 		CloudStorage.Instance.ServerAvailabilityChanged += changes.Add;
 
 		CloudStorage.Connect ();
-		Assert.True (Engine.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.Online));
+		Assert.True (TestLoop.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.Online));
 
 		CareerData fresh = Await (CloudStorage.LoadCareerData (null));
 		Assert.Equal (1000f, fresh.PlayerRating);
@@ -61,13 +61,13 @@ public class CloudStorageTests
 		Assert.Empty (Await (CloudStorage.LoadRaceData ("SmallPopcornTrack1_1", 1000f, 0)));
 
 		server.Stop ();
-		Assert.True (Engine.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.Offline));
+		Assert.True (TestLoop.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.Offline));
 		Assert.Null (Await (CloudStorage.LoadCareerData (fresh.PlayerId)));
 
 		GameServer newer = new GameServer (0, new[] { 2, 230 }, "none");
 		newer.Start ();
 		CloudStorage.ServerPort = newer.Port;
-		Assert.True (Engine.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.WrongVersion));
+		Assert.True (TestLoop.Pump (() => CloudStorage.ServerAvailability == CloudStorage.ServerConnectionStatus.WrongVersion));
 		Assert.Equal (new[] { CloudStorage.ServerConnectionStatus.Online, CloudStorage.ServerConnectionStatus.Offline, CloudStorage.ServerConnectionStatus.WrongVersion }, changes);
 		CloudStorage.Instance.ServerAvailabilityChanged -= changes.Add;
 		newer.Stop ();

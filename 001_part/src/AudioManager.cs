@@ -155,13 +155,10 @@ public class AudioManager : MonoBehaviour {
     /// </summary>
     static public void HandleRaceEvent(RaceEvent e) {
         switch (e) {
-           case RaceEvent.CRASH: PlaySfx("thump"); break;
-           case RaceEvent.NIGHTBUSOVERTAKE: PlaySfx("thump"); break;
-           case RaceEvent.PRISONBUSOVERTAKE: PlaySfx("thump"); break;
+           case RaceEvent.BreakingHit: PlaySfx("thump"); break;
 
            // Don't play anything, but avoid log messages
-           case RaceEvent.TURBOBOOST: break;
-           case RaceEvent.COUNTDOWN: break;           
+           case RaceEvent.TurboOn: break;
 
            default: 
                Debug.Log("Race event " + e + " not handled."); 

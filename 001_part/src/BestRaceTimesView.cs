@@ -1,5 +1,4 @@
 using UnityEngine;
-using Teldelia;
 
 /// <summary>
 /// Holds one leaderboard cache per scope and period, and each is reached through the Fetch method

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Teldelia;
 /// <summary>
 /// The meta-game career manager. 
 /// Holds and handles all data related to the player's Career and it's save/load content
@@ -628,10 +627,10 @@ public class Career {
         }
 
         // Rating and points apply to every official result. Best times and counters apply only to
-        // RaceResult.Race.
+        // RaceResult.Finished.
         PlayerRating += result.RatingDelta;
         DriverPoints += result.DriverPoints;
-        if (rd.RaceResult == RaceResult.Race) {
+        if (rd.RaceResult == RaceResult.Finished) {
             // Handle personal bests
             float aBestTime = GetBestFinishTime(rd.RaceId);
             // A negative best means no record. Only a strictly faster time replaces it and is
@@ -665,7 +664,7 @@ public class Career {
         } else {
             Tracking.GameEvent(Tracking.GameEvents.TutorialFailed);
         }
-        if (rd.RaceResult == RaceResult.Race) {
+        if (rd.RaceResult == RaceResult.Finished) {
             // Handle personal bests
             float aBestTime = GetBestFinishTime(rd.RaceId);
             if (aBestTime < 0) {

@@ -42,7 +42,7 @@ public class DamageMeter : MonoBehaviour
 		if(m_damageAmount >= DamageIndicators.Count)
 			return;
 		
-		if(e == RaceEvent.VEHICLE_CRASH)
+		if(e == RaceEvent.HardHit)
 		{
 			m_damageAmount++;
 			for(int i=0; i<m_damageAmount; i++)

@@ -1,10 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PRNetwork;
-using PRInfrastructure;
-using PRInfrastructure.Logging;
-using PRUIFramework;
 
 
 

@@ -94,7 +94,7 @@ public class GhostCapture : MonoBehaviour
 		return m_isCapturing;
 	}
 	
-	public GhostCaptureData StopCapturing(bool captureLastFrame)
+	public GhostCaptureData StopCapturing(bool captureLastFrame = false)
 	{
 		if (!m_isCapturing)
 		{
@@ -172,7 +172,7 @@ public class GhostCapture : MonoBehaviour
 		Quaternion rotDiff = Quaternion.Inverse(m_prevRot) * m_captureTarget.rotation;
 
 		// check for events to capture
-		RaceEvent eventToRecord = RaceEvent.kNone;
+		RaceEvent eventToRecord = RaceEvent.Invalid;
 		if (eventQueue.Count > 0)
 		{
 			// Only one event is stored per frame; further queued events wait for later captures,
@@ -200,7 +200,7 @@ public class GhostCapture : MonoBehaviour
 			m_keyFrameCounter = KeyFrameEveryNthCapture;
 			
 			// check for events to capture
-			RaceEvent eventToRecord = RaceEvent.kNone;
+			RaceEvent eventToRecord = RaceEvent.Invalid;
 			if (eventQueue.Count > 0)
 			{
 				eventToRecord = eventQueue.Dequeue();

@@ -200,33 +200,23 @@ public class GhostCar : MonoBehaviour
 	// trigger scripted animations etc.
 	void TriggerFrameEvents(RaceEvent re)
 	{
-		if (re == RaceEvent.kNone)
+		if (re == RaceEvent.Invalid)
 		{
 			return;
 		}
 		
 		switch (re)
 		{
-			case RaceEvent.kBoost:
-				if(nearPlayer)
-					AudioManager.HandleRaceEvent(re);
-				break;
-
-			case RaceEvent.kNitro:
-				if(nearPlayer)
-					AudioManager.HandleRaceEvent(re);
-				break;
-
-			case RaceEvent.kHit:
+			case RaceEvent.HardHit:
 				if(nearPlayer)
 					AudioManager.HandleRaceEvent(re);
 				CrashEffect.Play();
 				break;
 			
-			case RaceEvent.kTurbo:
+			case RaceEvent.TurboOn:
 				TurboEffect.Play();
 				break;
-			case RaceEvent.kEnd:
+			case RaceEvent.TurboOff:
 				TurboEffect.Stop();
 				break;
 			default:

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Holoville.HOTween;
-using MP2Database;
 using ProtoBuf.Meta;
 using UnityEngine;
 

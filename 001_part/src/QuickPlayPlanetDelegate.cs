@@ -1,4 +1,3 @@
-using MP2Database;
 using UnityEngine;
 
 public class QuickPlayPlanetDelegate : MonoBehaviour 

@@ -1,4 +1,3 @@
-using MP2Database;
 using UnityEngine;
 using ProtoBuf.Meta;
 

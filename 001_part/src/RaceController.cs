@@ -237,7 +237,7 @@ public class RaceController
         bool        isOfficial  = CurrentRace.IsOfficial;
         bool        isTutorial  = IsTutorial;
 
-        CurrentRace.RaceResult = RaceResult.Retry;
+        CurrentRace.RaceResult = RaceResult.Aborted;
         StopCapturing();
         CleanupRace();
 
@@ -345,7 +345,7 @@ public class RaceController
 
 	private 		void		   					AbortDueCrash(RaceEvent re)
 	{
-		if (re == RaceEvent.PlayerCrashed) {
+		if (re == RaceEvent.BreakingHit) {
 			AbortRace(true);
 		}
 	}
@@ -371,7 +371,7 @@ public class RaceController
 
 		if (abortDueCrash) {
 			
-			CurrentRace.RaceResult = RaceResult.Crash;
+			CurrentRace.RaceResult = RaceResult.Crashed;
 			// A crash is stored with a fixed very large race time.
 			CurrentRace.RaceTime = 99999;
 
@@ -379,7 +379,7 @@ public class RaceController
 		}
 		else {
 
-			CurrentRace.RaceResult = RaceResult.Retry;
+			CurrentRace.RaceResult = RaceResult.Aborted;
             
             GhostCapture.StopCapturing();
 			GameObject randomCar = GhostPlayer.RandomCar();
@@ -434,7 +434,7 @@ public class RaceController
 
 	public 			void		   			SkipTournamentRace()
 	{
-		CurrentRace.RaceResult = RaceResult.Retry;
+		CurrentRace.RaceResult = RaceResult.Aborted;
 
 		CurrentTournament.UpdateSkippedTournamentScore();
 
@@ -486,7 +486,7 @@ public class RaceController
 
 	public 			void		   			PlayRaceOutro()
 	{
-		if (CurrentRace.RaceResult == RaceResult.Finish) {
+		if (CurrentRace.RaceResult == RaceResult.Finished) {
 			
 			IntroCamera.SetIntroMode(Track.GetFinishLine());
 		}
@@ -522,7 +522,7 @@ public class RaceController
 			{
 				// A retried tournament race is never stored, but the callback still gets an empty
 				// list so the caller is not left waiting.
-				if (CurrentRace.RaceResult == RaceResult.Retry)
+				if (CurrentRace.RaceResult == RaceResult.Aborted)
 				{
 					if (callback != null)
 						callback(new List<string>());
@@ -530,7 +530,7 @@ public class RaceController
 				else
 				    GameController.ReplayDatabase.StoreTournamentRace(CurrentRace, callback);
 			}
-			else if (CurrentRace.RaceResult != RaceResult.Retry && !IsTutorial)
+			else if (CurrentRace.RaceResult != RaceResult.Aborted && !IsTutorial)
 			{
 			    GameController.ReplayDatabase.StoreRace(CurrentRace);
 			}
@@ -538,7 +538,7 @@ public class RaceController
 		else
 		{
 		    // Unofficial runs are saved locally, except retries.
-		    if (CurrentRace.RaceResult != RaceResult.Retry)
+		    if (CurrentRace.RaceResult != RaceResult.Aborted)
 		    {
 			    GameController.ReplayDatabase.SaveOfflineRace(CurrentRace);
 		    }
@@ -585,7 +585,7 @@ public class RaceController
 			// the lap and checkpoint times stored above.
 			RaceClock.Shift(-timeFix);
 			CurrentRace.RaceTime = RaceClock.CurrentTime;
-			CurrentRace.RaceResult = RaceResult.Finish;
+			CurrentRace.RaceResult = RaceResult.Finished;
 
 			// Position and gap must be set before the career update, because the rating
 			// calculation reads LatestPosition from CurrentRaceResults.
@@ -809,7 +809,7 @@ public class RaceController
 	
 	public 			void		   				CleanupRace()
 	{
-		if (CurrentRace.RaceResult == RaceResult.Retry)
+		if (CurrentRace.RaceResult == RaceResult.Aborted)
 		{
 			ResetTrack();
 			DestroyVehicle();

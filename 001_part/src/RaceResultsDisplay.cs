@@ -56,7 +56,7 @@ public class RaceResultsDisplay : MonoBehaviour
 
         int position = 1;
 
-        RaceResultData playerData = rc.CurrentRaceResults;
+        RaceResultsSnapshot playerData = rc.CurrentRaceResults;
 
         // Get best time
         float bestRaceTime = rc.CurrentRace.RaceTime;

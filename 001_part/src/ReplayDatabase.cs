@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UniversalIO;
-using Exceptions;
 
 public class ReplayDatabase
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PR;
 using UnityEngine;
 
 //! scoring rules (e.g. rewards such as credits and XP earned, prices, levels, etc.)

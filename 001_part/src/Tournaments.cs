@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataIntitializationDtos;
 using System.Collections.Generic;
 
 public class Tournaments {

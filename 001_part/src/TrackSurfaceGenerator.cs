@@ -74,7 +74,7 @@ public class TrackSurfaceGenerator : MonoBehaviour
 
                 
                 // The ids of the covered triangles are saved per track, named by TrackId.
-                ObjectReadWriter.SerializeObject<TrackSurfaceData>(m_surfaceTriangles, StorageLocator.InternalDataPath() + "/TrackSurface_" + Track.TrackId + ".bytes");
+                ObjectReadWriter.SerializeObject(m_surfaceTriangles, StorageLocator.InternalDataPath() + "/TrackSurface_" + Track.TrackId + ".bytes");
     }
 
 

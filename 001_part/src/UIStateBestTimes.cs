@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using TimeFormatter = Utils.TimeFormatter;
 using UnityEngine;
 
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using Holoville.HOTween;
 using System.Collections.Generic;
 using UnityEngine;
-using ProtocolModel;
-using PRIFace;
 
 public class UIStateCountdown : IUIStateBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ProtocolModel;
 
 /// <summary>
 /// Team screen: lists team members with their best counts and team XP, and links to team cup

@@ -23,7 +23,7 @@ public class VehicleEvents : MonoBehaviour {
 	public bool TurboState {
 		set {
 			if (VehicleEventHandler  != null) {
-				VehicleEventHandler(value ? RaceEvent.Turbo : RaceEvent.TurboStop);
+				VehicleEventHandler(value ? RaceEvent.TurboOn : RaceEvent.TurboOff);
 			}
 		}
 	}
@@ -124,10 +124,10 @@ public class VehicleEvents : MonoBehaviour {
 		var n = engine.VehicleUp();
 		BrokenEffect.transform.up = n;
 		BrokenEffect.Play();
-		AudioManager.HandleRaceEvent(RaceEvent.HardHitBreak);
+		AudioManager.HandleRaceEvent(RaceEvent.BreakingHit);
 
 		if (VehicleEventHandler != null) {
-			VehicleEventHandler(RaceEvent.HardHitBreak);
+			VehicleEventHandler(RaceEvent.BreakingHit);
 		}
 	}
 
@@ -135,7 +135,7 @@ public class VehicleEvents : MonoBehaviour {
 		// None always counts as filtered.
 		return (m_hardHitFilter && raceEvent == RaceEvent.HardHit)
 			|| (m_softHitFilter && raceEvent == RaceEvent.SoftHit)
-				|| raceEvent == RaceEvent.None;
+				|| raceEvent == RaceEvent.Invalid;
 	}
 
 	private void SetFilter(RaceEvent raceEvent) {

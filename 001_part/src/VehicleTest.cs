@@ -44,7 +44,7 @@ public class VehicleTest : Vehicle {
 	
 	static public VehicleTest Instance {
 		get {
-			return GameController.PlayerVehicle as VehicleTest;
+			return GameController.RaceController.PlayerVehicle as VehicleTest;
 		}
 	}
 	

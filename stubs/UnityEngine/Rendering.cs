@@ -115,12 +115,17 @@ namespace UnityEngine
 			mainTexture = source.mainTexture;
 			foreach (var p in source.m_floats)
 				m_floats [p.Key] = p.Value;
+			foreach (var p in source.m_offsets)
+				m_offsets [p.Key] = p.Value;
 		}
 
 		/// <summary>A material with no shader properties set; the start makes its materials with it.</summary>
 		public Material (string name) { this.name = name; }
 
+		readonly System.Collections.Generic.Dictionary<string, Vector2> m_offsets = new System.Collections.Generic.Dictionary<string, Vector2> ();
+
 		public Texture mainTexture { get; set; }
+		public void SetTextureOffset (string propertyName, Vector2 offset) { m_offsets [propertyName] = offset; }
 		public float GetFloat (string propertyName) { return m_floats.TryGetValue (propertyName, out float v) ? v : 0f; }
 		public void SetFloat (string propertyName, float value) { m_floats [propertyName] = value; }
 

@@ -10,9 +10,9 @@ using Xunit;
 /// <summary>
 /// Runs the game's frames for the tests, in real time where a server answers from another thread.
 /// </summary>
-public static class Engine
+public static class TestLoop
 {
-	static Engine ()
+	static TestLoop ()
 	{
 		Application.persistentDataPath = Path.Combine (Path.GetTempPath (), "game_tests_" + Guid.NewGuid ().ToString ("N"));
 	}
