@@ -70,6 +70,7 @@ public class CloudStorage : MainLoopExtension
     private bool m_attached;
     private bool m_statusReported;
     private int m_messageNumber;
+    private int m_connectFrame;
     private string m_clientId;
     private ServerConnectionStatus m_status = ServerConnectionStatus.Offline;
     private ServerConnectionStatus m_reportedStatus = ServerConnectionStatus.Offline;
@@ -99,6 +100,7 @@ public class CloudStorage : MainLoopExtension
         }
         cs.m_clientId = PlayerPrefs.GetString("clientId", null);
         cs.m_reconnect = true;
+        cs.m_connectFrame = Time.frameCount;
         cs.StartConnection();
     }
 
@@ -304,7 +306,9 @@ public class CloudStorage : MainLoopExtension
                     m_reconnectTimer.Change(ReconnectIntervalMs, -1);
             }
         }
-        OnMainThread(-1, () => {
+        // Reported from the second frame after Connect on, so that the start-up, which builds the
+        // game's hub a frame after connecting, hears the first result.
+        OnMainThread(m_connectFrame + 1, () => {
             if (m_statusReported && m_reportedStatus == status)
                 return;
             m_statusReported = true;

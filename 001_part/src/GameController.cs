@@ -143,8 +143,22 @@ public class GameController
 
     public int ObjectDetailLevel { get; set; }
 
+    /// <summary>
+    /// Starts the career, then lets the UI hear of the server's availability after the career has
+    /// handled it.
+    /// </summary>
     public IEnumerator<object> Initialize()
     {
-        return null;
+        m_career.Init();
+        CloudStorage.Instance.ServerAvailabilityChanged += ServerAvailabilityChanged;
+        yield break;
+    }
+
+    private void ServerAvailabilityChanged(CloudStorage.ServerConnectionStatus status)
+    {
+        if (status == CloudStorage.ServerConnectionStatus.Online)
+            m_uiController.Online();
+        else
+            m_uiController.Offline();
     }
 }

@@ -27,6 +27,7 @@ public class Initializer : MonoBehaviour {
         AudioManager.PlayMusic("mainTheme", false); 
         
         GameController.RaceController.InitStuff(IntroCamera, GhostCapture, GhostPlayer);
+        yield return GameController.Instance.Initialize();
 
         // force tracking things to server
         Tracking.ForceSubmit();

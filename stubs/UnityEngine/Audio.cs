@@ -78,6 +78,7 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 
+		public AnimationCurve () : this (new Keyframe[0]) {}
 		public AnimationCurve (params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
 		/// <summary>The curve's value at time: Hermite between keys, held flat outside them.</summary>

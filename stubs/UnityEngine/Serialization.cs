@@ -97,8 +97,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Gives the serialized fields that a builder left empty what a scene file would hold: empty
-	/// strings and lists, new serializable objects, and for references a child object named after
-	/// the field that carries the component.
+	/// strings and lists, new serializable objects, blank art (materials, textures, sounds, meshes),
+	/// and for references a child object named after the field that carries the component.
 	/// </summary>
 	internal static class Placeholders
 	{
@@ -131,7 +131,15 @@ namespace UnityEngine
 					Component added = Child (owner, f.Name).AddComponent (t);
 					f.SetValue (target, added);
 					Fill (added, added, depth + 1);
-				} else if (Serializer.IsSerializableClass (t)) {
+				} else if (t == typeof (Material))
+					f.SetValue (target, new Material (f.Name));
+				else if (t.IsAssignableFrom (typeof (Texture2D)))
+					f.SetValue (target, new Texture2D (2, 2) { name = f.Name });
+				else if (t == typeof (AudioClip))
+					f.SetValue (target, AudioClip.Create (f.Name, 44100, 1, 44100, false));
+				else if (t == typeof (Mesh))
+					f.SetValue (target, new Mesh { name = f.Name });
+				else if (Serializer.IsSerializableClass (t)) {
 					object made = Serializer.New (t);
 					f.SetValue (target, made);
 					Fill (owner, made, depth + 1);

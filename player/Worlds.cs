@@ -1,0 +1,148 @@
+// The start's planet and track levels and the prefabs the race loads: every planet is a sphere,
+// every track runs once round it on a great circle, with its start, three checkpoints and the
+// finish line; the player's vehicle and the ghost cars.
+using System.Collections.Generic;
+using UnityEngine;
+
+static class Worlds
+{
+    public const float Radius = 150f;
+    const int PlanetLayer = 10;
+    const int IgnoreRaycastLayer = 2;
+
+    /// <summary>A level for every planet and track the planet database names.</summary>
+    public static void Register()
+    {
+        foreach (PlanetParameters planet in PlanetDatabase.Instance.Model)
+        {
+            string planetId = planet.Id;
+            Application.RegisterLevel(planet.ResourceUrl, () => BuildPlanet(planetId));
+            foreach (TrackParameters track in planet.Tracks)
+            {
+                string trackId = track.Id;
+                Application.RegisterLevel(track.ResourceUrl, () => BuildTrack(trackId));
+            }
+        }
+        Resources.RegisterPrefab("RacerFurious", BuildVehicle);
+    }
+
+    static void BuildPlanet(string id)
+    {
+        GameObject root = Build.Object("Planet");
+        Planet planet = root.AddComponent<Planet>();
+        planet.PlanetId = id;
+        planet.ObjectLayers = new List<GameObject> { Build.Object("Details", root.transform) };
+        planet.CameraPos = Build.Object("CameraPos", root.transform).transform;
+        planet.CameraPos.localPosition = new Vector3(0f, Radius * 2f, 0f);
+        GameObject ground = Build.Object("Ground", Build.Object("Static", root.transform).transform, PlanetLayer);
+        planet.PlanetMesh = ground.AddComponent<MeshFilter>();
+        planet.PlanetMesh.sharedMesh = Build.Sphere(Radius, 24, 48);
+        ground.AddComponent<MeshCollider>().sharedMesh = planet.PlanetMesh.sharedMesh;
+        ground.AddComponent<MeshRenderer>();
+    }
+
+    // A point of the track: on the surface at the angle round the planet, facing along the track.
+    static Transform At(Transform parent, string name, float degrees, float height = 0f)
+    {
+        float a = degrees * Mathf.Deg2Rad;
+        Vector3 up = new Vector3(0f, Mathf.Cos(a), Mathf.Sin(a));
+        Transform t = Build.Object(name, parent).transform;
+        t.position = (Radius + height) * up;
+        t.rotation = Quaternion.LookRotation(new Vector3(0f, -Mathf.Sin(a), Mathf.Cos(a)), up);
+        return t;
+    }
+
+    // Trigger gates sit on the layer raycasts ignore, so the vehicle's ground probe passes them.
+    static T Gate<T>(Transform at) where T : Component
+    {
+        at.gameObject.layer = IgnoreRaycastLayer;
+        Build.Box(at.gameObject, new Vector3(80f, 40f, 6f), true).center = new Vector3(0f, 10f, 0f);
+        return at.gameObject.AddComponent<T>();
+    }
+
+    static void BuildTrack(string id)
+    {
+        GameObject root = Build.Object("Track");
+        Track track = root.AddComponent<Track>();
+        track.TrackId = id;
+        track.TrackStart = At(root.transform, "Start", 3f);
+        Gate<FinishLine>(track.TrackStart);
+        track.FinishLine = Gate<FinishLine>(At(root.transform, "FinishLine", 0f));
+        track.Checkpoints = new List<Checkpoint>();
+        for (int i = 0; i < 3; i++)
+        {
+            Checkpoint checkpoint = Gate<Checkpoint>(At(root.transform, "Checkpoint" + i, 90f * (i + 1)));
+            checkpoint.CheckpointId = i;
+            track.Checkpoints.Add(checkpoint);
+        }
+        track.MenuCameraPosition = At(root.transform, "MenuCameraPosition", -20f, 40f);
+        track.GhostTrailPrefab = Build.Prefab("GhostTrail", () => {
+            GameObject trail = Build.Object("GhostTrail");
+            GhostTrail ghostTrail = trail.AddComponent<GhostTrail>();
+            ghostTrail.HeightFromGround = 0.3f;
+            ghostTrail.Width = 1f;
+            ghostTrail.Interval = 1f;
+            ghostTrail.HeightThreshold = 10f;
+            trail.AddComponent<MeshFilter>();
+            trail.AddComponent<MeshRenderer>();
+            return trail;
+        });
+    }
+
+    /// <summary>
+    /// The player's hover craft: thrusters, rigid body, events and engine on the root, a Model
+    /// child and a body collider tagged Player.
+    /// </summary>
+    static GameObject BuildVehicle()
+    {
+        GameObject root = Build.Object("RacerFurious");
+        Rigidbody body = root.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.drag = 1.5f;
+        body.angularDrag = 5f;
+        VehicleThruster thruster = root.AddComponent<VehicleThruster>();
+        thruster.ThrustForce = 45f;
+        thruster.ThrustCurve = Build.Curve(0f, 0.7f, 1f, 1f);
+        thruster.SideThrusterForce = 12f;
+        thruster.FrontSideThuster = Build.Object("FrontThruster", root.transform).transform;
+        thruster.FrontSideThuster.localPosition = new Vector3(0f, 0f, 2f);
+        thruster.BackSidethruster = Build.Object("BackThruster", root.transform).transform;
+        thruster.BackSidethruster.localPosition = new Vector3(0f, 0f, -2f);
+        thruster.ModelTransform = Build.Object("Model", root.transform).transform;
+        thruster.TurboInput = new VehicleThruster.Turbo { NormalMode = 1f, TurboMode = 1.2f, TurboDelay = 1f };
+        thruster.TurningCurve = Build.Curve(0f, 0.5f, 1f, 1f);
+        thruster.TurningThrustScale = Build.Curve(0f, 1f, 1f, 0.8f);
+        thruster.Gravity = 20f;
+        thruster.Shadow = Build.Object("Shadow", root.transform).transform;
+        thruster.CameraTarget = Build.Object("CameraTarget", root.transform).transform;
+        thruster.CameraPosTarget = Build.Object("CameraPosTarget", root.transform).transform;
+        root.AddComponent<VehicleEvents>();
+        root.AddComponent<Engine>();
+        GameObject hull = Build.Object("Body", root.transform);
+        hull.tag = "Player";
+        Build.Box(hull, new Vector3(2f, 1f, 4f), false);
+        return root;
+    }
+
+    /// <summary>
+    /// A ghost car: it replays a capture, drives through the player without touching it, and
+    /// wears its driver's flag.
+    /// </summary>
+    public static GameObject GhostCarPrefab()
+    {
+        return Build.Prefab("GhostCar", () => {
+            GameObject root = Build.Object("GhostCar", null, IgnoreRaycastLayer);
+            GhostCar car = root.AddComponent<GhostCar>();
+            car.engineSounds = new List<AudioClip> { Build.Clip("ghost_engine") };
+            root.AddComponent<AudioSource>();
+            Build.Box(root, new Vector3(2f, 1f, 4f), true);
+            GhostCarAppearance look = root.AddComponent<GhostCarAppearance>();
+            look.Renderer = Build.Child<MeshRenderer>(root.transform, "Body");
+            look.Renderer.gameObject.AddComponent<MeshFilter>().sharedMesh = Build.Sphere(1f, 4, 8);
+            look.FlagAtlas = Build.Child<UIAtlas>(root.transform, "Flags");
+            look.FlagAtlas.texture = new Texture2D(256, 256);
+            root.AddComponent<VelocityPitch>();
+            return root;
+        });
+    }
+}
