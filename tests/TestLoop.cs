@@ -1,11 +1,24 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
-// The engine stand-in and the game's singletons are process-wide, so the tests run one at a time.
+// The engine stand-in and the game's singletons are process-wide, so the tests run one at a time,
+// test classes in name order: the client's own test goes before the game is started.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer ("ByNameOrderer", "Tests")]
+
+public class ByNameOrderer : ITestCollectionOrderer
+{
+	public IEnumerable<ITestCollection> OrderTestCollections (IEnumerable<ITestCollection> collections)
+	{
+		return collections.OrderBy (c => c.DisplayName, StringComparer.Ordinal);
+	}
+}
 
 /// <summary>
 /// Runs the game's frames for the tests, in real time where a server answers from another thread.
@@ -19,7 +32,7 @@ public static class TestLoop
 
 	public static void Init () {}
 
-	/// <summary>Steps frames until the condition holds; false after ten seconds.</summary>
+	/// <summary>Steps frames until the condition holds; false after the seconds of real time.</summary>
 	public static bool Pump (Func<bool> condition, double seconds = 10)
 	{
 		Stopwatch watch = Stopwatch.StartNew ();
@@ -30,5 +43,24 @@ public static class TestLoop
 			System.Threading.Thread.Sleep (2);
 		}
 		return true;
+	}
+}
+
+/// <summary>
+/// The game started once through the start, with the stand-in server on loopback.
+/// </summary>
+public static class GameSession
+{
+	static GameServer s_server;
+
+	public static void EnsureStarted ()
+	{
+		if (s_server != null)
+			return;
+		TestLoop.Init ();
+		s_server = new GameServer (0, global::Version.PROTOCOL_A, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
+		s_server.Start ();
+		Program.Start (new Settings { ServerPort = s_server.Port });
+		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.Home, 30), "the game never reached Home");
 	}
 }
