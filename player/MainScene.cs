@@ -134,6 +134,9 @@ static class MainScene
         (UIController.State.DailyChallengeTip, typeof(UIStateChallengeTip)),
         (UIController.State.XPTip, typeof(UIStateXPTip)),
         (UIController.State.QuitGame, typeof(UIStateQuit)),
+        (UIController.State.IAP, typeof(UIStateIAP)),
+        (UIController.State.FlagSelection, typeof(UIStateFlagSelection)),
+        (UIController.State.Leaderboard, typeof(UIStateLeaderboard)),
     };
 
     /// <summary>
@@ -160,7 +163,12 @@ static class MainScene
             registry.States.Add(new UIStateRegistry.StateObject { State = s.state, Behaviour = screen });
         }
 
-        GameObject resultRow = Build.Prefab("ResultDelegate", () => Build.Object("ResultDelegate", null, UILayer).AddComponent<RaceResultDelegate>().gameObject);
+        GameObject resultRow = Build.Prefab("ResultDelegate", () => {
+            GameObject row = Build.Object("ResultDelegate", null, UILayer);
+            row.AddComponent<RaceResultDelegate>();
+            row.AddComponent<ObjectSlider>();
+            return row;
+        });
         GameObject participantRow = Build.Prefab("ParticipantDelegate", () => Build.Object("ParticipantDelegate", null, UILayer).AddComponent<RaceParticipantDelegate>().gameObject);
 
         UIStateRacePlaying playing = (UIStateRacePlaying)screens[typeof(UIStateRacePlaying)];
@@ -189,7 +197,9 @@ static class MainScene
             Build.Field(intro, button, quick);
         Build.Field(intro, "TournamentRaceButton", Build.Field(intro, "TournamentButtons", delayed));
         Build.Field(intro, "TutorialRaceButton", Build.Field(intro, "TutorialButtons", delayed));
-        Build.Field(intro, "BuyPlanetButton", Build.Field(intro, "PurchaseButtons", delayed));
+        Transform purchase = Build.Field(intro, "PurchaseButtons", delayed);
+        foreach (string field in new[] { "BuyPlanetButton", "PurchaseTitle", "PurchasePrice" })
+            Build.Field(intro, field, purchase);
         Build.Field(intro, "NextButton", delayed);
         Build.Field(intro, "HomeButton", delayed);
         UIStatePerfTest perf = (UIStatePerfTest)screens[typeof(UIStatePerfTest)];
@@ -214,6 +224,26 @@ static class MainScene
         ((UIStateRaceResults)screens[typeof(UIStateRaceResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTournamentResults)screens[typeof(UIStateTournamentResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTeamHome)screens[typeof(UIStateTeamHome)]).ResultDelegatePrefab = resultRow;
+        ((UIStateLeaderboard)screens[typeof(UIStateLeaderboard)]).ResultDelegatePrefab = resultRow;
+
+        UIStateIAP store = (UIStateIAP)screens[typeof(UIStateIAP)];
+        store.Page = Build.Child<IAPPageDelegate>(store, "Page");
+        store.Page.IAPItemPrefab = Build.Prefab("IAPItem", () => {
+            IAPItemDelegate item = Build.Object("IAPItem", null, UILayer).AddComponent<IAPItemDelegate>();
+            Build.Field(item, "VideoCredits").gameObject.AddComponent<UILabel>();
+            return item.gameObject;
+        });
+        UIStateFlagSelection flags = (UIStateFlagSelection)screens[typeof(UIStateFlagSelection)];
+        flags.Page = Build.Child<FlagPage>(flags, "Page");
+        flags.Page.FlagPrefab = Build.Prefab("Flag", () => {
+            GameObject flag = Build.Object("Flag", null, UILayer);
+            flag.AddComponent<FlagDelegate>();
+            Build.Box(flag, new Vector3(60f, 40f, 1f), true);
+            return flag;
+        });
+        flags.FlagAtlas = Build.Child<UIAtlas>(flags, "FlagAtlas");
+        foreach (string code in new[] { "caldetor", "fi", "se", "de", "fr", "gb", "us", "jp" })
+            flags.FlagAtlas.spriteList.Add(new UISpriteData { name = code, width = 60, height = 40 });
 
         UIStateTrackSelection tracks = (UIStateTrackSelection)screens[typeof(UIStateTrackSelection)];
         tracks.PlanetDelegate = Build.Prefab("PlanetDelegate", () => Build.Object("PlanetDelegate", null, UILayer).AddComponent<QuickPlayPlanetDelegate>().gameObject);

@@ -211,6 +211,9 @@ public static class Program
             return;
         PRButton button = t.GetComponent<PRButton>();
         UILabel label = t.GetComponent<UILabel>();
+        UIInput input = t.GetComponent<UIInput>();
+        if (input != null)
+            text.Append("  input " + t.name + ": " + input.value + "\n");
         if (button != null)
         {
             UILabel caption = button.CurrentStyle == PRButton.Style.Label ? button.LabelButtonAnimator.Label : null;

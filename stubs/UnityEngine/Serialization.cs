@@ -102,11 +102,13 @@ namespace UnityEngine
 	/// </summary>
 	internal static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 6;
 
-		internal static void Fill (Component c) { Fill (c, c, 0); }
+		internal static void Fill (Component c) { Fill (c, c, 0, new List<Type> { c.GetType () }); }
 
-		static void Fill (Component owner, object target, int depth)
+		// chain holds the component types from the level's own object down to this placeholder; a
+		// type already in it is not made again below itself.
+		static void Fill (Component owner, object target, int depth, List<Type> chain)
 		{
 			if (target.GetType ().Assembly == typeof (Placeholders).Assembly || depth > MaxDepth)
 				return;
@@ -115,7 +117,7 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (v is Object o ? !Object.IsNull (o) : v != null) {
 					if (!(v is Object) && Serializer.IsSerializableClass (t))
-						Fill (owner, v, depth + 1);
+						Fill (owner, v, depth + 1, chain);
 					continue;
 				}
 				if (t == typeof (string))
@@ -127,10 +129,10 @@ namespace UnityEngine
 				else if (t == typeof (GameObject) || t == typeof (Transform)) {
 					GameObject child = Child (owner, f.Name);
 					f.SetValue (target, t == typeof (GameObject) ? (object)child : child.transform);
-				} else if (typeof (Component).IsAssignableFrom (t) && !t.IsAbstract && depth < MaxDepth) {
+				} else if (typeof (Component).IsAssignableFrom (t) && !t.IsAbstract && depth < MaxDepth && !chain.Contains (t)) {
 					Component added = Child (owner, f.Name).AddComponent (t);
 					f.SetValue (target, added);
-					Fill (added, added, depth + 1);
+					Fill (added, added, depth + 1, new List<Type> (chain) { t });
 				} else if (t == typeof (Material))
 					f.SetValue (target, new Material (f.Name));
 				else if (t.IsAssignableFrom (typeof (Texture2D)))
@@ -142,7 +144,7 @@ namespace UnityEngine
 				else if (Serializer.IsSerializableClass (t)) {
 					object made = Serializer.New (t);
 					f.SetValue (target, made);
-					Fill (owner, made, depth + 1);
+					Fill (owner, made, depth + 1, chain);
 				}
 			}
 		}
