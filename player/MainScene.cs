@@ -220,7 +220,10 @@ static class MainScene
         UIStateRaceOutro outro = (UIStateRaceOutro)screens[typeof(UIStateRaceOutro)];
         outro.RaceResultsDisplay = Build.Child<RaceResultsDisplay>(outro, "RaceResultsDisplay");
         outro.RaceResultsDisplay.ResultDelegatePrefab = resultRow;
-        ((UIStateBestTimes)screens[typeof(UIStateBestTimes)]).ResultDelegatePrefab = resultRow;
+        UIStateBestTimes bestTimes = (UIStateBestTimes)screens[typeof(UIStateBestTimes)];
+        bestTimes.ResultDelegatePrefab = resultRow;
+        bestTimes.AreaFilter = Radio(bestTimes.transform, "AreaFilter", "Global", "Local", "Friends");
+        bestTimes.TimeFilter = Radio(bestTimes.transform, "TimeFilter", "AllTime", "Today");
         ((UIStateRaceResults)screens[typeof(UIStateRaceResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTournamentResults)screens[typeof(UIStateTournamentResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTeamHome)screens[typeof(UIStateTeamHome)]).ResultDelegatePrefab = resultRow;
@@ -276,6 +279,20 @@ static class MainScene
         cups.FriendPrefab = Build.Prefab("FriendIcon", () => Build.Object("FriendIcon", null, UILayer).AddComponent<FriendProgressIndicator>().gameObject);
         ((UIStateTeamCup)screens[typeof(UIStateTeamCup)]).TournamentDelegatePrefab = cupNode;
         return root;
+    }
+
+    // Radio buttons: each choice is a button carrying its RadioButtonItem, named after the choice.
+    static RadioButton Radio(Transform parent, string name, params string[] choices)
+    {
+        RadioButton radio = Build.Child<RadioButton>(parent, name);
+        radio.Buttons = new List<GameObject>();
+        foreach (string choice in choices)
+        {
+            GameObject go = Build.Object(choice, radio.transform, parent.gameObject.layer);
+            go.AddComponent<RadioButtonItem>().Button = go.AddComponent<PRButton>();
+            radio.Buttons.Add(go);
+        }
+        return radio;
     }
 
     static RaceParticipantsList ParticipantsList(Transform parent, GameObject row)
