@@ -368,6 +368,10 @@ public class CloudStorage : MainLoopExtension
 
     private void Handshaken(VMessage reply)
     {
+        // A line lost before the answer leaves the handshake without one; Disconnected then
+        // reports Offline.
+        if (reply == null)
+            return;
         switch (reply.ResponseCode)
         {
             case ResponseCode.OK_HANDSHAKE:
