@@ -227,7 +227,7 @@ namespace UnityEngine
 
 		[NonSerialized] Vector3[] m_world;
 		[NonSerialized] Bounds m_worldBounds;
-		[NonSerialized] string m_key;
+		[NonSerialized] (Mesh, int, Vector3, Quaternion, Vector3) m_key;
 
 		internal override Vector3 Center { get { return bounds.center; } }
 		internal override float SupportRadius (Vector3 direction) { return 0f; }
@@ -245,8 +245,8 @@ namespace UnityEngine
 			if (sharedMesh == null)
 				return m_world = new Vector3[0];
 			Transform t = transform;
-			string key = sharedMesh.GetInstanceID () + ":" + sharedMesh.m_version + ":" + t.position + t.rotation + t.lossyScale;
-			if (key == m_key && m_world != null)
+			var key = (sharedMesh, sharedMesh.m_version, t.position, t.rotation, t.lossyScale);
+			if (m_world != null && key.Equals (m_key))
 				return m_world;
 			Vector3[] local = sharedMesh.m_vertices;
 			m_world = new Vector3[local.Length];
@@ -408,11 +408,12 @@ namespace UnityEngine
 
 			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)> ();
 			Collider[] all = s_colliders.FindAll (c => c.Active).ToArray ();
+			Rigidbody[] bodies = Array.ConvertAll (all, c => c.attachedRigidbody);
 			for (int i = 0; i < all.Length; i++) {
-				Rigidbody bodyA = all [i].attachedRigidbody;
+				Rigidbody bodyA = bodies [i];
 				for (int j = i + 1; j < all.Length; j++) {
 					Collider a = all [i], b = all [j];
-					Rigidbody bodyB = b.attachedRigidbody;
+					Rigidbody bodyB = bodies [j];
 					if ((bodyA == null && bodyB == null) || bodyA == bodyB || !a.bounds.Intersects (b.bounds))
 						continue;
 					if (!Contact (a, b, out Vector3 point, out Vector3 normal, out float depth))

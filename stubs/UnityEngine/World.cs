@@ -142,7 +142,7 @@ namespace UnityEngine
 		static readonly List<Object> s_destroyQueue = new List<Object> ();
 		static readonly List<PendingLoad> s_loads = new List<PendingLoad> ();
 		static readonly HashSet<GameObject> s_pending = new HashSet<GameObject> ();
-		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo> ();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo> ();
 		internal static readonly Dictionary<string, Action> s_levels = new Dictionary<string, Action> ();
 		static List<GameObject> s_batch;
 		static int s_assetDepth;
@@ -276,7 +276,7 @@ namespace UnityEngine
 
 		static MethodInfo FindMethod (Type type, string name, int argc)
 		{
-			string key = type.FullName + ":" + name + ":" + argc;
+			var key = (type, name, argc);
 			if (s_methods.TryGetValue (key, out MethodInfo cached))
 				return cached;
 			MethodInfo found = null;
