@@ -202,6 +202,16 @@ static class MainScene
             Build.Field(intro, field, purchase);
         Build.Field(intro, "NextButton", delayed);
         Build.Field(intro, "HomeButton", delayed);
+        // The dev menu's detail slider and rating input, and the nickname input, with their NGUI events.
+        UIStateSelectPlayMode devMenu = (UIStateSelectPlayMode)screens[typeof(UIStateSelectPlayMode)];
+        UISlider detail = Build.Child<UISlider>(devMenu, "DetailSlider");
+        detail.numberOfSteps = 4;
+        detail.onChange = () => devMenu.DetailLevelChanged(detail.gameObject);
+        Build.Field(devMenu, "RatingInput");
+        devMenu.RatingInput.onChange = devMenu.RatingChanged;
+        UIStatePlayerProfile profile = (UIStatePlayerProfile)screens[typeof(UIStatePlayerProfile)];
+        Build.Field(profile, "NickInput");
+        profile.NickInput.onChange = profile.NameChanged;
         UIStatePerfTest perf = (UIStatePerfTest)screens[typeof(UIStatePerfTest)];
         perf.OrbitCam = introCamera;
         perf.MenuCam = menuCamera;
@@ -249,7 +259,12 @@ static class MainScene
             flags.FlagAtlas.spriteList.Add(new UISpriteData { name = code, width = 60, height = 40 });
 
         UIStateTrackSelection tracks = (UIStateTrackSelection)screens[typeof(UIStateTrackSelection)];
-        tracks.PlanetDelegate = Build.Prefab("PlanetDelegate", () => Build.Object("PlanetDelegate", null, UILayer).AddComponent<QuickPlayPlanetDelegate>().gameObject);
+        tracks.PlanetDelegate = Build.Prefab("PlanetDelegate", () => {
+            GameObject planet = Build.Object("PlanetDelegate", null, UILayer);
+            planet.AddComponent<QuickPlayPlanetDelegate>();
+            Build.Box(planet, new Vector3(200f, 200f, 1f), true);
+            return planet;
+        });
         tracks.PlanetRaces = Build.Child<PlanetRacesList>(tracks, "PlanetRaces");
         tracks.PlanetRaces.RaceDelegate = Build.Prefab("RaceDelegate", () => {
             GameObject row = Build.Object("RaceDelegate", null, UILayer);

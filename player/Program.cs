@@ -2,7 +2,8 @@
 // engine host's part and no more: it registers the levels and prefabs the start builds from the
 // game's components, plays the device (its storage, region and sharing), and runs the frame loop
 // in real time with typed commands, from the console or from a file:
-//   click NAME | type NAME TEXT | hold left|right|boost SECONDS | back | wait SECONDS | screen | quit
+//   click NAME[#N] | type NAME [TEXT] | slide NAME VALUE | hold left|right|boost SECONDS | back
+//   | pause | resume | wait SECONDS | screen | quit
 // Options: --server HOST:PORT, --data FOLDER, --commands FILE; the rest comes from settings.json.
 using System;
 using System.Collections.Concurrent;
@@ -61,6 +62,8 @@ public static class Program
         if (!PlayerLoop.quitRequested)
             Application.Quit();
         Console.WriteLine("Bye.");
+        // The engine ends its process on quit, the threads the game started with it.
+        Environment.Exit(0);
         return 0;
     }
 
@@ -104,7 +107,7 @@ public static class Program
                 lines.Add(line);
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
-        while (!lines.IsCompleted)
+        while (!lines.IsCompleted && !PlayerLoop.quitRequested)
         {
             string line;
             if (lines.TryTake(out line, 0))
@@ -141,16 +144,30 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                if (!UICamera.Click(words[1]))
-                    Console.WriteLine("No " + words[1] + " on the screen.");
+                string name = line.Substring(5).Trim();
+                GameObject target = Shown(name);
+                if (target == null)
+                    Console.WriteLine("No " + name + " on the screen.");
+                else
+                    UICamera.Click(target);
                 break;
             case "type":
-                GameObject field = GameObject.Find(words[1]);
-                UIInput input = field == null ? null : field.GetComponent<UIInput>();
+                UIInput input = Shown<UIInput>(words[1]);
                 if (input == null)
                     Console.WriteLine("No input " + words[1] + " on the screen.");
                 else
                     input.Type(words.Length > 2 ? words[2] : "");
+                break;
+            case "slide":
+                UISlider slider = Shown<UISlider>(words[1]);
+                if (slider == null || words.Length < 3)
+                    Console.WriteLine("No slider " + words[1] + " on the screen.");
+                else
+                    slider.Set(float.Parse(words[2], CultureInfo.InvariantCulture));
+                break;
+            case "pause":
+            case "resume":
+                PlayerLoop.SendApplicationPause(words[0] == "pause");
                 break;
             case "hold":
                 Hold(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
@@ -170,7 +187,7 @@ public static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("Commands: click NAME, type NAME TEXT, hold left|right|boost SECONDS, back, wait SECONDS, screen, quit");
+                Console.WriteLine("Commands: click NAME[#N], type NAME [TEXT], slide NAME VALUE, hold left|right|boost SECONDS, back, pause, resume, wait SECONDS, screen, quit");
                 break;
         }
         Frame();
@@ -201,30 +218,75 @@ public static class Program
         System.Text.StringBuilder text = new System.Text.StringBuilder("Screen: " + s_state + "\n");
         GameObject root = GameObject.Find("UI Root");
         if (root != null)
-            Describe(root.transform, text);
+            Describe(root.transform, text, new Dictionary<string, int>());
         return text.ToString();
     }
 
-    static void Describe(Transform t, System.Text.StringBuilder text)
+    /// <summary>
+    /// What `click` and `type` name: a path from a root, a name, or NAME#N, the Nth object of that
+    /// name on the screen in the order `screen` lists them.
+    /// </summary>
+    public static GameObject Shown(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        int n;
+        if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n))
+            return GameObject.Find(name);
+        GameObject root = GameObject.Find("UI Root");
+        List<GameObject> found = new List<GameObject>();
+        if (root != null)
+            Collect(root.transform, name.Substring(0, hash), found);
+        return n >= 1 && n <= found.Count ? found[n - 1] : null;
+    }
+
+    static T Shown<T>(string name) where T : Component
+    {
+        GameObject go = Shown(name);
+        return go == null ? null : go.GetComponent<T>();
+    }
+
+    static void Collect(Transform t, string name, List<GameObject> found)
     {
         if (!t.gameObject.activeInHierarchy)
             return;
+        if (t.name == name)
+            found.Add(t.gameObject);
+        if (t.GetComponent<PRButton>() == null)
+            foreach (Transform child in t)
+                Collect(child, name, found);
+    }
+
+    // Objects of a name already listed are numbered from the second on: NAME#2, NAME#3...
+    static string Numbered(Transform t, Dictionary<string, int> seen)
+    {
+        int n;
+        seen[t.name] = n = seen.TryGetValue(t.name, out n) ? n + 1 : 1;
+        return n == 1 ? t.name : t.name + "#" + n;
+    }
+
+    static void Describe(Transform t, System.Text.StringBuilder text, Dictionary<string, int> seen)
+    {
+        if (!t.gameObject.activeInHierarchy)
+            return;
+        string name = Numbered(t, seen);
         PRButton button = t.GetComponent<PRButton>();
         UILabel label = t.GetComponent<UILabel>();
         UIInput input = t.GetComponent<UIInput>();
         if (input != null)
-            text.Append("  input " + t.name + ": " + input.value + "\n");
+            text.Append("  input " + name + ": " + input.value + "\n");
         if (button != null)
         {
             UILabel caption = button.CurrentStyle == PRButton.Style.Label ? button.LabelButtonAnimator.Label : null;
-            text.Append("  button " + t.name + (caption != null && caption.text.Length > 0 ? ": " + caption.text : "") + "\n");
+            text.Append("  button " + name + (caption != null && caption.text.Length > 0 ? ": " + caption.text : "") + "\n");
             return;
         }
         if (label != null && !string.IsNullOrEmpty(label.text))
-            text.Append("  label " + t.name + ": " + label.text.Replace("\n", " / ") + "\n");
+            text.Append("  label " + name + ": " + label.text.Replace("\n", " / ") + "\n");
         else if (t.GetComponent<Collider>() != null && t.GetComponent<ControlScheme>() == null && t.parent.GetComponent<ControlScheme>() == null)
-            text.Append("  touch area " + t.name + "\n");
+            text.Append("  touch area " + name + "\n");
+        else if (t.GetComponent<UISlider>() != null)
+            text.Append("  slider " + name + ": " + t.GetComponent<UISlider>().value + "\n");
         foreach (Transform child in t)
-            Describe(child, text);
+            Describe(child, text, seen);
     }
 }

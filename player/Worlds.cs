@@ -23,6 +23,11 @@ static class Worlds
                 Application.RegisterLevel(track.ResourceUrl, () => BuildTrack(trackId));
             }
         }
+        // The test levels the dev menu's PerfTest loads beside the database's, as the build's level list holds them.
+        foreach (string level in new[] { "vtx10000_split8_ob500_OC", "vtx10000_split8_ob250", "vtx10000_split8_ob125",
+            "vtx4000_split1_noob", "vtx10000_split8_noob", "vtx4000_split2_noob", "vtx10000_split4_noob" })
+            Application.RegisterLevel(level, () => BuildPlanet(level));
+        Application.RegisterLevel("PlanetHomeTrack1", () => BuildTrack("PlanetHomeTrack1"));
         Resources.RegisterPrefab("RacerFurious", BuildVehicle);
     }
 
@@ -31,7 +36,10 @@ static class Worlds
         GameObject root = Build.Object("Planet");
         Planet planet = root.AddComponent<Planet>();
         planet.PlanetId = id;
-        planet.ObjectLayers = new List<GameObject> { Build.Object("Details", root.transform) };
+        // Four detail levels of scenery; the planet turns on those up to the game's detail level.
+        planet.ObjectLayers = new List<GameObject>();
+        for (int i = 0; i < 4; i++)
+            planet.ObjectLayers.Add(Build.Object("Details" + i, root.transform));
         planet.CameraPos = Build.Object("CameraPos", root.transform).transform;
         planet.CameraPos.localPosition = new Vector3(0f, Radius * 2f, 0f);
         GameObject ground = Build.Object("Ground", Build.Object("Static", root.transform).transform, PlanetLayer);

@@ -63,4 +63,23 @@ public static class GameSession
 		Program.Start (new Settings { ServerPort = s_server.Port });
 		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.Home, 30), "the game never reached Home");
 	}
+
+	/// <summary>A typed command on the object it names (click, type, slide), once that is on the screen.</summary>
+	public static void Do (string command)
+	{
+		string[] words = command.Split (' ');
+		string name = words [0] == "click" ? command.Substring (6) : words [1];
+		Assert.True (TestLoop.Pump (() => Program.Shown (name) != null, 15), "no " + name + " on the screen in " + Program.State);
+		Program.Run (command);
+	}
+
+	public static void WaitFor (UIController.State state, double seconds = 15)
+	{
+		Assert.True (TestLoop.Pump (() => Program.State == state, seconds), "never reached " + state + ", stayed in " + Program.State);
+	}
+
+	public static string Label (string path)
+	{
+		return GameObject.Find ("UI Root/" + path).GetComponent<UILabel> ().text;
+	}
 }

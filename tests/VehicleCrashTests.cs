@@ -5,7 +5,12 @@ public class VehicleCrashTests
 {
 	static bool Click (string name)
 	{
-		return TestLoop.Pump (() => UICamera.Click (name), 15);
+		return TestLoop.Pump (() => {
+			GameObject go = GameObject.Find (name);
+			if (go != null)
+				UICamera.Click (go);
+			return go != null;
+		}, 15);
 	}
 
 	// Three hard hits break the car: VehicleEvents raises BreakingHit, which the race controller's

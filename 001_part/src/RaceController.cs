@@ -1065,7 +1065,11 @@ public class RaceController
 		CurrentPlanetId = Planet.GetComponent<Planet>().PlanetId;
 		CurrentTrackId = null;
 		if (BatchingEnabled)
+		{
+			float start = Time.realtimeSinceStartup;
 			StaticBatchingUtility.Combine(Planet.transform.Find("Static").gameObject);
+			BatchingDuration = Time.realtimeSinceStartup - start;
+		}
 	}
 
 	public 			void		   				SwitchTrack()

@@ -112,6 +112,7 @@ public class SceneLoader : MonoBehaviour {
 	private void ReadyToLoadPlanet(){
 		// Non-additive, so this replaces the whole level, including any loaded track, before the
 		// track is added back.
+		m_loadedScenes.Remove("Track");
 		Load(m_pendingPlanetUrl, instance.PlanetLoadComplete, "Planet", false);
 	}
 	

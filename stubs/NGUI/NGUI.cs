@@ -1,7 +1,7 @@
 // Stand-in for the NGUI user-interface library: widgets are components that hold their values
 // (text, sprite name, colour, alpha, size, depth, anchors), grids lay out their active children,
 // scroll views move their content, tweens run on the frame loop, and UICamera.Click is the event
-// camera's click path, which the start calls with an object's name. Nothing is drawn.
+// camera's click path, which the start calls with the touched object. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -205,6 +205,18 @@ public class UISlider : MonoBehaviour
 {
 	public float value = 1f;
 	public int numberOfSteps;
+	/// <summary>The slider's On Value Change event, as the scene wires it.</summary>
+	public System.Action onChange;
+
+	/// <summary>The finger moves the thumb: the value, snapped to the steps, then the event.</summary>
+	public void Set (float to)
+	{
+		value = Mathf.Clamp01 (to);
+		if (numberOfSteps > 1)
+			value = Mathf.Round (value * (numberOfSteps - 1)) / (numberOfSteps - 1);
+		if (onChange != null)
+			onChange ();
+	}
 }
 
 public class UIInput : MonoBehaviour
@@ -217,16 +229,21 @@ public class UIInput : MonoBehaviour
 	public OnValidate onValidate;
 	public string value = "";
 	public string defaultText = "";
+	/// <summary>The input's On Change event, as the scene wires it; UIInput.current is set meanwhile.</summary>
+	public System.Action onChange;
 
-	/// <summary>Types the text after what is there: each character goes through onValidate, which may drop it.</summary>
+	/// <summary>Clears the field and types the text: each character goes through onValidate, which may drop it.</summary>
 	public void Type (string text)
 	{
 		current = this;
+		value = "";
 		foreach (char ch in text) {
 			char c = onValidate == null ? ch : onValidate (value, value.Length, ch);
 			if (c != 0)
 				value += c;
 		}
+		if (onChange != null)
+			onChange ();
 		current = null;
 	}
 }
@@ -306,15 +323,11 @@ public static class NGUITools
 /// <summary>NGUI's event camera; its click path is what a touch on a widget's collider does.</summary>
 public class UICamera : MonoBehaviour
 {
-	/// <summary>Sends OnPress(true), OnPress(false) and OnClick to the first active object with that name; false when none.</summary>
-	public static bool Click (string name)
+	/// <summary>Sends OnPress(true), OnPress(false) and OnClick to the touched object.</summary>
+	public static void Click (GameObject go)
 	{
-		GameObject go = GameObject.Find (name);
-		if (go == null)
-			return false;
 		go.SendMessage ("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage ("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage ("OnClick", null, SendMessageOptions.DontRequireReceiver);
-		return true;
 	}
 }

@@ -33,6 +33,14 @@ namespace UnityEngine
 			return condition ();
 		}
 
+		/// <summary>The device leaves the app (true) or returns to it: OnApplicationPause to every active script.</summary>
+		public static void SendApplicationPause (bool paused)
+		{
+			foreach (MonoBehaviour mb in World.s_behaviours.ToArray ())
+				if (!mb.m_destroyed && mb.enabled && mb.m_gameObject.activeInHierarchy)
+					World.Send (mb, "OnApplicationPause", new object[] { paused });
+		}
+
 		/// <summary>Set once Application.Quit has been called.</summary>
 		public static bool quitRequested { get { return Application.s_quit; } }
 	}
@@ -135,7 +143,7 @@ namespace UnityEngine
 		}
 
 		static readonly List<GameObject> s_objects = new List<GameObject> ();
-		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour> ();
+		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour> ();
 		static readonly List<MonoBehaviour> s_toStart = new List<MonoBehaviour> ();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine> ();
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry> ();
