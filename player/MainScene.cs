@@ -171,19 +171,35 @@ static class MainScene
         });
         GameObject participantRow = Build.Prefab("ParticipantDelegate", () => Build.Object("ParticipantDelegate", null, UILayer).AddComponent<RaceParticipantDelegate>().gameObject);
 
+        // One ad banner, which the race's screens show and hide.
+        Ads ads = Build.Child<Ads>(root.transform, "Ads");
+        foreach (Type type in new[] { typeof(UIStateRaceIntro), typeof(UIStateCountdown), typeof(UIStateRaceOutro), typeof(UIStateRaceResults),
+            typeof(UIStateBestTimes), typeof(UIStatePause), typeof(UIStateWarmupOutro) })
+            type.GetField("Ads").SetValue(screens[type], ads);
+
+        // The race's HUD, which the pause overlay hides, beside the driving controls.
         UIStateRacePlaying playing = (UIStateRacePlaying)screens[typeof(UIStateRacePlaying)];
         playing.DrivingControls = BuildDrivingControls(playing.transform, uiCamera);
         Build.Child<UILabel>(Build.Field(playing, "MissedCheckpoint"), "Warning");
+        Transform hud = Build.Object("VehicleHUD", playing.transform, UILayer).transform;
+        foreach (string field in new[] { "PauseRace", "AbortRace", "RetryButton", "RaceStatus", "PauseButton" })
+            Build.Field(playing, field, hud);
 
+        // The pause overlay stands beside the state's own object, which stays hidden.
         UIStatePause pause = (UIStatePause)screens[typeof(UIStatePause)];
         pause.RacingUI = playing;
         pause.DrivingControls = playing.DrivingControls;
-        pause.PauseUiElements = Build.Object("PauseUiElements", pause.transform, UILayer);
+        pause.VehicleHUD = hud.gameObject;
+        pause.PauseButton = playing.PauseButton;
+        pause.PauseUiElements = Build.Object("PauseUiElements", root.transform, UILayer);
         pause.PauseUiElements.AddComponent<AudioSettings>();
         pause.PauseUiElements.AddComponent<CameraSettings>();
+        foreach (string field in new[] { "ResumeButton", "ExitButton", "RetryButton", "PlanetName", "TrackName" })
+            Build.Field(pause, field, pause.PauseUiElements.transform);
         pause.PauseTransitionDuration = 0.5f;
         pause.ResumeTransitionDuration = 0.5f;
-        pause.Participants = ParticipantsList(pause.transform, participantRow);
+        pause.Participants = ParticipantsList(pause.PauseUiElements.transform, participantRow);
+        pause.PauseUiElements.SetActive(false);
 
         Build.Child<ExternalLinks>(screens[typeof(UIStateCredits)], "ExternalLinks");
 
@@ -202,6 +218,7 @@ static class MainScene
             Build.Field(intro, field, purchase);
         Build.Field(intro, "NextButton", delayed);
         Build.Field(intro, "HomeButton", delayed);
+        Build.Field(intro, "CupRaceCount", Build.Field(intro, "CupRaceCountIndicator"));
         // The dev menu's detail slider and rating input, and the nickname input, with their NGUI events.
         UIStateSelectPlayMode devMenu = (UIStateSelectPlayMode)screens[typeof(UIStateSelectPlayMode)];
         UISlider detail = Build.Child<UISlider>(devMenu, "DetailSlider");
@@ -227,9 +244,29 @@ static class MainScene
             return tips;
         });
 
+        // The outro's title, its finish display, and what shows after the results are in.
         UIStateRaceOutro outro = (UIStateRaceOutro)screens[typeof(UIStateRaceOutro)];
-        outro.RaceResultsDisplay = Build.Child<RaceResultsDisplay>(outro, "RaceResultsDisplay");
+        Build.Field(outro, "FinishedTitle", Build.Field(outro, "YouFinishedTitle"));
+        Transform finished = Build.Field(outro, "YouFinishedDisplay");
+        foreach (string field in new[] { "Position", "FinishTime", "Delta", "Skills" })
+            Build.Field(outro, field, finished);
+        Transform later = Build.Field(outro, "DelayedStuffRoot");
+        foreach (string field in new[] { "NextButton", "ExitButton", "RetryButton", "SkillRankingsButton", "BestTimesButton",
+            "XpRewards", "RaceResultsDisplay", "CreditsGainedTitle", "DailyCupIndicator" })
+            Build.Field(outro, field, later);
+        Build.Field(outro, "RewardAmount", Build.Field(outro, "RewardDisplay", later));
         outro.RaceResultsDisplay.ResultDelegatePrefab = resultRow;
+
+        // The score screens: what a medal shows, and what shows without one.
+        UIStateCupScore cupScore = (UIStateCupScore)screens[typeof(UIStateCupScore)];
+        Transform medal = Build.Field(cupScore, "MedalRoot"), noMedal = Build.Field(cupScore, "NoMedalRoot");
+        foreach (string field in new[] { "ContinueButton", "RewardAmount", "MedalFinish" })
+            Build.Field(cupScore, field, medal);
+        foreach (string field in new[] { "BackToMapButton", "RetryButton", "RetryPrice", "BadFinish" })
+            Build.Field(cupScore, field, noMedal);
+        UIStateTutorialScore tutorialScore = (UIStateTutorialScore)screens[typeof(UIStateTutorialScore)];
+        Build.Field(tutorialScore, "MedalFinish", Build.Field(tutorialScore, "MedalRoot"));
+        Build.Field(tutorialScore, "BadFinish", Build.Field(tutorialScore, "NoMedalRoot"));
         UIStateBestTimes bestTimes = (UIStateBestTimes)screens[typeof(UIStateBestTimes)];
         bestTimes.ResultDelegatePrefab = resultRow;
         bestTimes.AreaFilter = Radio(bestTimes.transform, "AreaFilter", "Global", "Local", "Friends");

@@ -219,6 +219,10 @@ public static class Program
         GameObject root = GameObject.Find("UI Root");
         if (root != null)
             Describe(root.transform, text, new Dictionary<string, int>());
+        // The ghosts near the car are drawn see-through.
+        foreach (GhostCarAppearance ghost in UnityEngine.Object.FindObjectsOfType<GhostCarAppearance>())
+            if (ghost.IsGhostMode)
+                text.Append("  ghost car " + ghost.name + ": near, see-through\n");
         return text.ToString();
     }
 

@@ -9,6 +9,7 @@ static class Worlds
     public const float Radius = 150f;
     const int PlanetLayer = 10;
     const int IgnoreRaycastLayer = 2;
+    const int GhostLayer = 12;
 
     /// <summary>A level for every planet and track the planet database names.</summary>
     public static void Register()
@@ -29,6 +30,9 @@ static class Worlds
             Application.RegisterLevel(level, () => BuildPlanet(level));
         Application.RegisterLevel("PlanetHomeTrack1", () => BuildTrack("PlanetHomeTrack1"));
         Resources.RegisterPrefab("RacerFurious", BuildVehicle);
+        // The project's layer matrix: the car's ghost detector and the track's gates and pads, all
+        // on the layer raycasts ignore, pass through each other.
+        Physics.IgnoreLayerCollision(IgnoreRaycastLayer, IgnoreRaycastLayer);
     }
 
     static void BuildPlanet(string id)
@@ -84,6 +88,18 @@ static class Worlds
             track.Checkpoints.Add(checkpoint);
         }
         track.MenuCameraPosition = At(root.transform, "MenuCameraPosition", -20f, 40f);
+        // A solid wall on the right of the road between the first two checkpoints, and a boost pad
+        // on the road before the first.
+        for (float degrees = 100f; degrees <= 170f; degrees += 10f)
+        {
+            Transform wall = At(root.transform, "Wall", degrees);
+            wall.position += wall.right * 10f;
+            Build.Box(wall.gameObject, new Vector3(4f, 8f, 27f), false).center = new Vector3(0f, 4f, 0f);
+        }
+        Transform pad = At(root.transform, "BoostPad", 45f);
+        Gate<Booster>(pad).boostPower = 60f;
+        pad.GetComponent<BoxCollider>().size = new Vector3(16f, 6f, 30f);
+        pad.GetComponent<BoxCollider>().center = new Vector3(0f, 3f, 0f);
         track.GhostTrailPrefab = Build.Prefab("GhostTrail", () => {
             GameObject trail = Build.Object("GhostTrail");
             GhostTrail ghostTrail = trail.AddComponent<GhostTrail>();
@@ -117,6 +133,14 @@ static class Worlds
         thruster.BackSidethruster = Build.Object("BackThruster", root.transform).transform;
         thruster.BackSidethruster.localPosition = new Vector3(0f, 0f, -2f);
         thruster.ModelTransform = Build.Object("Model", root.transform).transform;
+        // The sphere trigger that finds the ghosts near the car and highlights the car's model.
+        GameObject detector = Build.Object("GhostDetector", root.transform, IgnoreRaycastLayer);
+        SphereCollider near = detector.AddComponent<SphereCollider>();
+        near.radius = 12f;
+        near.isTrigger = true;
+        MeshRenderer model = thruster.ModelTransform.gameObject.AddComponent<MeshRenderer>();
+        model.sharedMaterial = new Material("RacerFurious");
+        detector.AddComponent<GhostDetector>().VehicleRenderer = model;
         thruster.TurboInput = new VehicleThruster.Turbo { NormalMode = 1f, TurboMode = 1.2f, TurboDelay = 1f };
         thruster.TurningCurve = Build.Curve(0f, 0.5f, 1f, 1f);
         thruster.TurningThrustScale = Build.Curve(0f, 1f, 1f, 0.8f);
@@ -126,6 +150,9 @@ static class Worlds
         thruster.CameraPosTarget = Build.Object("CameraPosTarget", root.transform).transform;
         root.AddComponent<VehicleEvents>();
         root.AddComponent<Engine>();
+        // The root carries the Player tag for those that look the car up by it, the body collider
+        // for the gates that a player's collider passes.
+        root.tag = "Player";
         GameObject hull = Build.Object("Body", root.transform);
         hull.tag = "Player";
         Build.Box(hull, new Vector3(2f, 1f, 4f), false);
@@ -139,7 +166,7 @@ static class Worlds
     public static GameObject GhostCarPrefab()
     {
         return Build.Prefab("GhostCar", () => {
-            GameObject root = Build.Object("GhostCar", null, IgnoreRaycastLayer);
+            GameObject root = Build.Object("GhostCar", null, GhostLayer);
             GhostCar car = root.AddComponent<GhostCar>();
             car.engineSounds = new List<AudioClip> { Build.Clip("ghost_engine") };
             root.AddComponent<AudioSource>();

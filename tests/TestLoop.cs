@@ -70,6 +70,8 @@ public static class GameSession
 		string[] words = command.Split (' ');
 		string name = words [0] == "click" ? command.Substring (6) : words [1];
 		Assert.True (TestLoop.Pump (() => Program.Shown (name) != null, 15), "no " + name + " on the screen in " + Program.State);
+		// A touch comes in a frame after the object shows.
+		PlayerLoop.Step (1f / 30f);
 		Program.Run (command);
 	}
 
@@ -81,5 +83,29 @@ public static class GameSession
 	public static string Label (string path)
 	{
 		return GameObject.Find ("UI Root/" + path).GetComponent<UILabel> ().text;
+	}
+
+	public static RaceController FreeRace ()
+	{
+		EnsureStarted ();
+		if (Program.State != UIController.State.Home)
+			BackHome ();
+		// Flat Some More: one lap on the planet every player owns.
+		Do ("click TrackSelectionButton");
+		Do ("click 100000");
+		Do ("click OK#2");
+		Do ("click RaceButton");
+		WaitFor (UIController.State.RacePlaying, 30);
+		return GameController.RaceController;
+	}
+
+	/// <summary>The back key, or out of a race through the pause overlay, as often as it takes to reach Home.</summary>
+	public static void BackHome ()
+	{
+		Assert.True (TestLoop.Pump (() => {
+			if (Program.State != UIController.State.Home && Time.frameCount % 15 == 0)
+				Program.Run (Program.Shown ("ExitButton") != null ? "click ExitButton" : Program.Shown ("PauseRace") != null ? "click PauseRace" : "back");
+			return Program.State == UIController.State.Home;
+		}, 60), "stuck in " + Program.State);
 	}
 }

@@ -115,6 +115,8 @@ public class UIStatePause : IUIStateBehaviour
         // Time scale is restored and the resume handler removed before the ad and race abort, so
         // nothing that follows runs frozen or can resume the race.
         Ads.Show();
+        // the race's own screen leaves with the pause
+        RacingUI.ExitViaPauseState();
         // bring back the game status to a "home" state
         GameController.RaceController.AbortRace();
 
@@ -129,6 +131,8 @@ public class UIStatePause : IUIStateBehaviour
 
         // disable the resume button
         ResumeButton.ButtonClicked -= ResumeClicked;
+
+        RacingUI.ExitViaPauseState();
 
         // reset the race without any other UI changes.
         GameController.RaceController.InstantRetry();

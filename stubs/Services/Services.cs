@@ -1,6 +1,7 @@
 // Plain stand-ins for outside services that are not rebuilt: GameAnalytics (GA, GA_Queue,
 // GA_Error), the UniRate rating prompt, VideoAds (no video ads), the Windows Phone bridge WPBridge
-// and the game's Ads banner. They record what they are told and answer from it.
+// and the game's Ads banner. They record what they are told and answer from it; the banner prints it.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -103,11 +104,11 @@ public class WPBridge
 	}
 }
 
-/// <summary>The ad banner; there is no ad network, it only keeps whether it is shown.</summary>
+/// <summary>The ad banner; there is no ad network: it keeps whether it is shown and prints what it is told.</summary>
 public class Ads : MonoBehaviour
 {
 	public bool IsShown;
 
-	public void Show () { IsShown = true; }
-	public void Hide () { IsShown = false; }
+	public void Show () { IsShown = true; Console.WriteLine ("[Ads] Show"); }
+	public void Hide () { IsShown = false; Console.WriteLine ("[Ads] Hide"); }
 }

@@ -373,6 +373,14 @@ namespace UnityEngine
 
 		internal static readonly List<Rigidbody> s_bodies = new List<Rigidbody> ();
 		internal static readonly List<Collider> s_colliders = new List<Collider> ();
+		static readonly bool[,] s_ignoredLayers = new bool[32, 32];
+
+		/// <summary>The project's layer collision matrix: colliders of the two layers pass through each other unseen.</summary>
+		public static void IgnoreLayerCollision (int layer1, int layer2, bool ignore = true)
+		{
+			s_ignoredLayers [layer1, layer2] = s_ignoredLayers [layer2, layer1] = ignore;
+		}
+
 		static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)> ();
 
 		public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
@@ -414,7 +422,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Length; j++) {
 					Collider a = all [i], b = all [j];
 					Rigidbody bodyB = bodies [j];
-					if ((bodyA == null && bodyB == null) || bodyA == bodyB || !a.bounds.Intersects (b.bounds))
+					if ((bodyA == null && bodyB == null) || bodyA == bodyB || s_ignoredLayers [a.gameObject.layer, b.gameObject.layer] || !a.bounds.Intersects (b.bounds))
 						continue;
 					if (!Contact (a, b, out Vector3 point, out Vector3 normal, out float depth))
 						continue;

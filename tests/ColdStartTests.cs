@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class StartTests
+public class ColdStartTests
 {
 	[Fact]
 	public void GameStartsConnectsLoadsTheFeaturedRaceAndShowsHome ()
