@@ -88,17 +88,17 @@ static class Worlds
             track.Checkpoints.Add(checkpoint);
         }
         track.MenuCameraPosition = At(root.transform, "MenuCameraPosition", -20f, 40f);
-        // A solid wall on the right of the road between the first two checkpoints, and a boost pad
-        // on the road before the first.
+        // A solid wall on the right of the road (the start spreads the cars 22.5 either side)
+        // between the first two checkpoints, and a boost pad across the road before the first.
         for (float degrees = 100f; degrees <= 170f; degrees += 10f)
         {
             Transform wall = At(root.transform, "Wall", degrees);
-            wall.position += wall.right * 10f;
+            wall.position += wall.right * 28f;
             Build.Box(wall.gameObject, new Vector3(4f, 8f, 27f), false).center = new Vector3(0f, 4f, 0f);
         }
         Transform pad = At(root.transform, "BoostPad", 45f);
         Gate<Booster>(pad).boostPower = 60f;
-        pad.GetComponent<BoxCollider>().size = new Vector3(16f, 6f, 30f);
+        pad.GetComponent<BoxCollider>().size = new Vector3(50f, 6f, 30f);
         pad.GetComponent<BoxCollider>().center = new Vector3(0f, 3f, 0f);
         track.GhostTrailPrefab = Build.Prefab("GhostTrail", () => {
             GameObject trail = Build.Object("GhostTrail");

@@ -8,10 +8,17 @@ public class DeviceTests
 	{
 		GameSession.EnsureStarted ();
 		Career career = GameController.Career;
+		int credits = career.Tickets;
 		Program.Run ("pause");
 		Assert.Equal (Career.CareerConnectionState.Refreshing, career.CareerState);
+		career.AddCredits (7);
 		Program.Run ("resume");
 		Assert.True (TestLoop.Pump (() => career.CareerState == Career.CareerConnectionState.Ready));
+		// The credits queued meanwhile are on the server right after the refresh.
+		CareerData stored = null;
+		CloudStorage.LoadCareerData (PlayerPrefs.GetString ("clientId")).OnRequestComplete += data => stored = data;
+		Assert.True (TestLoop.Pump (() => stored != null));
+		Assert.Equal (credits + 7, stored.Tickets);
 	}
 
 	// The nickname input saves through its change event; an emptied field leaves the name as it was.

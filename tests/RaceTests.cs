@@ -63,7 +63,7 @@ public class RaceTests
 		Transform wall = GameObject.Find ("Track/Wall").transform;
 		for (int hit = 0; hit < 6 && rc.CurrentRace.RaceResult != RaceResult.Crashed; hit++) {
 			Transform car = rc.PlayerVehicle.transform;
-			car.position = wall.position - wall.right * 10f - wall.forward * 25f + wall.up * 1.5f;
+			car.position = wall.position - wall.right * 12f - wall.forward * 25f + wall.up * 1.5f;
 			car.rotation = wall.rotation;
 			rc.PlayerVehicle.rigidbody.velocity = wall.forward * 35f;
 			rc.PlayerVehicle.rigidbody.angularVelocity = Vector3.zero;
@@ -74,6 +74,31 @@ public class RaceTests
 		Assert.Equal (3, rc.PlayerVehicle.GetComponent<VehicleEvents> ().DamageAmount);
 		GameSession.WaitFor (UIController.State.RaceOutro);
 		Assert.Equal ("You crashed:", GameSession.Label ("UIStateRaceOutro/YouFinishedTitle/FinishedTitle"));
+		GameSession.BackHome ();
+	}
+
+	// After the finish the car coasts to rest, so the race is counted once however long the outro stays.
+	[Fact]
+	public void AFinishedRaceCountsOnceAndASecondRaceOnTheSameTrackCountsEachCheckpointOnce ()
+	{
+		RaceController rc = GameSession.FreeRace ();
+		int missed = 0;
+		RaceController.OnMissedCheckpoint count = () => missed++;
+		rc.MissedCheckpoint += count;
+		GameSession.WaitFor (UIController.State.RaceOutro, 60);
+		int finished = rc.Career.RacesFinished;
+		float points = rc.Career.DriverPoints;
+		TestLoop.Pump (() => false, 8);
+		Assert.Equal (finished, rc.Career.RacesFinished);
+		Assert.Equal (points, rc.Career.DriverPoints);
+
+		GameSession.Do ("click NextButton");
+		GameSession.Do ("click RetryButton");
+		GameSession.Do ("click RaceButton");
+		GameSession.WaitFor (UIController.State.RaceOutro, 60);
+		rc.MissedCheckpoint -= count;
+		Assert.Equal (0, missed);
+		Assert.Equal (finished + 1, rc.Career.RacesFinished);
 		GameSession.BackHome ();
 	}
 }

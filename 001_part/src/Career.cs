@@ -249,12 +249,11 @@ public class Career {
             Debug.Log("Career refresh done...");
             m_data = data;
             RefreshPlatform();
-            // Pending credits are applied to the fresh server copy. The state is still Refreshing
-            // here, so the Save inside returns early; the credits reach the local file on the next
-            // line and the server only on a later Save.
+            // Pending credits are applied to the fresh server copy once it is Ready, so the Save
+            // inside stores them on the server and in the local file.
+            CareerState = CareerConnectionState.Ready;
             HandlePendingCreditAdds();
             ObjectReadWriter.SerializeObject(m_data, StorageLocator.InternalDataPath() + "/Career_document.bytes");
-            CareerState = CareerConnectionState.Ready;
             CheckCreditsRefill();
             // A null or empty id counts as unlinked. Unregistering first leaves exactly one
             // subscription after repeated refreshes.

@@ -438,7 +438,8 @@ public class RaceController
 
 		CurrentTournament.UpdateSkippedTournamentScore();
 
-		StopCapturing();
+		// Stored as missing, as a race given up is, so the cup moves on to its next race.
+		StopCapturing(ids => CurrentTournament.AddRaceDataId("missing"));
 	}
 
 	private 		void		   			UpdateCareerWithRaceResult()

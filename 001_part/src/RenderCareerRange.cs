@@ -32,6 +32,7 @@ public class RenderCareerRange : MonoBehaviour
         foreach (TournamentParameters tp in GameController.Tournaments.CareerCupEvents.Values)
         {
             GameObject go = NGUITools.AddChild(ScrollView.gameObject, NodePrefab);
+            go.name = "Cup" + tp.CareerIndex;
             go.transform.localPosition = tp.PositionInGraph;
             m_nodes[tp.CareerIndex] = go.GetComponent<CupEventDelegate>();
         }

@@ -28,7 +28,7 @@ public class TournamentInfo : MonoBehaviour
             races += (race != null ? race.Name : raceId) + "\n";
         }
         Races.text = races.TrimEnd('\n');
-        Prize.text = tp.Prize.ToString();
+        Prize.text = Scoring.NodePrize(tp).ToString();
     }
 
     public void Hide()

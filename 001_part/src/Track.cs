@@ -168,6 +168,8 @@ public class Track : MonoBehaviour
     {
         foreach(Checkpoint checkpoint in Checkpoints)
         {
+            // A track that stayed loaded for the next race is subscribed once, not again.
+            checkpoint.CheckpointTrigger -= callback;
             checkpoint.CheckpointTrigger += callback;
         }
     }
@@ -178,10 +180,12 @@ public class Track : MonoBehaviour
         {
             // In reverse the start transform acts as the finish, so it must carry a FinishLine
             // component.
+            TrackStart.GetComponent<FinishLine>().FinishLineTrigger -= callback;
             TrackStart.GetComponent<FinishLine>().FinishLineTrigger += callback;
         }
         else
         {
+            FinishLine.FinishLineTrigger -= callback;
             FinishLine.FinishLineTrigger += callback;
         }
     }

@@ -43,6 +43,16 @@ public class VehicleThruster : Vehicle
     private SwingBar m_turnSwing;
 
     /// <summary>
+    /// Set when the race ends: the forward thrust stops and the craft coasts to rest.
+    /// </summary>
+    private bool m_shutdown;
+
+    public override void Shutdown()
+    {
+        m_shutdown = true;
+    }
+
+    /// <summary>
     /// Turbo only returns TurboMode after it has been on for longer than TurboDelay seconds.
     /// Switching it off resets the delay.
     /// </summary>
@@ -365,7 +375,7 @@ public class VehicleThruster : Vehicle
         TurboInput.Update(!inputExist);
 
         // FORWARD THRUST
-        float thrustScale = 1;
+        float thrustScale = m_shutdown ? 0 : 1;
         if (inputExist) //only speed up when steering
         {
             // While turning, forward thrust is scaled by ThrustCurve. Otherwise the full
