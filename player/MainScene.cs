@@ -274,7 +274,10 @@ static class MainScene
         ((UIStateRaceResults)screens[typeof(UIStateRaceResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTournamentResults)screens[typeof(UIStateTournamentResults)]).ResultDelegatePrefab = resultRow;
         ((UIStateTeamHome)screens[typeof(UIStateTeamHome)]).ResultDelegatePrefab = resultRow;
-        ((UIStateLeaderboard)screens[typeof(UIStateLeaderboard)]).ResultDelegatePrefab = resultRow;
+        UIStateLeaderboard leaderboard = (UIStateLeaderboard)screens[typeof(UIStateLeaderboard)];
+        leaderboard.ResultDelegatePrefab = resultRow;
+        leaderboard.AreaFilter = Radio(leaderboard.transform, "AreaFilter", "Global", "Local", "Friends");
+        leaderboard.TimeFilter = Radio(leaderboard.transform, "TimeFilter", "AllTime", "Today");
 
         UIStateIAP store = (UIStateIAP)screens[typeof(UIStateIAP)];
         store.Page = Build.Child<IAPPageDelegate>(store, "Page");
@@ -328,7 +331,12 @@ static class MainScene
         cups.RenderRange.NodePrefab = cupNode;
         cups.RenderRange.ScrollView = cups.ScrollView;
         cups.TournamentDelegatePrefab = cupNode;
-        cups.FriendPrefab = Build.Prefab("FriendIcon", () => Build.Object("FriendIcon", null, UILayer).AddComponent<FriendProgressIndicator>().gameObject);
+        cups.FriendPrefab = Build.Prefab("FriendIcon", () => {
+            GameObject friend = Build.Object("FriendIcon", null, UILayer);
+            friend.AddComponent<FriendProgressIndicator>();
+            Build.Box(friend, new Vector3(60f, 60f, 1f), true);
+            return friend;
+        });
         ((UIStateTeamCup)screens[typeof(UIStateTeamCup)]).TournamentDelegatePrefab = cupNode;
         return root;
     }

@@ -53,6 +53,18 @@ public static class GameSession
 {
 	static GameServer s_server;
 
+	/// <summary>The server stops; a new one of the version, empty, takes its port.</summary>
+	public static GameServer RestartServer (int[] version, Action whileDown = null)
+	{
+		int port = s_server.Port;
+		s_server.Stop ();
+		if (whileDown != null)
+			whileDown ();
+		s_server = new GameServer (port, version, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
+		s_server.Start ();
+		return s_server;
+	}
+
 	public static void EnsureStarted ()
 	{
 		if (s_server != null)

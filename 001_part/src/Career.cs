@@ -280,6 +280,9 @@ public class Career {
         if(m_data.FacebookId == null || m_data.FacebookId.Length < 1) {
             CaldetorFB.UnregisterOnFbIdAvailable(SetFbId);
             CaldetorFB.RegisterOnFbIdAvailable(SetFbId);
+        } else {
+            // A career linked before signs in again on this start, so its friends load.
+            CaldetorFB.Init();
         }
         RefreshPlatform();
         ObjectReadWriter.SerializeObject(m_data, StorageLocator.InternalDataPath() + "/Career_document.bytes");

@@ -151,14 +151,28 @@ public class GameController
     {
         m_career.Init();
         CloudStorage.Instance.ServerAvailabilityChanged += ServerAvailabilityChanged;
+        m_uiController.StateChanged += state => m_stateChanges++;
         yield break;
     }
 
+    private int m_stateChanges;
+
+    /// <summary>
+    /// The screens' own handlers of the change run after this one, so the UI hears of it in the
+    /// next frame, unless one of them has taken it to another screen meanwhile.
+    /// </summary>
     private void ServerAvailabilityChanged(CloudStorage.ServerConnectionStatus status)
     {
-        if (status == CloudStorage.ServerConnectionStatus.Online)
-            m_uiController.Online();
-        else
-            m_uiController.Offline();
+        int changes = m_stateChanges;
+        ApplicationFocusController.ExecuteLater(() => {
+            if (changes != m_stateChanges)
+                return;
+            if (status == CloudStorage.ServerConnectionStatus.Online)
+                m_uiController.Online();
+            else if (status == CloudStorage.ServerConnectionStatus.WrongVersion)
+                m_uiController.ChangeState(UIController.State.NewVersionAvailable);
+            else
+                m_uiController.Offline();
+        });
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK. Sign-in is not rebuilt: FB.Init and FB.Login complete with a
 // local user taken from a setting (LocalUserId and LocalFriends, which the start fills), and FB.API
 // answers the two queries the game sends: the user with its friends, and the address of a blank
-// picture that WWW loads. Json.Deserialize hands on to System.Text.Json.
+// picture that WWW loads. As the SDK's do, the answers come on a later frame. Json.Deserialize
+// hands on to System.Text.Json.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -82,15 +83,22 @@ public static class FB
 
 	public static bool IsLoggedIn { get; private set; }
 
-	public static void Init (InitDelegate onInitComplete) { onInitComplete (); }
+	public static void Init (InitDelegate onInitComplete) { Answers.Later (() => onInitComplete ()); }
 
 	public static void Login (string scope, FacebookDelegate callback)
 	{
-		IsLoggedIn = !string.IsNullOrEmpty (LocalUserId);
-		callback (IsLoggedIn ? new FBResult ("{}", null) : new FBResult (null, "Login failed: no local user set"));
+		Answers.Later (() => {
+			IsLoggedIn = !string.IsNullOrEmpty (LocalUserId);
+			callback (IsLoggedIn ? new FBResult ("{}", null) : new FBResult (null, "Login failed: no local user set"));
+		});
 	}
 
 	public static void API (string query, HttpMethod method, FacebookDelegate callback)
+	{
+		Answers.Later (() => Answer (query, callback));
+	}
+
+	static void Answer (string query, FacebookDelegate callback)
 	{
 		if (!IsLoggedIn) {
 			callback (new FBResult (null, "Not logged in"));
@@ -122,5 +130,30 @@ public static class FB
 		if (!File.Exists (path))
 			File.WriteAllBytes (path, new Texture2D (128, 128).EncodeToPNG ());
 		return path;
+	}
+}
+
+/// <summary>Runs the SDK's answers in the next frame's Update, on a hidden object that survives level loads.</summary>
+sealed class Answers : MonoBehaviour
+{
+	static readonly List<System.Action> s_due = new List<System.Action> ();
+	static Answers s_runner;
+
+	public static void Later (System.Action answer)
+	{
+		if (s_runner == null) {
+			GameObject go = new GameObject ("(FB)");
+			Object.DontDestroyOnLoad (go);
+			s_runner = go.AddComponent<Answers> ();
+		}
+		s_due.Add (answer);
+	}
+
+	void Update ()
+	{
+		System.Action[] due = s_due.ToArray ();
+		s_due.Clear ();
+		foreach (System.Action answer in due)
+			answer ();
 	}
 }

@@ -1,6 +1,7 @@
 // Plain stand-ins for outside services that are not rebuilt: GameAnalytics (GA, GA_Queue,
 // GA_Error), the UniRate rating prompt, VideoAds (no video ads), the Windows Phone bridge WPBridge
-// and the game's Ads banner. They record what they are told and answer from it; the banner prints it.
+// and the game's Ads banner. They record what they are told and answer from it; the analytics and
+// the banner print it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,13 +42,17 @@ public class GA_Error
 	public void NewEvent (SeverityType severity, string message) { GA_Queue.Add (severity.ToString (), message); }
 }
 
-/// <summary>Events wait in the queue until they are submitted.</summary>
+/// <summary>Events wait in the queue until they are submitted; each is printed as it comes.</summary>
 public static class GA_Queue
 {
 	public static readonly List<string> Queued = new List<string> ();
 	public static readonly List<string> Submitted = new List<string> ();
 
-	internal static void Add (string category, string text) { Queued.Add (category + ": " + text); }
+	internal static void Add (string category, string text)
+	{
+		Queued.Add (category + ": " + text);
+		Console.WriteLine ("[GA] " + category + ": " + text);
+	}
 
 	public static void ForceSubmit ()
 	{
