@@ -18,10 +18,16 @@ using Debug = UnityEngine.Debug;
 
 public class Settings
 {
-    public string ServerAddress { get; set; } = "127.0.0.1";
-    public int ServerPort { get; set; } = 7040;
+    public string ServerAddress { get; set; }
+    public int ServerPort { get; set; }
     public string FacebookUserId { get; set; }
     public Dictionary<string, string> FacebookFriends { get; set; } = new Dictionary<string, string>();
+
+    /// <summary>The settings.json beside the program.</summary>
+    public static Settings Load()
+    {
+        return JsonSerializer.Deserialize<Settings>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
+    }
 }
 
 public static class Program
@@ -34,7 +40,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Settings settings = JsonSerializer.Deserialize<Settings>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
+        Settings settings = Settings.Load();
         string commandFile = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {

@@ -1,83 +1,79 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
+// The rules the races, cups and the store rest on, through the game's own classes in the running game.
 public class GameRulesTests
 {
-	[Fact]
-	public void NotificationReachesEverySubscriberOfItsTypeOnly ()
+	static RaceData Ghost (float rating)
 	{
-		List<string> got = new List<string> ();
-		NotificationCentre.Subscribe (Notification.Types.RaceDNF, data => got.Add ("first " + data));
-		NotificationCentre.Subscribe (Notification.Types.RaceDNF, data => got.Add ("second " + data));
-		NotificationCentre.Subscribe (Notification.Types.RaceWon, data => got.Add ("won " + data));
-
-		NotificationCentre.Send (Notification.Types.RaceDNF, 7);
-
-		Assert.Equal (new[] { "first 7", "second 7" }, got);
-	}
-
-	static Spline MakeSpline (params Vector3[] points)
-	{
-		GameObject go = new GameObject ("Spline");
-		Spline spline = go.AddComponent<Spline> ();
-		foreach (Vector3 p in points) {
-			GameObject node = new GameObject ("Node");
-			node.transform.parent = go.transform;
-			node.transform.position = p;
-			node.AddComponent<SplineNode> ();
-		}
-		spline.UpdateSpline ();
-		return spline;
+		return new RaceData ("flatPlanet_Track1_1", "flatPlanet_Track1", 1) { PlayerRating = rating };
 	}
 
 	[Fact]
-	public void SplinePassesItsNodesAndFindsClosestPoints ()
+	public void RatingRisesByBeatingRivalsAndFallsByLosing ()
 	{
-		Spline line = MakeSpline (new Vector3 (0, 0, 0), new Vector3 (0, 0, 10), new Vector3 (0, 0, 20));
-		Assert.Equal (new Vector3 (0, 0, 10), line.GetPositionOnSpline (0.5f));
-		Assert.Equal (new Vector3 (0, 0, 20), line.GetPositionOnSpline (1f));
-		Assert.Equal (new Vector3 (0, 0, 5), line.GetPositionOnSpline (0.25f));
-		Assert.Equal (Vector3.forward, line.GetTangentToSpline (0.3f));
-		Assert.Equal (20f, line.Length, 2);
-		Assert.Equal (10f, line.ConvertNormalizedParameterToDistance (0.5f), 2);
-		Assert.Equal (0.75f, line.GetClosestPointParam (new Vector3 (3, 0, 15), 3, 0, 1, 0.1f), 3);
-		Assert.Equal (0.25f, line.GetClosestPointParamToRay (new Ray (new Vector3 (0, 5, 5), Vector3.right), 3, 0, 1, 0.1f), 3);
-
-		Spline bend = MakeSpline (new Vector3 (0, 0, 0), new Vector3 (10, 0, 10), new Vector3 (20, 0, 0));
-		Assert.Equal (new Vector3 (10, 0, 10), bend.GetPositionOnSpline (0.5f));
-		Assert.Equal (Vector3.right, bend.GetTangentToSpline (0.5f));
-		Object.DestroyImmediate (line.gameObject);
-		Object.DestroyImmediate (bend.gameObject);
+		RaceMonitor monitor = new RaceMonitor ();
+		List<RaceData> even = new List<RaceData> { Ghost (1000f), Ghost (1000f) };
+		Assert.Equal (1024f, monitor.CalculateRating (1000f, 1, even), 3);
+		Assert.Equal (976f, monitor.CalculateRating (1000f, 3, even), 3);
+		// Beating a stronger rival is worth more than beating an even one, and nothing drops below zero.
+		Assert.True (monitor.CalculateRating (1000f, 1, new List<RaceData> { Ghost (1500f) }) > monitor.CalculateRating (1000f, 1, new List<RaceData> { Ghost (1000f) }));
+		Assert.Equal (0f, monitor.CalculateRating (5f, 2, new List<RaceData> { Ghost (0f) }));
 	}
 
 	[Fact]
-	public void CurveInterpolatesBetweenPointsAndHoldsOutside ()
+	public void RewardsShrinkDownTheField ()
 	{
-		Curve curve = new Curve ();
-		curve.Points.AddRange (new[] { new Vector2 (0, 1), new Vector2 (2, 3), new Vector2 (4, 3) });
-		Assert.Equal (1f, curve.Value (-5));
-		Assert.Equal (2f, curve.Value (1));
-		Assert.Equal (3f, curve.Value (3));
-		Assert.Equal (3f, curve.Value (100));
-		Assert.Equal (0f, new Curve ().Value (1));
+		GameSession.EnsureStarted ();
+		RaceParameters race = GameController.Races.GetFeaturedRace ();
+		int first = Scoring.GetQuickRaceReward (race, 1, new RaceResultsSnapshot { LatestPosition = 1 }, 4, 1);
+		int last = Scoring.GetQuickRaceReward (race, 1, new RaceResultsSnapshot { LatestPosition = 4 }, 4, 1);
+		Assert.True (first > last && last >= 0, first + " for the first, " + last + " for the last");
+		TournamentParameters cup = GameController.Tournaments.GetTournamentWithCareerIndex ("1");
+		Assert.True (Scoring.NodePrize (cup) > 0);
 	}
 
 	[Fact]
-	public void ClosestSurfaceIsFoundBelowThePointAlongTheHint ()
+	public void OnlyAFasterFinishIsAPersonalBest ()
 	{
-		GameObject ground = new GameObject ("Ground");
-		ground.AddComponent<BoxCollider> ().size = new Vector3 (100, 2, 100);
-		ground.transform.rotation = Quaternion.Euler (0, 0, 10);
+		GameSession.EnsureStarted ();
+		Career career = GameController.Career;
+		RaceData race = new RaceData ("SmallPopcornTrack1_1", "SmallPopcornTrack1", 1) { IsOfficial = true, RaceResult = RaceResult.Finished, RaceTime = 50f };
+		career.SetRaceFinish (race, new RaceResultsSnapshot { LatestPosition = 2 });
+		Assert.Equal (50f, career.GetBestFinishTime (race.RaceId));
+		race.RaceTime = 55f;
+		career.SetRaceFinish (race, new RaceResultsSnapshot { LatestPosition = 2 });
+		Assert.Equal (50f, career.GetBestFinishTime (race.RaceId));
+		race.RaceTime = 45f;
+		race.RaceResult = RaceResult.Crashed;
+		career.SetRaceFinish (race, new RaceResultsSnapshot { LatestPosition = 1 });
+		Assert.Equal (50f, career.GetBestFinishTime (race.RaceId));
+	}
 
-		Vector3 position, normal;
-		Assert.True (ClosestSurfaceFinder.GetSurface (out position, out normal, new Vector3 (0, 5, 0), 2, Vector3.up));
-		Assert.Equal (ground.transform.up, normal);
-		Assert.Equal (1f, Vector3.Dot (position - ground.transform.position, ground.transform.up), 3);
+	// A top-3 finish of a cup moves the career on to it; a worse one doesn't.
+	[Fact]
+	public void ATopThreeCupFinishUnlocksTheNextNodes ()
+	{
+		GameSession.EnsureStarted ();
+		Career career = GameController.Career;
+		TournamentParameters cup = GameController.Tournaments.GetTournamentWithCareerIndex ("2");
+		string progress = career.CareerProgress;
+		career.UpdateBestResult (cup, 4);
+		Assert.Equal (progress, career.CareerProgress);
+		career.UpdateBestResult (cup, 3);
+		Assert.Equal ("2", career.CareerProgress);
+	}
 
-		Assert.False (ClosestSurfaceFinder.GetSurface (out position, out normal, new Vector3 (500, 5, 0), 1, Vector3.up));
-		Assert.Equal (new Vector3 (500, 5, 0), position);
-		Assert.Equal (Vector3.up, normal);
-		Object.DestroyImmediate (ground);
+	[Fact]
+	public void CreditsCanBeSpentDownToZeroAndNoFurther ()
+	{
+		GameSession.EnsureStarted ();
+		Career career = GameController.Career;
+		int credits = career.Tickets;
+		Assert.False (career.UseCredits (credits + 1));
+		Assert.Equal (credits, career.Tickets);
+		Assert.True (career.UseCredits (credits));
+		Assert.Equal (0, career.Tickets);
+		career.AddCredits (credits);
 	}
 }

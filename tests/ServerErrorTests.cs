@@ -10,7 +10,9 @@ public class ServerErrorTests
 		RaceController rc = GameController.RaceController;
 		rc.Career.AddCredits (200);
 		GameSession.Do ("click CupsButton");
-		GameSession.Do ("click Cup1");
+		// The map keeps the node chosen last time; a touch on it would put it down again.
+		if (!TestLoop.Pump (() => Program.Screen ().Contains ("label Prize:"), 1))
+			GameSession.Do ("click Cup1");
 		GameSession.Do ("click RaceButton");
 		if (TestLoop.Pump (() => Program.State == UIController.State.Top3Tip, 3))
 			GameSession.Do ("click ContinueButton");

@@ -72,7 +72,9 @@ public static class GameSession
 		TestLoop.Init ();
 		s_server = new GameServer (0, global::Version.PROTOCOL_A, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
 		s_server.Start ();
-		Program.Start (new Settings { ServerPort = s_server.Port });
+		Settings settings = Settings.Load ();
+		settings.ServerPort = s_server.Port;
+		Program.Start (settings);
 		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.Home, 30), "the game never reached Home");
 	}
 
@@ -89,7 +91,7 @@ public static class GameSession
 
 	public static void WaitFor (UIController.State state, double seconds = 15)
 	{
-		Assert.True (TestLoop.Pump (() => Program.State == state, seconds), "never reached " + state + ", stayed in " + Program.State);
+		Assert.True (TestLoop.Pump (() => Program.State == state, seconds), "never reached " + state + ", stayed in " + Program.Screen ());
 	}
 
 	public static string Label (string path)

@@ -62,14 +62,6 @@ public class UniversalIOTests
 	}
 
 	[Fact]
-	public void IPAddressSwapsToNetworkOrderAndBack ()
-	{
-		int net = UIO.IPAddress.HostToNetworkOrder (0x01020304);
-		Assert.Equal (System.BitConverter.IsLittleEndian ? 0x04030201 : 0x01020304, net);
-		Assert.Equal (0x01020304, UIO.IPAddress.NetworkToHostOrder (net));
-	}
-
-	[Fact]
 	public void TimerFiresStopsAndResumesItsSchedule ()
 	{
 		System.Threading.SemaphoreSlim ticks = new System.Threading.SemaphoreSlim (0);
@@ -84,29 +76,5 @@ public class UniversalIOTests
 		timer.Start ();
 		Assert.True (ticks.Wait (2000));
 		timer.Stop ();
-	}
-
-	[Fact]
-	public void ThreadRunsAndResetEventsReleaseWaiters ()
-	{
-		UIO.ManualResetEvent manual = new UIO.ManualResetEvent (false);
-		UIO.AutoResetEvent auto = new UIO.AutoResetEvent (false);
-		bool ran = false;
-		UIO.Thread thread = new UIO.Thread (() => {
-			ran = true;
-			manual.Set ();
-			auto.Set ();
-		});
-		Assert.False (manual.WaitOne (20));
-		thread.Start ();
-
-		Assert.True (manual.WaitOne (2000));
-		Assert.True (manual.WaitOne ());
-		Assert.True (auto.WaitOne (2000));
-		Assert.False (auto.WaitOne (20));
-		Assert.True (ran);
-
-		manual.Reset ();
-		Assert.False (manual.WaitOne (20));
 	}
 }

@@ -40,10 +40,10 @@ public class CloudStorage : MainLoopExtension
     }
 
     /// <summary>
-    /// The server's address and port: a setting the start passes; the default is this machine.
+    /// The server's address and port: a setting the start passes.
     /// </summary>
-    public static string ServerAddress = "127.0.0.1";
-    public static int ServerPort = 7040;
+    public static string ServerAddress;
+    public static int ServerPort;
     public static int ReconnectIntervalMs = 5000;
 
     private static CloudStorage s_instance;

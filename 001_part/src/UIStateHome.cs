@@ -24,14 +24,54 @@ public class UIStateHome : IUIStateBehaviour
         RaceController rc = GameController.RaceController;
         QuickRaceButton.ButtonClicked += rc.EnterRandomOwnedRaceWithPromo;
         TutorialButton.ButtonClicked += rc.EnterTutorialRace;
-        CupsButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.Tournaments);
-        TrackSelectionButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.SelectTrack);
-        ProfileButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.PlayerProfile);
-        FacebookButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.ConnectingFacebook);
-        CreditsButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.Credits);
-        SalaryButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.SalaryTime);
-        SavedCupButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.ContinueSavedCup);
-        StoreButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.GetCredits);
+        CupsButton.ButtonClicked += CupsClicked;
+        TrackSelectionButton.ButtonClicked += TrackSelectionClicked;
+        ProfileButton.ButtonClicked += ProfileClicked;
+        FacebookButton.ButtonClicked += FacebookClicked;
+        CreditsButton.ButtonClicked += CreditsClicked;
+        SalaryButton.ButtonClicked += SalaryClicked;
+        SavedCupButton.ButtonClicked += SavedCupClicked;
+        StoreButton.ButtonClicked += StoreClicked;
+    }
+
+    private void CupsClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.Tournaments);
+    }
+
+    private void TrackSelectionClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.SelectTrack);
+    }
+
+    private void ProfileClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.PlayerProfile);
+    }
+
+    private void FacebookClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.ConnectingFacebook);
+    }
+
+    private void CreditsClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.Credits);
+    }
+
+    private void SalaryClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.SalaryTime);
+    }
+
+    private void SavedCupClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.ContinueSavedCup);
+    }
+
+    private void StoreClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.GetCredits);
     }
 
     public override void Activate()

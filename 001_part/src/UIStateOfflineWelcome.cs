@@ -12,7 +12,12 @@ public class UIStateOfflineWelcome : IUIStateBehaviour
     public override void Init()
     {
         PracticeButton.ButtonClicked += GameController.RaceController.EnterRandomOfflineRace;
-        CreditsButton.ButtonClicked += () => GameController.UI.ChangeState(UIController.State.Credits);
+        CreditsButton.ButtonClicked += CreditsClicked;
+    }
+
+    private void CreditsClicked()
+    {
+        GameController.UI.ChangeState(UIController.State.Credits);
     }
 
     public override void Activate()

@@ -18,7 +18,7 @@ public class VehicleEvents : MonoBehaviour {
 	public ParticleSystem BrokenEffect;
 
 	/// <summary>
-	/// Write-only; setting it only raises Turbo or TurboStop to listeners.
+	/// Write-only; setting it only raises TurboOn or TurboOff to listeners.
 	/// </summary>
 	public bool TurboState {
 		set {
@@ -132,7 +132,7 @@ public class VehicleEvents : MonoBehaviour {
 	}
 
 	private bool IsFiltered(RaceEvent raceEvent) {
-		// None always counts as filtered.
+		// Invalid always counts as filtered.
 		return (m_hardHitFilter && raceEvent == RaceEvent.HardHit)
 			|| (m_softHitFilter && raceEvent == RaceEvent.SoftHit)
 				|| raceEvent == RaceEvent.Invalid;

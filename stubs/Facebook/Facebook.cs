@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK. Sign-in is not rebuilt: FB.Init and FB.Login complete with a
 // local user taken from a setting (LocalUserId and LocalFriends, which the start fills), and FB.API
-// answers the two queries the game sends: the user with its friends, and the address of a blank
-// picture that WWW loads. As the SDK's do, the answers come on a later frame. Json.Deserialize
+// answers the two queries the game sends: the user with its friends, and the address of the blank
+// picture the game ships, which WWW loads. As the SDK's do, the answers come on a later frame. Json.Deserialize
 // hands on to System.Text.Json.
 using System.Collections.Generic;
 using System.IO;
@@ -123,13 +123,10 @@ public static class FB
 		callback (new FBResult (null, "Unsupported query: " + query));
 	}
 
-	// A blank 128 x 128 picture in the cache folder.
+	// The game's own blank picture, which it ships.
 	static string BlankPicture ()
 	{
-		string path = Path.Combine (Application.temporaryCachePath, "fb_blank_picture.png");
-		if (!File.Exists (path))
-			File.WriteAllBytes (path, new Texture2D (128, 128).EncodeToPNG ());
-		return path;
+		return Path.Combine (Resources.folder, "Races", "icon_missing.png");
 	}
 }
 

@@ -80,13 +80,6 @@ public static class Unibiller
 		onPurchaseFailed?.Invoke (purchasable);
 	}
 
-	/// <summary>For a test only: completes a purchase of the item as a paid store would.</summary>
-	public static void CompletePurchaseInTest (PurchasableItem item)
-	{
-		s_purchases [item.Id] = GetPurchaseCount (item) + 1;
-		onPurchaseCompleteEvent?.Invoke (new PurchaseEvent { PurchasedItem = item });
-	}
-
 	public static int GetPurchaseCount (PurchasableItem item) { return s_purchases.TryGetValue (item.Id, out int n) ? n : 0; }
 }
 

@@ -121,12 +121,10 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes { get { return m_bytes; } }
-		public string text { get { return Encoding.UTF8.GetString (m_bytes); } }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T> () where T : ScriptableObject { return Activator.CreateInstance<T> (); }
 	}
 
 	public static class Resources
@@ -220,15 +218,11 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey (string key) { return Values.ContainsKey (key); }
-		public static void DeleteKey (string key) { Values.Remove (key); }
-		public static void DeleteAll () { Values.Clear (); }
 
 		public static int GetInt (string key) { return GetInt (key, 0); }
 		public static int GetInt (string key, int defaultValue) { return Values.TryGetValue (key, out object v) && v is int i ? i : defaultValue; }
 		public static void SetInt (string key, int value) { Values [key] = value; }
 
-		public static float GetFloat (string key, float defaultValue) { return Values.TryGetValue (key, out object v) && v is float f ? f : defaultValue; }
-		public static void SetFloat (string key, float value) { Values [key] = value; }
 
 		public static string GetString (string key) { return GetString (key, ""); }
 		public static string GetString (string key, string defaultValue) { return Values.TryGetValue (key, out object v) && v is string s ? s : defaultValue; }

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public bool enableEmission = true;
 		[NonSerialized] bool m_playing;
 
-		public bool isPlaying { get { return m_playing; } }
 		public void Play () { m_playing = true; }
 		public void Stop () { m_playing = false; }
 	}
@@ -131,7 +130,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString (m_bytes); } }
 
 		public Texture2D texture {

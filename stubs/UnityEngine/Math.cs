@@ -18,10 +18,7 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return new Vector2 (0, 0); } }
-		public static Vector2 one { get { return new Vector2 (1, 1); } }
-		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? new Vector2 (x / m, y / m) : zero; } }
 
 		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
 		public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2 (a.x - b.x, a.y - b.y); }
@@ -73,15 +70,11 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3 (0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3 (0, -1, 0); } }
 		public static Vector3 right { get { return new Vector3 (1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3 (-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3 (0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3 (0, 0, -1); } }
 
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { return Normalize (this); } }
-
-		public void Normalize () { this = Normalize (this); }
 
 		public static Vector3 Normalize (Vector3 v)
 		{
@@ -95,13 +88,7 @@ namespace UnityEngine
 		{
 			return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
-		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Project (Vector3 v, Vector3 onNormal)
-		{
-			float sq = Dot (onNormal, onNormal);
-			return sq < Mathf.Epsilon ? zero : onNormal * (Dot (v, onNormal) / sq);
-		}
 
 		/// <summary>Angle in degrees between the two directions, 0 to 180.</summary>
 		public static float Angle (Vector3 from, Vector3 to)
@@ -329,13 +316,6 @@ namespace UnityEngine
 			return n < 1e-12f ? identity : new Quaternion (q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
-		/// <summary>Angle in degrees between the two rotations.</summary>
-		public static float Angle (Quaternion a, Quaternion b)
-		{
-			float dot = Math.Min (Math.Abs (Dot (a, b)), 1f);
-			return dot > 0.999999f ? 0f : (float)Math.Acos (dot) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Lerp (Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01 (t);
@@ -360,12 +340,6 @@ namespace UnityEngine
 			return Normalize (new Quaternion (a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		public static Quaternion RotateTowards (Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle (from, to);
-			return angle == 0f ? to : Slerp (from, to, Math.Min (1f, maxDegreesDelta / angle));
-		}
-
 		public override string ToString () { return string.Format (CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
@@ -385,8 +359,6 @@ namespace UnityEngine
 		public static Color yellow { get { return new Color (1, 0.921568632f, 0.0156862754f, 1); } }
 		public static Color white { get { return new Color (1, 1, 1, 1); } }
 		public static Color black { get { return new Color (0, 0, 0, 1); } }
-		public static Color clear { get { return new Color (0, 0, 0, 0); } }
-		public static Color gray { get { return new Color (0.5f, 0.5f, 0.5f, 1); } }
 
 		public static Color operator * (Color c, float f) { return new Color (c.r * f, c.g * f, c.b * f, c.a * f); }
 		public static Color operator * (float f, Color c) { return c * f; }
@@ -401,12 +373,6 @@ namespace UnityEngine
 		public static bool operator != (Color x, Color y) { return !(x == y); }
 		public override bool Equals (object other) { return other is Color c && r.Equals (c.r) && g.Equals (c.g) && b.Equals (c.b) && a.Equals (c.a); }
 		public override int GetHashCode () { return r.GetHashCode () ^ (g.GetHashCode () << 2) ^ (b.GetHashCode () >> 2) ^ (a.GetHashCode () >> 1); }
-
-		public static Color Lerp (Color x, Color y, float t)
-		{
-			t = Mathf.Clamp01 (t);
-			return new Color (x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
 
 		public override string ToString () { return string.Format (CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
@@ -438,7 +404,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_center; } set { m_center = value; } }
 		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
 		public Vector3 min { get { return m_center - m_extents; } }
 		public Vector3 max { get { return m_center + m_extents; } }
 
@@ -484,7 +449,6 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public const float Epsilon = 1.401298E-45f;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static int Abs (int value) { return Math.Abs (value); }
@@ -496,7 +460,6 @@ namespace UnityEngine
 		public static int Clamp (int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01 (float value) { return Clamp (value, 0f, 1f); }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
-		public static float InverseLerp (float a, float b, float value) { return a != b ? Clamp01 ((value - a) / (b - a)) : 0f; }
 		public static float MoveTowards (float current, float target, float maxDelta)
 		{
 			return Math.Abs (target - current) <= maxDelta ? target : current + Math.Sign (target - current) * maxDelta;
@@ -505,15 +468,12 @@ namespace UnityEngine
 		public static float Pow (float f, float p) { return (float)Math.Pow (f, p); }
 		public static float Sin (float f) { return (float)Math.Sin (f); }
 		public static float Cos (float f) { return (float)Math.Cos (f); }
-		public static float Atan2 (float y, float x) { return (float)Math.Atan2 (y, x); }
-		public static float Sign (float f) { return f >= 0f ? 1f : -1f; }
 		public static float Floor (float f) { return (float)Math.Floor (f); }
 		public static float Round (float f) { return (float)Math.Round (f); }
 		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
 		public static int CeilToInt (float f) { return (int)Math.Ceiling (f); }
 		// Halves go to the even neighbour, as the engine does.
 		public static int RoundToInt (float f) { return (int)Math.Round (f); }
-		public static float Repeat (float t, float length) { return Clamp (t - Floor (t / length) * length, 0f, length); }
 
 		public static bool Approximately (float a, float b)
 		{
@@ -524,10 +484,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_random = new System.Random ();
-
-		public static int seed {
-			set { s_random = new System.Random (value); }
-		}
 
 		/// <summary>A float between min and max, both included.</summary>
 		public static float Range (float min, float max) { return min + (float)s_random.NextDouble () * (max - min); }

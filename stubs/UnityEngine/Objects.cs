@@ -32,8 +32,6 @@ namespace UnityEngine
 			set { m_name = value; }
 		}
 
-		public int GetInstanceID () { return m_id; }
-
 		internal static bool IsNull (Object o) { return ReferenceEquals (o, null) || o.m_destroyed; }
 
 		/// <summary>False for null and for destroyed objects.</summary>
@@ -154,9 +152,7 @@ namespace UnityEngine
 		public bool CompareTag (string tag) { return m_tag == tag; }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
-		public Collider collider { get { return GetComponent<Collider> (); } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
-		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
 
 		public T AddComponent<T> () where T : Component { return (T)AddComponent (typeof (T)); }
 
@@ -186,15 +182,6 @@ namespace UnityEngine
 				if (c is T t)
 					return t;
 			return default (T);
-		}
-
-		public T[] GetComponents<T> ()
-		{
-			List<T> found = new List<T> ();
-			foreach (Component c in m_components)
-				if (c is T t)
-					found.Add (t);
-			return found.ToArray ();
 		}
 
 		public T GetComponentInChildren<T> ()
@@ -292,20 +279,15 @@ namespace UnityEngine
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
 		public Collider collider { get { return GetComponent<Collider> (); } }
-		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
 
 		public Component GetComponent (Type type) { return m_gameObject.GetComponent (type); }
 		public T GetComponent<T> () { return m_gameObject.GetComponent<T> (); }
-		public T[] GetComponents<T> () { return m_gameObject.GetComponents<T> (); }
 		public T GetComponentInChildren<T> () { return m_gameObject.GetComponentInChildren<T> (); }
 		public T[] GetComponentsInChildren<T> () { return m_gameObject.GetComponentsInChildren<T> (false); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive) { return m_gameObject.GetComponentsInChildren<T> (includeInactive); }
 		public T GetComponentInParent<T> () { return m_gameObject.GetComponentInParent<T> (); }
 
-		public void SendMessage (string methodName) { m_gameObject.SendMessage (methodName); }
-		public void SendMessage (string methodName, object value) { m_gameObject.SendMessage (methodName, value); }
-		public void SendMessage (string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage (methodName, value, options); }
 
 		// Called by the world when the component joins or leaves a scene object.
 		internal virtual void OnAttach () {}
@@ -327,7 +309,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -343,8 +324,6 @@ namespace UnityEngine
 			return World.StartCoroutine (this, (IEnumerator)World.Call (this, methodName));
 		}
 
-		public void StopCoroutine (Coroutine routine) { World.StopCoroutines (this, c => c == routine); }
-		public void StopCoroutine (IEnumerator routine) { World.StopCoroutines (this, c => c.Runs (routine)); }
 		public void StopAllCoroutines () { World.StopCoroutines (this, c => true); }
 
 		/// <summary>Calls the named method after time seconds of game time.</summary>
@@ -352,9 +331,7 @@ namespace UnityEngine
 		public void InvokeRepeating (string methodName, float time, float repeatRate) { World.AddInvoke (this, methodName, time, repeatRate); }
 		public void CancelInvoke () { World.CancelInvoke (this, null); }
 		public void CancelInvoke (string methodName) { World.CancelInvoke (this, methodName); }
-		public bool IsInvoking (string methodName) { return World.IsInvoking (this, methodName); }
 
-		public static void print (object message) { Debug.Log (message); }
 	}
 
 	/// <summary>
@@ -388,7 +365,6 @@ namespace UnityEngine
 			get { return m_parent == null ? m_localScale : Vector3.Scale (m_parent.lossyScale, m_localScale); }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler (value); } }
 		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler (value); } }
 
 		public Vector3 forward {
@@ -433,14 +409,6 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild (int index) { return m_children [index]; }
 		public IEnumerator GetEnumerator () { return new List<Transform> (m_children).GetEnumerator (); }
-
-		public bool IsChildOf (Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-				if (t == parent)
-					return true;
-			return false;
-		}
 
 		/// <summary>The child with that name, or the descendant at a path such as "a/b".</summary>
 		public Transform Find (string name)
@@ -507,7 +475,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection (Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection (Vector3 direction) { return Quaternion.Inverse (rotation) * direction; }
 
 		public void Rotate (Vector3 eulerAngles) { Rotate (eulerAngles, Space.Self); }
 
@@ -528,8 +495,6 @@ namespace UnityEngine
 			else
 				rotation = Quaternion.AngleAxis (angle, axis) * rotation;
 		}
-
-		public void Translate (Vector3 translation) { position = position + TransformDirection (translation); }
 
 		public void LookAt (Transform target) { LookAt (target.position, Vector3.up); }
 		public void LookAt (Transform target, Vector3 worldUp) { LookAt (target.position, worldUp); }

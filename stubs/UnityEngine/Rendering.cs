@@ -2,7 +2,6 @@
 // their data and values; there is no renderer, so static batching and gizmos draw nothing.
 using System;
 using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -180,52 +179,12 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>A PNG of the texture: a blank white picture of its size.</summary>
+		/// <summary>A PNG of the texture: a blank picture of its size, made by the BigGustave package.</summary>
 		public byte[] EncodeToPNG ()
 		{
 			MemoryStream png = new MemoryStream ();
-			png.Write (new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			MemoryStream header = new MemoryStream ();
-			WriteInt (header, width);
-			WriteInt (header, height);
-			header.Write (new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
-			Chunk (png, "IHDR", header.ToArray ());
-			MemoryStream raw = new MemoryStream ();
-			for (int y = 0; y < height; y++) {
-				raw.WriteByte (0);
-				for (int x = 0; x < width * 4; x++)
-					raw.WriteByte (255);
-			}
-			MemoryStream packed = new MemoryStream ();
-			using (ZLibStream z = new ZLibStream (packed, CompressionLevel.Optimal, true))
-				raw.WriteTo (z);
-			Chunk (png, "IDAT", packed.ToArray ());
-			Chunk (png, "IEND", new byte[0]);
+			BigGustave.PngBuilder.Create (width, height, true).Save (png);
 			return png.ToArray ();
-		}
-
-		static void WriteInt (Stream s, int v)
-		{
-			s.WriteByte ((byte)(v >> 24));
-			s.WriteByte ((byte)(v >> 16));
-			s.WriteByte ((byte)(v >> 8));
-			s.WriteByte ((byte)v);
-		}
-
-		static void Chunk (Stream s, string type, byte[] data)
-		{
-			byte[] typeBytes = System.Text.Encoding.ASCII.GetBytes (type);
-			WriteInt (s, data.Length);
-			s.Write (typeBytes, 0, 4);
-			s.Write (data, 0, data.Length);
-			uint crc = 0xFFFFFFFF;
-			foreach (byte[] part in new[] { typeBytes, data })
-				foreach (byte b in part) {
-					crc ^= b;
-					for (int k = 0; k < 8; k++)
-						crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-				}
-			WriteInt (s, (int)~crc);
 		}
 	}
 

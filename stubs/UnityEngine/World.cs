@@ -15,24 +15,6 @@ namespace UnityEngine
 		/// <summary>Runs one frame that lasts deltaSeconds of unscaled time.</summary>
 		public static void Step (float deltaSeconds) { World.Step (deltaSeconds); }
 
-		/// <summary>Runs frames of frameSeconds each until seconds have passed or the game quits.</summary>
-		public static void Run (float seconds, float frameSeconds = 1f / 30f)
-		{
-			for (float t = 0; t < seconds && !quitRequested; t += frameSeconds)
-				World.Step (frameSeconds);
-		}
-
-		/// <summary>Runs frames until the condition holds or the time runs out; tells which.</summary>
-		public static bool RunUntil (Func<bool> condition, float maxSeconds, float frameSeconds = 1f / 30f)
-		{
-			for (float t = 0; t < maxSeconds && !quitRequested; t += frameSeconds) {
-				if (condition ())
-					return true;
-				World.Step (frameSeconds);
-			}
-			return condition ();
-		}
-
 		/// <summary>The device leaves the app (true) or returns to it: OnApplicationPause to every active script.</summary>
 		public static void SendApplicationPause (bool paused)
 		{
@@ -56,7 +38,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	/// <summary>A running coroutine: a stack of iterators and what the top one waits for.</summary>
