@@ -13,7 +13,9 @@ public class CupTests
 		GameSession.Do ("click CupsButton");
 		GameSession.Do ("click Cup1");
 		Assert.Equal (Scoring.NodePrize (rc.CurrentTournament.Parameters).ToString (), GameSession.Label ("UIStateTournaments/TournamentInfo/Prize"));
+		int fee = Scoring.NodePrice (rc.CurrentTournament.Parameters), credits = rc.Career.Tickets;
 		GameSession.Do ("click RaceButton");
+		Assert.True (TestLoop.Pump (() => rc.Career.Tickets == credits - fee));
 		if (TestLoop.Pump (() => Program.State == UIController.State.Top3Tip, 3))
 			GameSession.Do ("click ContinueButton");
 		GameSession.WaitFor (UIController.State.RaceIntro);

@@ -22,6 +22,10 @@ public class RaceTests
 		GameSession.Do ("click ResumeButton");
 		GameSession.WaitFor (UIController.State.RacePlaying);
 		GameSession.Do ("click PauseRace");
+		GameSession.Do ("click RetryButton");
+		GameSession.WaitFor (UIController.State.RaceCountdown);
+		GameSession.WaitFor (UIController.State.RacePlaying, 30);
+		GameSession.Do ("click PauseRace");
 		GameSession.Do ("click ExitButton");
 		GameSession.WaitFor (UIController.State.RaceOutro);
 		Assert.Null (Program.Shown ("AbortRace"));
@@ -99,6 +103,15 @@ public class RaceTests
 		rc.MissedCheckpoint -= count;
 		Assert.Equal (0, missed);
 		Assert.Equal (finished + 1, rc.Career.RacesFinished);
+
+		// From the outro: the race's best times, and the drivers' ranking with its filters.
+		GameSession.Do ("click BestTimesButton");
+		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.BestTimes && Program.Screen ().Contains (rc.Career.PlayerName)));
+		GameSession.Do ("click BackButton");
+		GameSession.Do ("click SkillRankingsButton");
+		GameSession.Do ("click Friends");
+		Assert.True (TestLoop.Pump (() => PlayerPrefs.GetInt ("areaFilterLeaderboard", 0) == 2 && Program.Screen ().Contains (rc.Career.PlayerName)));
+		GameSession.Do ("click Global");
 		GameSession.BackHome ();
 	}
 }

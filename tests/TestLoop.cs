@@ -65,10 +65,14 @@ public static class GameSession
 		return s_server;
 	}
 
+	/// <summary>Starts the game once; a later test begins at Home.</summary>
 	public static void EnsureStarted ()
 	{
-		if (s_server != null)
+		if (s_server != null) {
+			if (Program.State != UIController.State.Home)
+				BackHome ();
 			return;
+		}
 		TestLoop.Init ();
 		s_server = new GameServer (0, global::Version.PROTOCOL_A, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
 		s_server.Start ();
@@ -102,8 +106,6 @@ public static class GameSession
 	public static RaceController FreeRace ()
 	{
 		EnsureStarted ();
-		if (Program.State != UIController.State.Home)
-			BackHome ();
 		// Flat Some More: one lap on the planet every player owns.
 		Do ("click TrackSelectionButton");
 		Do ("click 100000");

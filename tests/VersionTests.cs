@@ -1,6 +1,7 @@
+using UnityEngine;
 using Xunit;
 
-// Last of all: a server of another version leaves the game asking for the update.
+// Last of all: a server of another version leaves the game asking for the update, and it quits.
 public class VersionTests
 {
 	[Fact]
@@ -11,5 +12,7 @@ public class VersionTests
 		GameSession.WaitFor (UIController.State.NewVersionAvailable, 30);
 		Program.Run ("back");
 		GameSession.WaitFor (UIController.State.QuitGame);
+		GameSession.Do ("click OkButton");
+		Assert.True (TestLoop.Pump (() => PlayerLoop.quitRequested));
 	}
 }
