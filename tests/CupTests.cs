@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 public class CupTests
@@ -7,20 +6,8 @@ public class CupTests
 	[Fact]
 	public void SkippingAnUnownedCupRaceMovesToTheNextRace ()
 	{
-		GameSession.EnsureStarted ();
+		Tournament cup = GameSession.EnterFirstCup ();
 		RaceController rc = GameController.RaceController;
-		rc.Career.AddCredits (200);
-		GameSession.Do ("click CupsButton");
-		GameSession.Do ("click Cup1");
-		Assert.Equal (Scoring.NodePrize (rc.CurrentTournament.Parameters).ToString (), GameSession.Label ("UIStateTournaments/TournamentInfo/Prize"));
-		int fee = Scoring.NodePrice (rc.CurrentTournament.Parameters), credits = rc.Career.Tickets;
-		GameSession.Do ("click RaceButton");
-		Assert.True (TestLoop.Pump (() => rc.Career.Tickets == credits - fee));
-		if (TestLoop.Pump (() => Program.State == UIController.State.Top3Tip, 3))
-			GameSession.Do ("click ContinueButton");
-		GameSession.WaitFor (UIController.State.RaceIntro);
-
-		Tournament cup = rc.CurrentTournament;
 		cup.AddRaceDataId ("missing");
 		rc.EnterTournamentRace ();
 		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.RaceIntro && Program.Shown ("PurchaseTitle") != null));

@@ -115,6 +115,29 @@ public static class GameSession
 		return GameController.RaceController;
 	}
 
+	/// <summary>
+	/// Into the first cup from the map, its info panel showing the prize the cup pays, its entry
+	/// fee paid, to the intro of its first race.
+	/// </summary>
+	public static Tournament EnterFirstCup ()
+	{
+		EnsureStarted ();
+		RaceController rc = GameController.RaceController;
+		rc.Career.AddCredits (200);
+		Do ("click CupsButton");
+		// The map keeps the node chosen last time; a touch on it would put it down again.
+		if (!TestLoop.Pump (() => Program.Screen ().Contains ("label Prize:"), 1))
+			Do ("click Cup1");
+		Assert.Equal (Scoring.NodePrize (rc.CurrentTournament.Parameters).ToString (), Label ("UIStateTournaments/TournamentInfo/Prize"));
+		int fee = Scoring.NodePrice (rc.CurrentTournament.Parameters), credits = rc.Career.Tickets;
+		Do ("click RaceButton");
+		Assert.True (TestLoop.Pump (() => rc.Career.Tickets == credits - fee));
+		if (TestLoop.Pump (() => Program.State == UIController.State.Top3Tip, 3))
+			Do ("click ContinueButton");
+		WaitFor (UIController.State.RaceIntro);
+		return rc.CurrentTournament;
+	}
+
 	/// <summary>The back key, or out of a race through the pause overlay, as often as it takes to reach Home.</summary>
 	public static void BackHome ()
 	{
