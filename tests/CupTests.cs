@@ -17,6 +17,7 @@ public class CupTests
 		GameSession.Do ("click NextButton");
 		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.RaceIntro && Program.Shown ("TournamentRaceButton") != null));
 		Assert.Equal ("Race 3/3", GameSession.Label ("UIStateRaceIntro/CupRaceCountIndicator/CupRaceCount"));
+
 		GameSession.BackHome ();
 	}
 }

@@ -96,7 +96,10 @@ public class RaceTests
 		Assert.Equal (finished, rc.Career.RacesFinished);
 		Assert.Equal (points, rc.Career.DriverPoints);
 
+		// The rewards step pays the race's credits.
+		int credits = rc.Career.Tickets;
 		GameSession.Do ("click NextButton");
+		Assert.True (TestLoop.Pump (() => rc.Career.Tickets > credits));
 		GameSession.Do ("click RetryButton");
 		GameSession.Do ("click RaceButton");
 		GameSession.WaitFor (UIController.State.RaceOutro, 60);

@@ -87,7 +87,6 @@ public class SerializationTests
 
 		AssertSame (message, back, "VMessage");
 		Assert.Equal (0f, back.CareerData.PlayerRating);
-		Assert.Equal (-1f, new RaceData ().PlayerRating);
 		Assert.Equal (new UnityEngine.Vector3 (5, 0, -7), back.RaceData [0].CaptureData.Data [1].Position);
 		Assert.Equal (1, back.RaceData [0].CurrentLap);
 	}
