@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using UnityEngine;
@@ -224,7 +225,11 @@ public static class Program
         System.Text.StringBuilder text = new System.Text.StringBuilder("Screen: " + s_state + "\n");
         GameObject root = GameObject.Find("UI Root");
         if (root != null)
-            Describe(root.transform, text, new Dictionary<string, int>());
+        {
+            Dictionary<string, int> seen = new Dictionary<string, int>();
+            foreach (Transform t in OnScreen(root.transform))
+                Describe(t, Numbered(t, seen), text);
+        }
         // The ghosts near the car are drawn see-through.
         foreach (GhostCarAppearance ghost in UnityEngine.Object.FindObjectsOfType<GhostCarAppearance>())
             if (ghost.IsGhostMode)
@@ -242,11 +247,10 @@ public static class Program
         int n;
         if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n))
             return GameObject.Find(name);
+        string plain = name.Substring(0, hash);
         GameObject root = GameObject.Find("UI Root");
-        List<GameObject> found = new List<GameObject>();
-        if (root != null)
-            Collect(root.transform, name.Substring(0, hash), found);
-        return n >= 1 && n <= found.Count ? found[n - 1] : null;
+        Transform shown = root == null ? null : OnScreen(root.transform).Where(t => t.name == plain).ElementAtOrDefault(n - 1);
+        return shown == null ? null : shown.gameObject;
     }
 
     static T Shown<T>(string name) where T : Component
@@ -255,15 +259,16 @@ public static class Program
         return go == null ? null : go.GetComponent<T>();
     }
 
-    static void Collect(Transform t, string name, List<GameObject> found)
+    // The objects on the screen in the order `screen` lists them: the active ones, a button's insides left out.
+    static IEnumerable<Transform> OnScreen(Transform t)
     {
         if (!t.gameObject.activeInHierarchy)
-            return;
-        if (t.name == name)
-            found.Add(t.gameObject);
+            yield break;
+        yield return t;
         if (t.GetComponent<PRButton>() == null)
             foreach (Transform child in t)
-                Collect(child, name, found);
+                foreach (Transform shown in OnScreen(child))
+                    yield return shown;
     }
 
     // Objects of a name already listed are numbered from the second on: NAME#2, NAME#3...
@@ -274,11 +279,8 @@ public static class Program
         return n == 1 ? t.name : t.name + "#" + n;
     }
 
-    static void Describe(Transform t, System.Text.StringBuilder text, Dictionary<string, int> seen)
+    static void Describe(Transform t, string name, System.Text.StringBuilder text)
     {
-        if (!t.gameObject.activeInHierarchy)
-            return;
-        string name = Numbered(t, seen);
         PRButton button = t.GetComponent<PRButton>();
         UILabel label = t.GetComponent<UILabel>();
         UIInput input = t.GetComponent<UIInput>();
@@ -288,15 +290,12 @@ public static class Program
         {
             UILabel caption = button.CurrentStyle == PRButton.Style.Label ? button.LabelButtonAnimator.Label : null;
             text.Append("  button " + name + (caption != null && caption.text.Length > 0 ? ": " + caption.text : "") + "\n");
-            return;
         }
-        if (label != null && !string.IsNullOrEmpty(label.text))
+        else if (label != null && !string.IsNullOrEmpty(label.text))
             text.Append("  label " + name + ": " + label.text.Replace("\n", " / ") + "\n");
         else if (t.GetComponent<Collider>() != null && t.GetComponent<ControlScheme>() == null && t.parent.GetComponent<ControlScheme>() == null)
             text.Append("  touch area " + name + "\n");
         else if (t.GetComponent<UISlider>() != null)
             text.Append("  slider " + name + ": " + t.GetComponent<UISlider>().value + "\n");
-        foreach (Transform child in t)
-            Describe(child, text, seen);
     }
 }
