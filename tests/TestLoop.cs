@@ -58,10 +58,13 @@ public static class GameSession
 	{
 		int port = s_server.Port;
 		s_server.Stop ();
-		if (whileDown != null)
-			whileDown ();
-		s_server = new GameServer (port, version, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
-		s_server.Start ();
+		try {
+			if (whileDown != null)
+				whileDown ();
+		} finally {
+			s_server = new GameServer (port, version, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
+			s_server.Start ();
+		}
 		return s_server;
 	}
 
@@ -103,13 +106,19 @@ public static class GameSession
 		return GameObject.Find ("UI Root/" + path).GetComponent<UILabel> ().text;
 	}
 
-	public static RaceController FreeRace ()
+	/// <summary>To the intro of Flat Some More: one lap on the planet every player owns.</summary>
+	public static void FreeRaceIntro ()
 	{
 		EnsureStarted ();
-		// Flat Some More: one lap on the planet every player owns.
 		Do ("click TrackSelectionButton");
 		Do ("click 100000");
 		Do ("click OK#2");
+		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.RaceIntro && Program.Shown ("HomeButton") != null, 30));
+	}
+
+	public static RaceController FreeRace ()
+	{
+		FreeRaceIntro ();
 		Do ("click RaceButton");
 		WaitFor (UIController.State.RacePlaying, 30);
 		return GameController.RaceController;
