@@ -5,6 +5,7 @@
 //   click NAME[#N] | type NAME [TEXT] | slide NAME VALUE | hold left|right|boost SECONDS | back
 //   | pause | resume | wait SECONDS | screen | quit
 // Options: --server HOST:PORT, --data FOLDER, --commands FILE; the rest comes from settings.json.
+// --edit TRACK[,TRACK...] runs the track authoring tools in edit mode instead (Authoring.cs).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -43,6 +44,7 @@ public static class Program
     {
         Settings settings = Settings.Load();
         string commandFile = null;
+        string[] editTracks = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])
@@ -54,9 +56,12 @@ public static class Program
                     break;
                 case "--data": Application.persistentDataPath = Path.GetFullPath(args[i + 1]); break;
                 case "--commands": commandFile = args[i + 1]; break;
+                case "--edit": editTracks = args[i + 1].Split(','); break;
                 default: Console.Error.WriteLine("Unknown option " + args[i]); return 2;
             }
         }
+        if (editTracks != null)
+            return Authoring.Run(editTracks);
         Start(settings);
         IEnumerable<string> commands = commandFile != null ? File.ReadLines(commandFile) : ConsoleLines();
         foreach (string line in commands)

@@ -1,6 +1,6 @@
 // The start's planet and track levels and the prefabs the race loads: every planet is a sphere,
-// every track runs once round it on a great circle, with its start, three checkpoints and the
-// finish line; the player's vehicle and the ghost cars.
+// every track runs once round it on a great circle, with its start, three checkpoints, the
+// finish line and its road's splines; the player's vehicle and the ghost cars.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,10 +18,11 @@ static class Worlds
         {
             string planetId = planet.Id;
             Application.RegisterLevel(planet.ResourceUrl, () => BuildPlanet(planetId));
-            foreach (TrackParameters track in planet.Tracks)
+            for (int i = 0; i < planet.Tracks.Count; i++)
             {
-                string trackId = track.Id;
-                Application.RegisterLevel(track.ResourceUrl, () => BuildTrack(trackId));
+                string trackId = planet.Tracks[i].Id;
+                int number = i;
+                Application.RegisterLevel(planet.Tracks[i].ResourceUrl, () => BuildTrack(trackId, number));
             }
         }
         // The test levels the dev menu's PerfTest loads beside the database's, as the build's level list holds them.
@@ -35,7 +36,7 @@ static class Worlds
         Physics.IgnoreLayerCollision(IgnoreRaycastLayer, IgnoreRaycastLayer);
     }
 
-    static void BuildPlanet(string id)
+    public static GameObject BuildPlanet(string id)
     {
         GameObject root = Build.Object("Planet");
         Planet planet = root.AddComponent<Planet>();
@@ -51,6 +52,11 @@ static class Worlds
         planet.PlanetMesh.sharedMesh = Build.Sphere(Radius, 24, 48);
         ground.AddComponent<MeshCollider>().sharedMesh = planet.PlanetMesh.sharedMesh;
         ground.AddComponent<MeshRenderer>();
+        // The ground's vertex colours, white until a track is painted on them.
+        Color32[] white = new Color32[planet.PlanetMesh.sharedMesh.vertexCount];
+        System.Array.Fill(white, new Color32(255, 255, 255, 255));
+        planet.PlanetMesh.sharedMesh.colors32 = white;
+        return root;
     }
 
     // A point of the track: on the surface at the angle round the planet, facing along the track.
@@ -72,7 +78,8 @@ static class Worlds
         return at.gameObject.AddComponent<T>();
     }
 
-    static void BuildTrack(string id)
+    /// <summary>The track's level; number is its place among its planet's tracks.</summary>
+    public static GameObject BuildTrack(string id, int number = 0)
     {
         GameObject root = Build.Object("Track");
         Track track = root.AddComponent<Track>();
@@ -100,6 +107,21 @@ static class Worlds
         Gate<Booster>(pad).boostPower = 60f;
         pad.GetComponent<BoxCollider>().size = new Vector3(50f, 6f, 30f);
         pad.GetComponent<BoxCollider>().center = new Vector3(0f, 3f, 0f);
+        // The road's left edge, centre line and right edge, as the track authoring tools take
+        // them: round the planet through the gates, bending left between each two of them, once
+        // more on each later track of the planet.
+        Transform splines = Build.Object("Splines", root.transform).transform;
+        foreach ((string name, float side) in new[] { ("Left", -25f), ("Center", 0f), ("Right", 25f) })
+        {
+            Spline spline = Build.Child<Spline>(splines, name);
+            for (int degrees = 0; degrees < 360; degrees += 5)
+            {
+                float bend = Mathf.Sin((number + 1) * 2f * degrees * Mathf.Deg2Rad);
+                Transform node = At(spline.transform, "SplineNode" + degrees, degrees);
+                node.position = Radius * (node.position + (side - 10f * bend * bend) * node.right).normalized;
+                node.gameObject.AddComponent<SplineNode>();
+            }
+        }
         track.GhostTrailPrefab = Build.Prefab("GhostTrail", () => {
             GameObject trail = Build.Object("GhostTrail");
             GhostTrail ghostTrail = trail.AddComponent<GhostTrail>();
@@ -111,6 +133,7 @@ static class Worlds
             trail.AddComponent<MeshRenderer>();
             return trail;
         });
+        return root;
     }
 
     /// <summary>

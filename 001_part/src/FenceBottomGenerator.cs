@@ -76,7 +76,9 @@ public class FenceBottomGenerator : MonoBehaviour
 	}
 	Transform SpawnObject(GameObject prefab)
 	{
-		Transform result = null;
+		// Spawned under FenceRoot, so the next Create clears it with the rest.
+		Transform result = (Instantiate(prefab) as GameObject).transform;
+		result.parent = FenceRoot;
 		return result;
 	}
 	Mesh CreateMesh(bool generatePoles, List<Vector3> profile, string meshName)
@@ -111,6 +113,9 @@ public class FenceBottomGenerator : MonoBehaviour
 		forward *= 0.5f;
 		
 		Quaternion rot = Quaternion.LookRotation(forward, up);
+		Transform pole = SpawnObject(FencePole);
+		pole.position = pos;
+		pole.rotation = rot;
 	}
 	string GetId()
 	{

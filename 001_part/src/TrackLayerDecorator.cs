@@ -49,6 +49,8 @@ public class TrackLayerDecorator : MonoBehaviour
             // The found normal becomes the hint for the next object, so the rays follow the
             // curving ground.
             Vector3 position = SmartGetSurface(u, out rotation, out hint, hint);
+            GameObject placed = Instantiate(ObjectPrefab, position, rotation) as GameObject;
+            placed.transform.parent = root;
         }
     }
 

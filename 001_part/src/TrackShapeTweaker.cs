@@ -54,8 +54,22 @@ public class TrackShapeTweaker : MonoBehaviour
         newNode.transform.rotation = rot;
     }
 
+    /// <summary>
+    /// A new spline beside the master one: HelperNodeCount nodes over RangeU0 to RangeU1, each on
+    /// the surface under the master spline, moved WidthOffset to its right and HeightFromSurface up.
+    /// </summary>
     void GenerateLayerSpline()
     {
+        Spline spline = (Instantiate(SplinePrefab) as GameObject).GetComponent<Spline>();
+        spline.transform.parent = MasterSpline.transform.parent;
+        for (int i = 0; i < HelperNodeCount; i++)
+        {
+            Quaternion rotation;
+            float u = RangeU0 + (float)i / (float)(HelperNodeCount - 1) * (RangeU1 - RangeU0);
+            Vector3 position = GetSurface(u, out rotation);
+            AddNode(spline, position + rotation * new Vector3(WidthOffset, HeightFromSurface, 0f), rotation);
+        }
+        spline.UpdateSpline();
     }
 
     void GenerateHelper()

@@ -28,7 +28,8 @@ namespace UnityEngine
 
 		/// <summary>The device the game runs on; the start plays an Android device.</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static bool isPlaying { get { return true; } }
+		/// <summary>Play mode; the editor's host sets it false for edit mode, where only ExecuteInEditMode scripts run.</summary>
+		public static bool isPlaying { get; set; } = true;
 		public static string loadedLevelName { get; internal set; } = "";
 
 		/// <summary>The program's data folder: player prefs and the game's files live here.</summary>

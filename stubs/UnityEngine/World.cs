@@ -198,8 +198,16 @@ namespace UnityEngine
 				Awaken (mb);
 		}
 
+		// In edit mode the engine runs only the scripts marked ExecuteInEditMode, and no physics.
+		static bool Runs (MonoBehaviour mb)
+		{
+			return Application.isPlaying || mb.GetType ().IsDefined (typeof (ExecuteInEditMode), true);
+		}
+
 		static void Awaken (MonoBehaviour mb)
 		{
+			if (!Runs (mb))
+				return;
 			if (!mb.m_awoken) {
 				mb.m_awoken = true;
 				s_toStart.Add (mb);
@@ -353,7 +361,7 @@ namespace UnityEngine
 		{
 			Time.Advance (dt);
 			RunStarts ();
-			if (Time.timeScale > 0f) {
+			if (Time.timeScale > 0f && Application.isPlaying) {
 				int steps = 0;
 				while (Time.s_fixedTime + Time.fixedDeltaTime <= Time.s_time + 1e-5f && steps++ < 10) {
 					Time.s_fixedTime += Time.fixedDeltaTime;
@@ -388,7 +396,7 @@ namespace UnityEngine
 						s_toStart.Remove (mb);
 						continue;
 					}
-					if (mb.m_started || !mb.enabled || !mb.m_gameObject.activeInHierarchy)
+					if (mb.m_started || !mb.enabled || !mb.m_gameObject.activeInHierarchy || !Runs (mb))
 						continue;
 					mb.m_started = true;
 					s_toStart.Remove (mb);
