@@ -224,7 +224,6 @@ namespace UnityEngine
 		public static int GetInt (string key, int defaultValue) { return Values.TryGetValue (key, out object v) && v is int i ? i : defaultValue; }
 		public static void SetInt (string key, int value) { Values [key] = value; }
 
-
 		public static string GetString (string key) { return GetString (key, ""); }
 		public static string GetString (string key, string defaultValue) { return Values.TryGetValue (key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString (string key, string value) { Values [key] = value; }

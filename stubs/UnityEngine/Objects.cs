@@ -288,7 +288,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T> (bool includeInactive) { return m_gameObject.GetComponentsInChildren<T> (includeInactive); }
 		public T GetComponentInParent<T> () { return m_gameObject.GetComponentInParent<T> (); }
 
-
 		// Called by the world when the component joins or leaves a scene object.
 		internal virtual void OnAttach () {}
 		internal virtual void OnDetach () {}
@@ -308,7 +307,6 @@ namespace UnityEngine
 					World.EnabledChanged (mb);
 			}
 		}
-
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -331,7 +329,6 @@ namespace UnityEngine
 		public void InvokeRepeating (string methodName, float time, float repeatRate) { World.AddInvoke (this, methodName, time, repeatRate); }
 		public void CancelInvoke () { World.CancelInvoke (this, null); }
 		public void CancelInvoke (string methodName) { World.CancelInvoke (this, methodName); }
-
 	}
 
 	/// <summary>
