@@ -3,7 +3,7 @@
 // game's components, plays the device (its storage, region and sharing), and runs the frame loop
 // in real time with typed commands, from the console or from a file:
 //   click NAME[#N] | type NAME [TEXT] | slide NAME VALUE | hold left|right|boost SECONDS | back
-//   | pause | resume | wait SECONDS | screen | quit
+//   | pause | resume (no frames run in between) | wait SECONDS | screen | quit
 // Options: --server HOST:PORT, --data FOLDER, --commands FILE; the rest comes from settings.json.
 // --edit TRACK[,TRACK...] runs the track authoring tools in edit mode instead (Authoring.cs).
 using System;
@@ -39,6 +39,8 @@ public static class Program
     static UIController.State s_state = UIController.State.Empty;
     static readonly Stopwatch s_clock = Stopwatch.StartNew();
     static double s_frameTime;
+    // The device has left the app: the engine runs no frames until it returns.
+    static bool s_away;
 
     public static int Main(string[] args)
     {
@@ -129,10 +131,11 @@ public static class Program
         }
     }
 
-    /// <summary>One frame, at the pace of real time.</summary>
+    /// <summary>One frame, at the pace of real time; while the app is away, only the time passes.</summary>
     static void Frame()
     {
-        PlayerLoop.Step(FrameSeconds);
+        if (!s_away)
+            PlayerLoop.Step(FrameSeconds);
         s_frameTime += FrameSeconds;
         double ahead = s_frameTime - s_clock.Elapsed.TotalSeconds;
         if (ahead > 0)
@@ -180,6 +183,7 @@ public static class Program
             case "pause":
             case "resume":
                 PlayerLoop.SendApplicationPause(words[0] == "pause");
+                s_away = words[0] == "pause";
                 break;
             case "hold":
                 Hold(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));

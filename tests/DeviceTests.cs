@@ -19,6 +19,24 @@ public class DeviceTests
 		CloudStorage.LoadCareerData (PlayerPrefs.GetString ("clientId")).OnRequestComplete += data => stored = data;
 		Assert.True (TestLoop.Pump (() => stored != null));
 		Assert.Equal (credits + 7, stored.Tickets);
+		// No frames run while the app is away: the race clock stands still, and back in the app
+		// the race waits paused at that time until Resume.
+		RaceController rc = GameSession.FreeRace ();
+		Assert.True (TestLoop.Pump (() => rc.RaceClock.CurrentTime > 0.5f));
+		Program.Run ("pause");
+		float away = rc.RaceClock.CurrentTime;
+		Program.Run ("wait 2");
+		Assert.Equal (away, rc.RaceClock.CurrentTime);
+		Program.Run ("resume");
+		GameSession.WaitFor (UIController.State.RacePaused);
+		Assert.InRange (rc.RaceClock.CurrentTime, away, away + 0.1f);
+		GameSession.Do ("click ResumeButton");
+		Assert.True (TestLoop.Pump (() => rc.RaceClock.CurrentTime > away + 0.5f));
+		// The return slid the pause button's retry out, as the back key does; the back key's
+		// pause slides it in again, so the race is left with it in.
+		Program.Run ("back");
+		GameSession.Do ("click ExitButton");
+		GameSession.WaitFor (UIController.State.RaceOutro);
 	}
 
 	// The nickname input saves through its change event; an emptied field leaves the name as it was.
