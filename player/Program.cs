@@ -134,7 +134,9 @@ public static class Program
     /// <summary>One frame, at the pace of real time; while the app is away, only the time passes.</summary>
     static void Frame()
     {
-        if (!s_away)
+        if (s_away)
+            PlayerLoop.Away(FrameSeconds);
+        else
             PlayerLoop.Step(FrameSeconds);
         s_frameTime += FrameSeconds;
         double ahead = s_frameTime - s_clock.Elapsed.TotalSeconds;

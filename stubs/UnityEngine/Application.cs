@@ -74,6 +74,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static float s_time, s_delta, s_unscaledTime, s_unscaledDelta, s_fixedTime, s_smoothDelta = 0.02f;
+		// Real time that passed with no frames, while the app was away.
+		internal static float s_awayTime;
 
 		public static float time { get { return World.s_inFixed ? s_fixedTime : s_time; } }
 		public static float deltaTime { get { return World.s_inFixed ? fixedDeltaTime : s_delta; } }
@@ -81,7 +83,7 @@ namespace UnityEngine
 		public static float fixedTime { get { return s_fixedTime; } }
 		public static float unscaledTime { get { return s_unscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDelta; } }
-		public static float realtimeSinceStartup { get { return s_unscaledTime; } }
+		public static float realtimeSinceStartup { get { return s_unscaledTime + s_awayTime; } }
 		public static float smoothDeltaTime { get { return s_smoothDelta; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }

@@ -15,6 +15,9 @@ namespace UnityEngine
 		/// <summary>Runs one frame that lasts deltaSeconds of unscaled time.</summary>
 		public static void Step (float deltaSeconds) { World.Step (deltaSeconds); }
 
+		/// <summary>The app is away for the seconds: no frame runs, only the real-time clock moves on.</summary>
+		public static void Away (float seconds) { Time.s_awayTime += seconds; }
+
 		/// <summary>The device leaves the app (true) or returns to it: OnApplicationPause to every active script.</summary>
 		public static void SendApplicationPause (bool paused)
 		{
