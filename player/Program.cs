@@ -184,8 +184,8 @@ public static class Program
                 break;
             case "pause":
             case "resume":
-                PlayerLoop.SendApplicationPause(words[0] == "pause");
                 s_away = words[0] == "pause";
+                PlayerLoop.SendApplicationPause(s_away);
                 break;
             case "hold":
                 Hold(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));

@@ -62,10 +62,16 @@ public static class GameSession
 			if (whileDown != null)
 				whileDown ();
 		} finally {
-			s_server = new GameServer (port, version, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
-			s_server.Start ();
+			Serve (port, version);
 		}
 		return s_server;
+	}
+
+	// A server on the port (0: any free one) with the scoring the game ships.
+	static void Serve (int port, int[] version)
+	{
+		s_server = new GameServer (port, version, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
+		s_server.Start ();
 	}
 
 	/// <summary>Starts the game once; a later test begins at Home.</summary>
@@ -77,8 +83,7 @@ public static class GameSession
 			return;
 		}
 		TestLoop.Init ();
-		s_server = new GameServer (0, global::Version.PROTOCOL_A, Path.Combine (AppContext.BaseDirectory, "Resources", "PreInstalledData", "Scoring.bytes"));
-		s_server.Start ();
+		Serve (0, global::Version.PROTOCOL_A);
 		Settings settings = Settings.Load ();
 		settings.ServerPort = s_server.Port;
 		Program.Start (settings);
