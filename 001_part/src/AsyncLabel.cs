@@ -19,6 +19,8 @@ public class AsyncLabel : MonoBehaviour
     public void SetText(string text)
     {
         Label.text = text;
+        // A spinner still waiting to appear stays away.
+        StopAllCoroutines();
         FadeSpinner();
     }
 
@@ -29,6 +31,8 @@ public class AsyncLabel : MonoBehaviour
         {
             Label.cachedGameObject.SetActive(false);
             Spinner.cachedGameObject.SetActive(false);
+            // An earlier fade left the spinner transparent.
+            Spinner.alpha = 1f;
             StartCoroutine(SpinTransform());
         }
     }

@@ -7,8 +7,8 @@ public class Booster : MonoBehaviour {
     private Engine racer;
 
     /// <summary>
-    /// Any collider triggers this, not only the player. The tagged player's Engine is looked up
-    /// once and cached.
+    /// Only the player's own colliders boost it; others pass through. The tagged player's Engine
+    /// is looked up once and cached.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
@@ -17,18 +17,18 @@ public class Booster : MonoBehaviour {
             racer = GameObject.FindWithTag("Player").GetComponent<Engine>();
         }
 
-        if (racer != null)
+        if (racer != null && other.GetComponentInParent<Engine>() == racer)
         {   
             racer.environmentForce = transform.forward * boostPower;
         }
     }
 
     /// <summary>
-    /// Leaving clears the whole force.
+    /// The player leaving clears the whole force.
     /// </summary>
     private void OnTriggerExit(Collider other)
     {
-        if (racer != null)
+        if (racer != null && other.GetComponentInParent<Engine>() == racer)
         {
             racer.environmentForce = Vector3.zero;
         }

@@ -187,6 +187,13 @@ public class CaldetorFB
 
     private void ParseFriends(FBResult result)
     {
+        // A failed request ends the refresh, so a later one can run.
+        if (result.Error != null)
+        {
+            Debug.Log(result.Error);
+            refreshing = false;
+            return;
+        }
         // DeserializeFriends sets Id as a side effect. That must happen before the own entry is
         // built below.
         List<Dictionary<string, string>> deserialized = DeserializeFriends(result.Text);
@@ -288,6 +295,7 @@ public class CaldetorFB
         WWW www = new WWW(url);
         yield return www;
         callback(www.texture, key);
+        www.Dispose();
     }
 
     static void LoadPictureAPI(string url, LoadPictureCallback cb)
@@ -297,7 +305,8 @@ public class CaldetorFB
             if (result.Error != null)
             {
                 Debug.Log(result.Error);
-                instance.pictureRequests--;
+                // Counted down as a picture that did not load, so the last one still ends the refresh.
+                cb(null, url);
                 return;
             }
             string imageUrl = DeserializePictureURLString(result.Text);

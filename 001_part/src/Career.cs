@@ -274,6 +274,7 @@ public class Career {
             // Stores the server-assigned id so later loads ask for this same career.
             CloudStorage.SaveClientId(m_data.PlayerId);
             CareerState = CareerConnectionState.Ready;
+            HandlePendingCreditAdds();
             CheckCreditsRefill();
         }
         GameController.Team.Init(m_data.TeamId);
@@ -315,6 +316,7 @@ public class Career {
         Debug.Log("Overriding master career document. No smart merging done...");
         m_data = data;
         CareerState = CareerConnectionState.Ready;
+        HandlePendingCreditAdds();
         CheckCreditsRefill();
         RefreshPlatform();
         // A finished tutorial race in the adopted career marks the tutorial as done on this
@@ -558,7 +560,14 @@ public class Career {
     }
 
     private void PreviousCareerDataFetched(List<CareerData> data) {
-        if (data == null || data.Count == 0) {
+        // A null answer is a failed lookup, not an unlinked id: the career goes offline unsaved,
+        // as a failed override does.
+        if (data == null) {
+            Debug.Log("No answer to the linked career lookup. Offline?");
+            CareerState = CareerConnectionState.Offline;
+            return;
+        }
+        if (data.Count == 0) {
             Debug.Log("No career to sync with from server");
             // No linked career exists, so the current one is kept and saved as the linked career.
             // Ready must be set before Save.
@@ -870,7 +879,7 @@ public class Career {
 
     public void AddCredits(int amount) {
         if (m_careerState != CareerConnectionState.Ready) {
-            // Queued amounts are applied on the next successful refresh.
+            // Queued amounts are applied once a fetch, refresh or override makes the career Ready.
             m_pendingCreditAdds.Add(amount);
         } else {
             m_data.Tickets += amount;

@@ -26,8 +26,8 @@ public class CheckpointTriggerEffect : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// Raises opacity to 1 over 0.15 s. ResetEffect then restores the shared material and fades
-		/// the copy back.
+		/// Raises opacity to 1 over 0.15 s. ResetEffect then fades the copy back, and Reset restores
+		/// the shared material at the end.
 		/// </summary>
 		public void Launch () {
 			m_opacity = m_originalOpacity;
@@ -49,8 +49,6 @@ public class CheckpointTriggerEffect : MonoBehaviour {
 				m_effectMaterial.SetFloat("_Opacity", m_opacity);
 		}
 		private void ResetEffect() {
-			EffectRenderer.sharedMaterial = DefaultMaterial;
-
 			var tweenParms = new TweenParms()
 					.Prop("m_opacity", m_originalOpacity)
 							.Ease(EaseType.EaseInSine);

@@ -51,8 +51,8 @@ public class GhostCapture : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The listener is added on every call and never removed in this class, so repeated calls on
-	/// one vehicle queue each event more than once.
+	/// The listener is removed before it is added, so repeated calls on one vehicle queue each
+	/// event once; events from before this capture are dropped.
 	/// </summary>
 	public void StartCapturing(Transform vehicle, Transform shadow) {
 		
@@ -61,6 +61,7 @@ public class GhostCapture : MonoBehaviour
 		if (vehicleEvents != null)
 		{
 			// register listener
+			vehicleEvents.VehicleEventHandler -= NewRaceEvent;
 			vehicleEvents.VehicleEventHandler += NewRaceEvent;
 		}
 		else
@@ -72,6 +73,7 @@ public class GhostCapture : MonoBehaviour
 		m_captureTarget = vehicle;
 		m_isCapturing = true;
 		m_intervalCounter = 0;	// reset interval
+		eventQueue.Clear();
 		// Setting the counter to the full period makes the next key frame fall
 		// KeyFrameEveryNthCapture captures after this initial one.
 		m_keyFrameCounter = KeyFrameEveryNthCapture;	// capture initial key frame

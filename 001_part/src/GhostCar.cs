@@ -162,15 +162,16 @@ public class GhostCar : MonoBehaviour
 		// strictly in order starting from a key frame.
 		m_currentFramePose.Apply(m_replayData[m_currentFrameIndex]);
 		
-		// set next pose from next frame
+		// set next pose from next frame, built on the current pose
 		if (m_currentFrameIndex == m_replayData.Count - 1)
 		{
 			// On the last frame, current and next are the same, so interpolation holds the car
 			// still.
-			m_nextFramePose.Apply(m_replayData[m_currentFrameIndex]);
+			m_nextFramePose.Assign(m_currentFramePose);
 		}
 		else
 		{
+			m_nextFramePose.Assign(m_currentFramePose);
 			m_nextFramePose.Apply(m_replayData[m_currentFrameIndex + 1]);
 		}
 	}
@@ -180,7 +181,8 @@ public class GhostCar : MonoBehaviour
 		m_actualPose.Position = Vector3.Lerp(m_currentFramePose.Position, m_nextFramePose.Position, interpFactor);
 		m_actualPose.Rotation = Quaternion.Lerp(m_currentFramePose.Rotation, m_nextFramePose.Rotation, interpFactor);
 
-		if(m_shadowEnabled){
+		// the shadow in use follows the car while it is shown, the fast or the transparent one
+		if(m_shadow.gameObject.activeSelf){
 			// shot ray to find shadow position
 			Ray downRay = new Ray(m_actualPose.Position, -transform.up);
 			RaycastHit hitInfo;
@@ -259,6 +261,8 @@ public class GhostCar : MonoBehaviour
 	public void Play(){
 		IsPlaying = true;
 		m_replayStartTime = -1;
+		// playback starts again from frame 0, so every frame counts as new
+		prevIndex = -1;
 	}
 	
 	public void Stop(){

@@ -21,6 +21,8 @@ public class GhostDetector : MonoBehaviour
     Material m_vehicleMaterial;
 
     private float m_highestHighlight;
+    // The physics time of the latest trigger stay; none pending at the start.
+    private float m_lastStayTime = float.MaxValue;
     private float m_triggerRadiius;
     
 
@@ -38,10 +40,16 @@ public class GhostDetector : MonoBehaviour
     void LateUpdate(){
         // Assume no GhostCar was near during trigger change and reset highlight to default
         if (m_highestHighlight > -1){
-            // -1 means no trigger stay was seen since the last write; the material keeps its last
-            // value until a ghost is near again.
+            // -1 means no trigger stay was seen since the last write.
             m_vehicleMaterial.SetFloat(HIGHLIGHT_PROPERTY, m_highestHighlight);
             m_highestHighlight = -1;
+        }
+        else if (m_lastStayTime < Time.fixedTime)
+        {
+            // A physics step passed with no ghost inside, whether the last one left, was
+            // removed or was disabled: the highlight goes back to none.
+            m_vehicleMaterial.SetFloat(HIGHLIGHT_PROPERTY, 0);
+            m_lastStayTime = float.MaxValue;
         }
     }
 
@@ -82,6 +90,7 @@ public class GhostDetector : MonoBehaviour
         // 0.75.
         float highlightValue = 1 - Mathf.Clamp01(Mathf.Abs(dist));
 
+        m_lastStayTime = Time.fixedTime;
         // Highest highlight value is used to color the outline of player vehisle
         if (highlightValue > m_highestHighlight)
         {

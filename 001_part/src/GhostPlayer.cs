@@ -149,7 +149,7 @@ public class GhostPlayer : MonoBehaviour
 		int order = 1;
 		foreach(RaceData g in top3){
 			GameObject go = GetCar(g);
-			if(g != null){            
+			if(go != null){            
                 GameObject ind = NGUITools.AddChild(Top3IndicatorPanel, Top3IndicatorPrefab);
 				ind.GetComponent<TopGhostIndicator>().SetTarget(go.transform, order++, g.Flag);
 

@@ -54,6 +54,8 @@ public class GhostTrail : MonoBehaviour {
         newUV = new List<Vector2>(2 * ghost.CaptureData.Data.Count);
         triangles = new List<int>(2 * ghost.CaptureData.Data.Count);
         int count = 0;
+        // Each trail starts a new strip.
+        m_isOnGround = false;
 
         // The start pose comes from frame 0 and the loop applies frame 0 again; this only works
         // because frame 0 is a key frame.
@@ -100,8 +102,6 @@ public class GhostTrail : MonoBehaviour {
             }
             else
             {
-                // This field is not reset between SetData calls, so a second trail starts with
-                // whatever the last frame left.
                 m_isOnGround = false;
             }
         }

@@ -54,9 +54,8 @@ public class JetEngine : MonoBehaviour
 	void Start () 
 	{
 		// Quick change - we were accessing the materials from the object, this creates more material overhead.
-		m_rightEngineMaterial = EngineMaterial;
-		// The right engines use EngineMaterial itself, so their opacity and UV changes reach
-		// anything else sharing that material; only the left side gets its own copy.
+		// Each side gets its own copy, so opacity and UV changes leave EngineMaterial itself alone.
+		m_rightEngineMaterial = new Material(EngineMaterial);
 		m_leftEngineMaterial = new Material(EngineMaterial); // New copy of the material so we can adjust left and right separately
 
         foreach( GameObject engine in LeftEngines)
@@ -118,6 +117,18 @@ public class JetEngine : MonoBehaviour
 
 
 
+
+	// The tweens are kept after they complete and the materials are this engine's own copies, so
+	// they go with it.
+	void OnDestroy()
+	{
+		if (m_leftTurnTweener == null)
+			return;
+		m_leftTurnTweener.Kill();
+		m_rightTurnTweener.Kill();
+		Destroy(m_leftEngineMaterial);
+		Destroy(m_rightEngineMaterial);
+	}
 
 	// Turn both engines on over the specified startup time
 	public void TurnOn()

@@ -9,10 +9,11 @@ public static class NickNameTools
 	/// </summary>
 	public static char ValidateInput(string text, int charIndex, char addedChar)
 	{
-		// lastChar and nextChar are read at charIndex and charIndex+1, clamped into the text. On
-		// empty text they default to a space and a newline, so a leading space is refused.
-		var lastChar = text.Length > 0 ? text[Mathf.Clamp(charIndex,0, text.Length-1)] : ' ';
-		var nextChar = text.Length > 0 ? text[Mathf.Clamp(charIndex + 1,0, text.Length-1)] : '\n';
+		// The character goes in at charIndex, so lastChar is read at charIndex-1 and nextChar at
+		// charIndex, clamped into the text. On empty text they default to a space and a newline,
+		// so a leading space is refused.
+		var lastChar = text.Length > 0 ? text[Mathf.Clamp(charIndex - 1,0, text.Length-1)] : ' ';
+		var nextChar = text.Length > 0 ? text[Mathf.Clamp(charIndex,0, text.Length-1)] : '\n';
 
 		// Validation.
 		if (char.IsLetterOrDigit(addedChar))

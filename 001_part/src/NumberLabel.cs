@@ -8,8 +8,10 @@ public class NumberLabel : MonoBehaviour
 	public UISprite Ones;
 	public UISprite Tens;
 	
-	private int m_number;
+	// -1 until the first SetData, so a first 0 is drawn too
+	private int m_number = -1;
 	private int m_maxNumber;
+	private bool m_highlightMedals;
 	
 	private string[] m_numbers = {
 		"number_0",
@@ -34,11 +36,12 @@ public class NumberLabel : MonoBehaviour
 	public void SetData(int newValue, int newMax, bool highlightMedals = true, bool showPostfix = true)
 	{
 		m_maxNumber = newMax;
-		// An unchanged value skips all work, so a new max or new flags alone don't refresh the
-		// postfix; m_number starts at 0, so a first call with 0 draws nothing.
-		if(m_number != newValue)
+		// The digits are redrawn when the value or the medal flag changes; the postfix always
+		// follows the new maximum and flags.
+		if(m_number != newValue || m_highlightMedals != highlightMedals)
 		{
 			m_number = newValue;
+			m_highlightMedals = highlightMedals;
 			// With medals on, index 0 is the plain zero and 1 to 3 are medal sprites.
 			if(m_number < 4 && highlightMedals)
 			{
@@ -72,9 +75,8 @@ public class NumberLabel : MonoBehaviour
 				Tens.spriteName = m_numbers[tens%10];
 				Tens.MakePixelPerfect();
 			}	
-			
-			RefreshPostfix(highlightMedals, showPostfix);
 		}
+		RefreshPostfix(highlightMedals, showPostfix);
 	}
 	
 	private void RefreshPostfix(bool highlightMedals, bool showPostfix)

@@ -222,8 +222,8 @@ public class OrbitFollow : MonoBehaviour
         Vector3 y = (target.up) * Vector3.Dot(distance, target.up);
         Vector3 z = target.forward * Vector3.Dot(distance, target.forward);
         // Within ZeroSmoothRadius the correction shrinks in proportion to distance; a zero radius
-        // gives 0 or 1 here.
-        float dampingAttenuation = Mathf.Clamp01(Vector3.Magnitude(distance) / ZeroSmoothRadius);
+        // gives 1 here.
+        float dampingAttenuation = ZeroSmoothRadius > 0 ? Mathf.Clamp01(Vector3.Magnitude(distance) / ZeroSmoothRadius) : 1;
 
         transform.position = transform.position + dampingAttenuation * x * DampingUVW[0];
         transform.position = transform.position + dampingAttenuation * y * DampingUVW[1];

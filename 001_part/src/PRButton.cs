@@ -176,7 +176,7 @@ public class PRButton : MonoBehaviour
 
     private static Tweener ScaleWidget(UIWidget widget, float scale, float duration)
     {
-        Vector2 target = widget.localSize;
+        Vector2 target = widget.localSize * scale;
 
         WidgetScaler ws = new WidgetScaler(widget);
 

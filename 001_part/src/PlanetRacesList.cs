@@ -170,6 +170,9 @@ public class PlanetRacesList : MonoBehaviour
         if (!IsShown)
             return;
 
+        // A staggered show or hide still running would walk the rows cleared below.
+        StopAllCoroutines();
+        m_busy = false;
         Background.InstantHide();
         foreach (var go in m_races)
         {

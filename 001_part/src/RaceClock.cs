@@ -45,12 +45,13 @@ public class RaceClock
 	}
 
     /// <summary>
-    /// Banks the elapsed time since the latest start; calling it twice without a resume adds that
-    /// span again.
+    /// Banks the elapsed time since the latest start, only while running, so a second pause adds
+    /// nothing.
     /// </summary>
     public float PauseClock()
     {
-        m_totalTime += Time.fixedTime - m_latestStartTime;
+        if (m_currentState == ClockState.Running)
+            m_totalTime += Time.fixedTime - m_latestStartTime;
         m_currentState = ClockState.Paused;
 
         return m_totalTime;
@@ -78,9 +79,13 @@ public class RaceClock
         m_currentState = ClockState.Running;
     }
 
+    /// <summary>
+    /// A clock stopped while paused keeps the total banked at the pause.
+    /// </summary>
     public float StopClock()
     {
-        m_totalTime += Time.fixedTime - m_latestStartTime;
+        if (m_currentState == ClockState.Running)
+            m_totalTime += Time.fixedTime - m_latestStartTime;
         m_currentState = ClockState.Stopped;
 
         return m_totalTime;

@@ -236,6 +236,8 @@ public class RaceController
         // and non-tutorial.
         bool        isOfficial  = CurrentRace.IsOfficial;
         bool        isTutorial  = IsTutorial;
+        // InitRace makes a new results snapshot, so the retries made so far are kept here too.
+        int         retryCount  = CurrentRaceResults.RetryCount;
 
         CurrentRace.RaceResult = RaceResult.Aborted;
         StopCapturing();
@@ -251,7 +253,7 @@ public class RaceController
         IsTutorial          = isTutorial;
         CurrentRace.IsOfficial     = isOfficial;
 
-        CurrentRaceResults.RetryCount++;
+        CurrentRaceResults.RetryCount = retryCount + 1;
         
         // Ghosts are already initialized for this race, so use that info
 		GhostsReady(RaceGhostCars);

@@ -86,8 +86,8 @@ public class RacePositionTracker
             }
         }
 
-        // Written as MaxLapCount minus completed checkpoints divided by MaxLapCount.
-        m_resultAtCheckpoint.LapsDown = playerData.MaxLapCount - (m_resultAtCheckpoint.AtCheckpoint / playerData.MaxLapCount);
+        // The laps not completed: MaxLapCount minus completed checkpoints divided by checkpoints per lap.
+        m_resultAtCheckpoint.LapsDown = playerData.MaxLapCount - (m_resultAtCheckpoint.AtCheckpoint / GameController.RaceController.Track.CheckpointsPerLap());
 
         return m_resultAtCheckpoint;
     }

@@ -162,7 +162,7 @@ public class RaceResultsDisplay : MonoBehaviour
         int position = startingPos;
         // Get ids that did not start this race
 
-        if (rc.IsTournament && startingPos < rc.CurrentTournament.ParticipantStates.Count - 1)
+        if (rc.IsTournament && startingPos <= rc.CurrentTournament.ParticipantStates.Count)
         {
             foreach (TournamentParticipant p in rc.CurrentTournament.ParticipantStates)
             {

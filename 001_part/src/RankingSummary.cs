@@ -61,6 +61,8 @@ public class RankingSummary : MonoBehaviour
         {
             // A positive delta means a numerically higher rank, for example from 12 to 9 gives -3.
             int delta = ranking - m_oldDriverRanking;
+            // With no earlier driver ranking there is no baseline, so the change is shown as 0.
+            if (m_oldDriverRanking == 0) { delta = 0; }
             SkillRanking.text = ranking.ToString();
             SkillRankingDelta.SetDelta(delta);
         }

@@ -48,7 +48,7 @@ public class ReplayDatabase
             preps.AddReplay(rd);
             m_raceDataPerPlayer.Add(rd.PlayerId, preps);
         }
-        else if (m_raceDataPerPlayer[rd.PlayerId].GetCount(rd.RaceId) <= MAX_REPLAYS_PER_RACE_PER_PLAYER)
+        else if (m_raceDataPerPlayer[rd.PlayerId].GetCount(rd.RaceId) < MAX_REPLAYS_PER_RACE_PER_PLAYER)
         {
             m_raceDataPerPlayer[rd.PlayerId].AddReplay(rd);
         }

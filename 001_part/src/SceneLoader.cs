@@ -61,12 +61,12 @@ public class SceneLoader : MonoBehaviour {
 
 	public static void LoadHome(){
 		var race = GameController.Races.GetFeaturedRace();
-		Load(race.PlanetId, race.TrackId, UIController.State.Home);
+		Load(race, UIController.State.Home);
 	}
 
 	public static void LoadHome(UIController.State stateAfterLoad){
 		var race = GameController.Races.GetFeaturedRace();
-		Load(race.PlanetId, race.TrackId, stateAfterLoad);
+		Load(race, stateAfterLoad);
 	}
 
 	public static void Load(RaceParameters race, UIController.State stateAfterLoad, bool forceLoad = false){

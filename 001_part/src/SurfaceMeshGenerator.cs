@@ -32,6 +32,9 @@ public class SurfaceMeshGenerator : MonoBehaviour
 
     public bool Create;
 
+    // the mesh the latest Create made
+    private Mesh m_mesh;
+
     private void Update()
     {
         if (Create)
@@ -43,7 +46,13 @@ public class SurfaceMeshGenerator : MonoBehaviour
 
 	public void CreateMesh()
 	{
+        // The mesh of an earlier Create is replaced, so it goes.
+        if (m_mesh != null)
+        {
+            DestroyImmediate(m_mesh);
+        }
         Mesh mesh = new Mesh();
+        m_mesh = mesh;
         SurfaceObject.GetComponent<MeshFilter>().mesh = mesh;
 
         // The collider is detached before generation and reattached to the finished mesh further
@@ -242,7 +251,23 @@ public class SurfaceMeshGenerator : MonoBehaviour
             }
 
             // stitch triangles
-            if (i == 1)
+            if (SliceCount == 2)
+            {
+                // Both slices are end slices of SliceVtxCount - 2 vertices, the second starting
+                // where the first ends: a plain strip joins them.
+                int second = SliceVtxCount - 2;
+                for (int j = 0; j < SliceVtxCount - 3; j++)
+                {
+                    triangles.Add(j);
+                    triangles.Add(second + j);
+                    triangles.Add(j + 1);
+
+                    triangles.Add(j + 1);
+                    triangles.Add(second + j);
+                    triangles.Add(second + j + 1);
+                }
+            }
+            else if (i == 1)
             {
                 // The first slice starts at index 0 and holds SliceVtxCount - 2 vertices. The
                 // second slice starts at vtxCount - SliceVtxCount, and the lone triangles cover

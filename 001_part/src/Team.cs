@@ -159,6 +159,7 @@ public class Team
 		{
 			Debug.Log ("Refreshing my team XP in team member subview XP " + teamXP);
 			member.TeamXP = teamXP;
+			dirty = true;
 		}
 		
 		if (dirty)

@@ -411,6 +411,11 @@ public class Tournament
             callback(new List<RaceData>());
             return;
         }
+        // A maximum count of 0 or more asks for no more ghosts than that; -1 asks for all.
+        if (maxCount >= 0 && ghostIds.Count > maxCount)
+        {
+            ghostIds.RemoveRange(maxCount, ghostIds.Count - maxCount);
+        }
 
         CloudStorage.RequestHandle<List<RaceData>> request = CloudStorage.LoadRaceDataWithIds(ghostIds, null);
         request.OnRequestComplete += callback;

@@ -94,8 +94,8 @@ public class Tournaments {
         return data;
     }
 
-    public void DiscardSaveGame(string tournamentId) {
-        ObjectReadWriter.DeleteFile(StorageLocator.InternalDataPath() + "/Save_" + tournamentId + ".bytes");
+    public void DiscardSaveGame(string playerId, string tournamentId) {
+        ObjectReadWriter.DeleteFile(StorageLocator.InternalDataPath() + "/Save_" + playerId + "_" + tournamentId + ".bytes");
     }
 
     private void InitWithServerData() {

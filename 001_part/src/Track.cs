@@ -193,11 +193,11 @@ public class Track : MonoBehaviour
     public Transform GetCheckpointPosition(int checkpointNumber)
     {
         // With 3 checkpoints there are 4 per lap. Number 5 gives Checkpoints[0], and number 8
-        // gives the finish line.
+        // gives the finish line, the start transform on a reversed track.
         int modulo = checkpointNumber % CheckpointsPerLap();
         if (modulo == 0)
         {
-            return FinishLine.transform;
+            return GetFinishLine();
         }
         return Checkpoints[modulo - 1].transform;
     }

@@ -23,6 +23,9 @@ public class TrackSurfaceGenerator : MonoBehaviour
     public float            PaintResolution;
     public Color32          PaintColor;
 
+    // the road mesh the latest Create made
+    private Mesh                    m_mesh;
+
     // paint
     private Mesh                    m_planetMesh;
     private Color32[]               m_colors;
@@ -80,7 +83,13 @@ public class TrackSurfaceGenerator : MonoBehaviour
 
     public void CreateMesh()
 	{
+		// The mesh of an earlier Create is replaced, so it goes.
+		if (m_mesh != null)
+		{
+			DestroyImmediate(m_mesh);
+		}
 		Mesh mesh = new Mesh();
+		m_mesh = mesh;
 		SurfaceObject.GetComponent<MeshFilter>().mesh = mesh;
 
 		GenerateSurface();
@@ -196,19 +205,21 @@ public class TrackSurfaceGenerator : MonoBehaviour
     {
         float length = (posR - posL).magnitude;
         // Sample count along the slice: a length of 10 at resolution 2 gives 6 evenly spaced rays.
+        // A slice shorter than the resolution takes its one ray at the left end.
         int count = (int)(length / PaintResolution) + 1;
 
         for (int i = 0; i < count; i++)
         {
-            float u = (float)i / (float)(count - 1);
+            float u = (float)i / (float)Mathf.Max(count - 1, 1);
             Vector3 position = posL + u * (posR - posL);
             // The normal is blended from left to right, so each ray hits the ground square-on
             // across curved terrain.
             Vector3 normal = Vector3.Slerp(nL, nR, u);
             Ray ray = new Ray(position + 5.0f * normal, -normal);
             
+            // Only the planet's own collider is hit, as the triangle index is read on its mesh.
             RaycastHit raycast;
-            if (Physics.Raycast(ray, out raycast))
+            if (Planet.GetComponent<MeshCollider>().Raycast(ray, out raycast, Mathf.Infinity))
             {
                 // Each triangle id is stored once, even when several rays hit it.
                 if (!m_surfaceTriangles.Data.Contains(raycast.triangleIndex))

@@ -116,6 +116,8 @@ public class UIStateBestTimes : IUIStateBehaviour {
         }
 
         GOTools.DestroyAndClear(m_results);
+        // The player's rank is that of this list, none until its row is made.
+        m_playerPosition = 0;
 
         RaceController raceController = GameController.RaceController;
 

@@ -50,6 +50,8 @@ public class UIStateCountdown : IUIStateBehaviour
     {
         m_readySignals++;
         GameController.RaceController.RaceGhostsToStartLine();
+        // On a retry the other two signals may both have come first.
+        StartIfReady();
         if (GameController.RaceController.CurrentRaceResults.RetryCount == 0)
         {
             WaitingForPlayers.SetData(GameController.RaceController.RaceGhostCars, WaitingPlayersReady);

@@ -52,11 +52,14 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
 
         GameController.RaceController.Career.BestTimeRankingChanged -= RaceRankingAvailable;
 
+        if (m_total > 0) {
+            GrantReward();
+        }
     }
 
     /// <summary>
     /// Slower is the total minus the cached player rank; for example, 200 minus 12 gives 188. The
-    /// reward uses m_ranking as it stands now, so the ranking request is expected to finish first.
+    /// reward needs both the ranking and the total, so whichever request finishes last grants it.
     /// </summary>
     public void TotalTimesAvailable(BestTimeRanking ranking) {
         var raceController = GameController.RaceController;
@@ -72,8 +75,14 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
             m_total = ranking.Ranking;
         }
 
+        if (m_ranking > 0) {
+            GrantReward();
+        }
+    }
+
+    private void GrantReward() {
+        var raceController = GameController.RaceController;
         var dailyChallengeReward = Scoring.GetDailyChallengeReward(m_ranking, m_total, raceController.Career.XPLevel);
-        // Credits are granted each time the total arrives.
         raceController.Career.AddCredits(dailyChallengeReward);
         Reward.SetData(dailyChallengeReward);
     }
@@ -84,9 +93,12 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
 
         DelayedShow.SetActive(false);
 
-        // Both counts stay hidden until their requests complete.
+        // Both counts stay hidden until their requests complete; ranks start at 1, so 0 is not
+        // yet known.
         Faster.gameObject.SetActive(false);
         Slower.gameObject.SetActive(false);
+        m_ranking = 0;
+        m_total = 0;
 
         var raceController = GameController.RaceController;
         // Ghost cars plus one for the player gives the field size.

@@ -224,6 +224,13 @@ public class UIStatePause : IUIStateBehaviour
         // tweens.
         ResumeButton.ButtonClicked -= ResumeClicked;
 
+        // A back press can come while the camera is still on its way into orbit: that tween stops
+        // here, so it can't finish into the overlay.
+        if (m_orbitTweener != null)
+        {
+            m_orbitTweener.Kill();
+        }
+
         Participants.Reset();
 
         // disable all pause ui elements
@@ -292,7 +299,7 @@ public class UIStatePause : IUIStateBehaviour
     public override void Back()
     {
         // Back triggers the pause button and then resumes. ResumeClicked starts the return tween
-        // whether or not the orbit tween has finished.
+        // whether or not the orbit tween has finished, and stops that one.
         PauseButton.Trigger();
         ResumeClicked();
     }

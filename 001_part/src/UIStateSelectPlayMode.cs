@@ -96,9 +96,9 @@ public class UIStateSelectPlayMode : IUIStateBehaviour
 	
 	public void DetailLevelChanged(GameObject value) 
 	{
-		// The 0..1 slider value is scaled by the step count and truncated. For example, 0.5 with 5
-		// steps gives index 2.
-		int detailLevelIndex = (int)(value.GetComponent<UISlider>().value * value.GetComponent<UISlider>().numberOfSteps);
+		// The 0..1 slider value is scaled by the step count less one and rounded, so the steps give
+		// the indices 0 to numberOfSteps - 1. For example, 0.5 with 5 steps gives index 2.
+		int detailLevelIndex = Mathf.RoundToInt(value.GetComponent<UISlider>().value * (value.GetComponent<UISlider>().numberOfSteps - 1));
 		GameController.Instance.ObjectDetailLevel = detailLevelIndex;
 	}
 

@@ -175,6 +175,9 @@ public class UIStateTournaments : IUIStateBehaviour
 		CupEventDelegate node = RenderRange.GetNode (m_pendingNodeUnlock);
 		if (node != null) {
 			node.AnimateNodeCompleted (UnlockAnimationCompleted, LinkAnimated);
+		} else {
+			// A node outside the render range has nothing to animate: the map is freed at once.
+			LinkAnimated (GameController.Tournaments.GetTournamentWithCareerIndex (m_pendingNodeUnlock));
 		}
 
 	}

@@ -31,6 +31,8 @@ public class UIStateWarmupOutro : IUIStateBehaviour
 
     public override void Deactivate()
     {
+        // Leaving by back or for the offline screen drops the pending end of the outro.
+        CancelInvoke("DelayedStopOutro");
         gameObject.SetActive(false);
     }
 

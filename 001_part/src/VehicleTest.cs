@@ -162,6 +162,7 @@ public class VehicleTest : Vehicle {
 
 
 		if (!SmoothInfo(out distance, out normal)) {
+			m_isHovering = false;
 			// In ground air or too high above ground, orient to goal 
 			var goalNormal = transform.position.normalized;
 			// With no ground hit, orients to the radial direction from the origin at 0.2 strength.
@@ -230,12 +231,13 @@ public class VehicleTest : Vehicle {
 			// Turning against slip should turn faster
 			float slipFactor = (m_slipVel / MaxSlipVel);
 			float slipPenalty = 1;
-			// Torque is 1.5 times stronger when slip passes ±0.2 and Steer has the matching sign;
-			// slipFactor stays within -1..1 because m_slipVel is clamped.
-			if (slipFactor > 0.2f && GameController.UI.Steer > 0) {
+			// Torque is 1.5 times stronger when slip passes ±0.2 and the steering has the matching
+			// sign, right positive and left negative; slipFactor stays within -1..1 because
+			// m_slipVel is clamped.
+			if (slipFactor > 0.2f && steer.HasAllFlags(SteeringCommand.Right)) {
 				slipPenalty = 1.5f;
 			}
-			else if (slipFactor < -0.2f && GameController.UI.Steer < 0) {
+			else if (slipFactor < -0.2f && steer.HasAllFlags(SteeringCommand.Left)) {
 				slipPenalty = 1.5f;
 			}
 			float directionModifier = steer.HasAllFlags(SteeringCommand.Left) ? -1 : 1;

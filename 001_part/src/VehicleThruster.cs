@@ -281,6 +281,11 @@ public class VehicleThruster : Vehicle
             Quaternion turning = Quaternion.AngleAxis(currentTurn, -Vector3.forward);
             ModelTransform.localRotation = turning;
         }
+        else
+        {
+            // The lean is back at zero: the model ends level.
+            ModelTransform.localRotation = Quaternion.identity;
+        }
 
         // velocity speed
         Speed = m_rigid.velocity.magnitude;
@@ -397,7 +402,7 @@ public class VehicleThruster : Vehicle
         if (!inputExist)
         {
             // calculate side pitch
-            forwardPitch = Vector3.Dot(normal ?? m_gravityVector, m_rightVector);
+            forwardPitch = Vector3.Dot(normal ?? -m_gravityVector, m_rightVector);
             m_rigid.AddTorque(-m_forwardVector * forwardPitch * 8f);
         }
     }

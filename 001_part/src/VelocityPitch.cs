@@ -62,6 +62,8 @@ public class VelocityPitch : MonoBehaviour {
 
     public void SetOrder(int order)
     {
+        // The order sets the volume from now on, so a fade-in still waiting to start is dropped.
+        CancelInvoke("StartEngine");
         if (tweener != null)
         {
             tweener.enabled = false;

@@ -46,6 +46,7 @@ public class Wheel : MonoBehaviour {
 	{
 		originalRotation = transform.localRotation;
 		targetRotation = originalRotation;
+		startRotation = originalRotation;
 	}
 
 	/// <summary>

@@ -50,12 +50,14 @@ public class VMessage
 
     /// <summary>
     /// The lists are created here so a message that arrives without these fields still exposes
-    /// empty lists instead of null.
+    /// empty lists instead of null. SkillRating starts at its wire default, -1, so a -1 that is
+    /// not written reads back as -1.
     /// </summary>
     public VMessage()
     {
         RaceData = new List<RaceData>();
         TournamentData = new List<TournamentData>();
+        SkillRating = -1;
     }
 
     // common data
@@ -84,8 +86,8 @@ public class VMessage
     [ProtoMember(14)] public CareerData CareerData { get; set; }    // Only used in MT_GET_CAREER and MT_STORE_CAREER
     [ProtoMember(15)] public float PersonalBest { get; set; }     // public for replay tool
     /// <summary>
-    /// DefaultValue tells protobuf-net that -1 is the default to skip when writing. The constructor
-    /// leaves the property at 0, so this attribute alone does not start it at -1.
+    /// DefaultValue tells protobuf-net that -1 is the default to skip when writing; the constructor
+    /// starts the property at -1 to match.
     /// </summary>
     [ProtoMember(16)][System.ComponentModel.DefaultValue(-1)] public float SkillRating { get; set; }   // public for replay tool -- Only used for REPLAY_CONVERSION_REQUEST
     [ProtoMember(17)] public BestRaceTimesItem RaceRecord { get; set; }     // Only used in RACE_RECORD_REQUEST

@@ -15,7 +15,8 @@ namespace UniversalIO
 		}
 
 		public static Stream Open (string path, FileMode mode) {
-			return System.IO.File.Open (path, ConvertFileMode2Real(mode));
+			// Read asks for read access alone, so a file the caller may only read still opens.
+			return System.IO.File.Open (path, ConvertFileMode2Real(mode), mode == FileMode.Read ? FileAccess.Read : FileAccess.ReadWrite);
 		}
 
 		public static byte[] ReadAllBytes (string path)

@@ -447,6 +447,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
+		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = 180f / PI;
 		public const float Epsilon = 1.401298E-45f;
 

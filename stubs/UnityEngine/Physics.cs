@@ -106,6 +106,13 @@ namespace UnityEngine
 
 		internal bool Active { get { return m_enabled && !m_destroyed && gameObject.activeInHierarchy; } }
 
+		/// <summary>The ray against this collider alone.</summary>
+		public bool Raycast (Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default (RaycastHit);
+			return Active && RayHit (ray, maxDistance, out hitInfo);
+		}
+
 		// Distance along the ray to the first hit, or false; rays starting inside a solid miss it.
 		internal abstract bool RayHit (Ray ray, float maxDistance, out RaycastHit hit);
 
