@@ -59,6 +59,9 @@ public class DeviceTests
 		GameSession.EnsureStarted ();
 		GameSession.Do ("click CreditsButton");
 		GameSession.Do ("click DevButton");
+		// The slider's right end is the highest of its four levels.
+		GameSession.Do ("slide DetailSlider 1");
+		Assert.Equal (3, GameController.Instance.ObjectDetailLevel);
 		GameSession.Do ("slide DetailSlider 0.4");
 		Assert.Equal (1, GameController.Instance.ObjectDetailLevel);
 		GameSession.Do ("click PerfButton");

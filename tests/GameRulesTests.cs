@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 // The rules the races, cups and the store rest on, through the game's own classes in the running game.
@@ -75,5 +76,54 @@ public class GameRulesTests
 		Assert.True (career.UseCredits (credits));
 		Assert.Equal (0, career.Tickets);
 		career.AddCredits (credits);
+	}
+
+	// The nickname input checks the characters either side of the caret.
+	[Fact]
+	public void ANicknameTakesNoHyphenBesideAnother ()
+	{
+		Assert.Equal ('-', NickNameTools.ValidateInput ("ab", 1, '-'));
+		Assert.Equal ('\0', NickNameTools.ValidateInput ("a-b", 2, '-'));
+		Assert.Equal ('\0', NickNameTools.ValidateInput ("a-b", 1, '-'));
+	}
+
+	// A clock paused and then stopped keeps the time it had at the pause.
+	[Fact]
+	public void ARaceClockStoppedWhilePausedKeepsThePausedTime ()
+	{
+		RaceClock clock = new RaceClock ();
+		clock.StartClock ();
+		float start = Time.fixedTime;
+		TestLoop.Pump (() => Time.fixedTime > start + 1f);
+		float paused = clock.PauseClock ();
+		TestLoop.Pump (() => Time.fixedTime > start + 2f);
+		Assert.Equal (paused, clock.StopClock ());
+		Assert.Equal (paused, clock.CurrentTime);
+	}
+
+	// On a reversed track the lap ends at the start transform, which is its finish.
+	[Fact]
+	public void OnAReversedTrackEachLapEndsAtTheStart ()
+	{
+		Track track = new GameObject ("ReversedTrack").AddComponent<Track> ();
+		track.TrackStart = new GameObject ("Start").transform;
+		track.FinishLine = new GameObject ("Finish").AddComponent<FinishLine> ();
+		track.Checkpoints = new List<Checkpoint> ();
+		for (int i = 0; i < 3; i++)
+			track.Checkpoints.Add (new GameObject ("Checkpoint" + i).AddComponent<Checkpoint> ());
+		track.Reverse ();
+		Assert.Same (track.TrackStart, track.GetCheckpointPosition (4));
+		Assert.Same (track.Checkpoints [0].transform, track.GetCheckpointPosition (5));
+		Object.Destroy (track.gameObject);
+	}
+
+	[Fact]
+	public void ADiscardedCupSaveIsGoneForItsPlayer ()
+	{
+		GameSession.EnsureStarted ();
+		ObjectReadWriter.SerializeObject (new TournamentData (), StorageLocator.InternalDataPath () + "/Save_p7_3.bytes");
+		Assert.NotNull (GameController.Tournaments.GetSaveGame ("p7", "3"));
+		GameController.Tournaments.DiscardSaveGame ("p7", "3");
+		Assert.Null (GameController.Tournaments.GetSaveGame ("p7", "3"));
 	}
 }

@@ -21,13 +21,19 @@ public class RaceTests
 
 		GameSession.Do ("click ResumeButton");
 		GameSession.WaitFor (UIController.State.RacePlaying);
-		GameSession.Do ("click PauseRace");
-		GameSession.Do ("click RetryButton");
-		GameSession.WaitFor (UIController.State.RaceCountdown);
-		GameSession.WaitFor (UIController.State.RacePlaying, 30);
+		// Each retry counts; then the race is left past its first checkpoint, a lap down.
+		for (int retries = 1; retries <= 2; retries++) {
+			GameSession.Do ("click PauseRace");
+			GameSession.Do ("click RetryButton");
+			GameSession.WaitFor (UIController.State.RaceCountdown);
+			GameSession.WaitFor (UIController.State.RacePlaying, 30);
+			Assert.Equal (retries, rc.CurrentRaceResults.RetryCount);
+		}
+		Assert.True (TestLoop.Pump (() => rc.CurrentRace.CheckpointTimes.Count == 1, 30));
 		GameSession.Do ("click PauseRace");
 		GameSession.Do ("click ExitButton");
 		GameSession.WaitFor (UIController.State.RaceOutro);
+		Assert.Equal (1, rc.CurrentRaceResults.LapsDown);
 		Assert.Null (Program.Shown ("AbortRace"));
 		Assert.Null (Program.Shown ("NextButton"));
 		GameSession.BackHome ();
@@ -110,6 +116,9 @@ public class RaceTests
 		// From the outro: the race's best times, and the drivers' ranking with its filters.
 		GameSession.Do ("click BestTimesButton");
 		Assert.True (TestLoop.Pump (() => Program.State == UIController.State.BestTimes && Program.Screen ().Contains (rc.Career.PlayerName)));
+		// The list came before the spinner's delay, so the spinner never shows.
+		UISprite spinner = Object.FindObjectOfType<UIStateBestTimes> ().WaitSpinner.Spinner;
+		Assert.False (TestLoop.Pump (() => spinner.gameObject.activeSelf, 2));
 		GameSession.Do ("click BackButton");
 		GameSession.Do ("click SkillRankingsButton");
 		GameSession.Do ("click Friends");

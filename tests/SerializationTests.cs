@@ -76,7 +76,8 @@ public class SerializationTests
 		TournamentData entry = new TournamentData { Parameters = cup, Score = 40, Position = 1, PlayerData = new PlayerData ("p1", "Ann", 1012.5f, "fi", "t1") };
 		entry.RaceDataIds.Add ("replay-7");
 
-		VMessage message = new VMessage { MessageType = VMessage.MT_STORE_CAREER, MessageNumber = 42, CareerData = career, Filter = VMessage.FILTER_LOCAL_DAILY };
+		// A SkillRating of -1 is the wire default, not written, and reads back as -1.
+		VMessage message = new VMessage { MessageType = VMessage.MT_STORE_CAREER, MessageNumber = 42, CareerData = career, Filter = VMessage.FILTER_LOCAL_DAILY, SkillRating = -1 };
 		message.RaceData.Add (race);
 		message.TournamentData.Add (entry);
 
