@@ -162,16 +162,11 @@ public class GhostCar : MonoBehaviour
 		// strictly in order starting from a key frame.
 		m_currentFramePose.Apply(m_replayData[m_currentFrameIndex]);
 		
-		// set next pose from next frame, built on the current pose
-		if (m_currentFrameIndex == m_replayData.Count - 1)
+		// set next pose from next frame, built on the current pose; on the last frame, current and
+		// next are the same, so interpolation holds the car still.
+		m_nextFramePose.Assign(m_currentFramePose);
+		if (m_currentFrameIndex < m_replayData.Count - 1)
 		{
-			// On the last frame, current and next are the same, so interpolation holds the car
-			// still.
-			m_nextFramePose.Assign(m_currentFramePose);
-		}
-		else
-		{
-			m_nextFramePose.Assign(m_currentFramePose);
 			m_nextFramePose.Apply(m_replayData[m_currentFrameIndex + 1]);
 		}
 	}

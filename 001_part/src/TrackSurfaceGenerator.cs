@@ -28,6 +28,7 @@ public class TrackSurfaceGenerator : MonoBehaviour
 
     // paint
     private Mesh                    m_planetMesh;
+    private MeshCollider            m_planetCollider;
     private Color32[]               m_colors;
     private TrackSurfaceData        m_surfaceTriangles;
 
@@ -67,6 +68,7 @@ public class TrackSurfaceGenerator : MonoBehaviour
     public void PaintTrack()
     {
                 m_planetMesh = Planet.GetComponent<MeshFilter>().mesh;
+                m_planetCollider = Planet.GetComponent<MeshCollider>();
                 m_surfaceTriangles = new TrackSurfaceData();
                 m_colors = m_planetMesh.colors32;
 
@@ -219,7 +221,7 @@ public class TrackSurfaceGenerator : MonoBehaviour
             
             // Only the planet's own collider is hit, as the triangle index is read on its mesh.
             RaycastHit raycast;
-            if (Planet.GetComponent<MeshCollider>().Raycast(ray, out raycast, Mathf.Infinity))
+            if (m_planetCollider.Raycast(ray, out raycast, Mathf.Infinity))
             {
                 // Each triangle id is stored once, even when several rays hit it.
                 if (!m_surfaceTriangles.Data.Contains(raycast.triangleIndex))
