@@ -63,7 +63,7 @@ public class AsyncLabel : MonoBehaviour
 
         // The label is shown only after the 0.3 s fade ends.
         tweenParams.OnComplete(ActivateLabel);
-        Holoville.HOTween.HOTween.To(Spinner, 0.3f, tweenParams);
+        HOTween.To(Spinner, 0.3f, tweenParams);
     }
 
     private void ActivateLabel()

@@ -205,7 +205,7 @@ public class AudioManager : MonoBehaviour {
         int r = selectedSfxSource;
         // Advances even when SetClip refused a busy slot, so that effect is dropped. With 6
         // sources the slots cycle 0, 1, 2, 3, 0.
-        selectedSfxSource = (selectedSfxSource += 1) % sfxSourcesLength;
+        selectedSfxSource = (selectedSfxSource + 1) % sfxSourcesLength;
 
         return r;
     }

@@ -623,7 +623,7 @@ public class Career {
         // Written to the server first, then the same data to the local file.
         string platformName = Enum.GetName(typeof(RuntimePlatform), Application.platform);
         if (platformName != m_data.Platform) {
-            m_data.Platform = Enum.GetName(typeof(RuntimePlatform), Application.platform);
+            m_data.Platform = platformName;
         }
         CloudStorage.StoreCareerData(m_data);
         ObjectReadWriter.SerializeObject(m_data, StorageLocator.InternalDataPath() + "/Career_document.bytes");
@@ -633,7 +633,6 @@ public class Career {
     public void SetRaceFinish(RaceData rd, RaceResultsSnapshot result) {
         // Unofficial races change nothing and trigger no save.
         if (rd.IsOfficial == false) {
-            // Unofficial races bn career report, return
             return;
         }
 
@@ -775,9 +774,9 @@ public class Career {
             CareerProgress = tp.CareerIndex;
             save = true;
             NotificationCentre.Send(Notification.Types.CareerNodeUnlocked, tp.CareerIndex);
-            Tracking.GameEvent(Tracking.GameEvents.CupNodeCompleted, tp.CareerIndex, (float)m_data.CupNodeStatuses[tp.CareerIndex].TryCount, m_data.CupNodeStatuses[tp.CareerIndex].FreezeRating, PlayerRating);
+            Tracking.GameEvent(Tracking.GameEvents.CupNodeCompleted, tp.CareerIndex, m_data.CupNodeStatuses[tp.CareerIndex].TryCount, m_data.CupNodeStatuses[tp.CareerIndex].FreezeRating, PlayerRating);
         } else if (IsFailedCareerNodeUnlock(aResult, position)) {
-            Tracking.GameEvent(Tracking.GameEvents.CupNodeFailed, tp.CareerIndex, (float)m_data.CupNodeStatuses[tp.CareerIndex].TryCount, m_data.CupNodeStatuses[tp.CareerIndex].FreezeRating, PlayerRating);
+            Tracking.GameEvent(Tracking.GameEvents.CupNodeFailed, tp.CareerIndex, m_data.CupNodeStatuses[tp.CareerIndex].TryCount, m_data.CupNodeStatuses[tp.CareerIndex].FreezeRating, PlayerRating);
         }
 
         if (aResult != null) {

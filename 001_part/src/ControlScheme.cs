@@ -64,9 +64,9 @@ public class ControlScheme : MonoBehaviour
         RaycastHit hit;
 
         GameObject touchedButton = null;
-        // Hits only colliders on layer 8 within 100 units. With no hit it returns null, which
+        // Hits only colliders on the UI layer within 100 units. With no hit it returns null, which
         // matches no assigned button.
-        if (Physics.Raycast(touchRay, out hit, 100, 1 << 8))
+        if (Physics.Raycast(touchRay, out hit, 100, Layers.UI))
         {
             touchedButton = hit.collider.gameObject;
         }

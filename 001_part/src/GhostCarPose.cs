@@ -81,12 +81,8 @@ public class GhostCarPose {
 
 	Vector3 RestorePrecision(Vector3 input)
 	{
-		Vector3 output = input;
-
 		// position is in centimeters
-		output = output / PrecisionFactor;
-
-		return output;
+		return input / PrecisionFactor;
 	}
 
 	Quaternion RestorePrecision(Quaternion input)

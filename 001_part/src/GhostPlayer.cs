@@ -64,7 +64,7 @@ public class GhostPlayer : MonoBehaviour
     
     public GameObject RandomCar() {
         // Picks the n-th entry while enumerating; returns null when there are no cars.
-        int randIndex = Random.Range(0, (int)m_cars.Count);
+        int randIndex = Random.Range(0, m_cars.Count);
         
         foreach (KeyValuePair<RaceData, GameObject> p in m_cars)
         {

@@ -34,8 +34,7 @@ public class HUDFPS : MonoBehaviour
         if (timeleft <= 0.0)
         {
             float fps = accum / frames;
-            string format = System.String.Format("{0:F0}", fps);
-            label.text = format;
+            label.text = System.String.Format("{0:F0}", fps);
 
             if (fps < 10)
                 label.color = Color.red;

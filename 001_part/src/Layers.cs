@@ -9,7 +9,7 @@ public class Layers
 		/// </summary>
 		Nothing = -1,
 		Default = 0,
-		UI = 1<<(8)
+		UI = 1<<8
 	}
 	
 	/// <summary>
@@ -30,12 +30,12 @@ public class Layers
 	
     public static int Nothing {
         get {
-            return (int)(Masks.Nothing); ;
+            return (int)Masks.Nothing;
         }
     }
     public static int UI {
         get {
-            return (int)Masks.UI;;
+            return (int)Masks.UI;
         }
     }
     public static int Default

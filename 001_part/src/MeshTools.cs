@@ -75,12 +75,12 @@ public static class MeshTools
         //Offset is lower left corner
         //In photoshop y counts from top left, need to invert
         //invert: texH-y
-        float offX = (float)spriteData.x / texW;
+        float offX = spriteData.x / texW;
         // Sprite y counts from the top while UV v counts from the bottom. With texH 1024, y 100
         // and height 50, offY = 1 - 150/1024 ≈ 0.854.
-        float offY = 1-(float)(spriteData.y+spriteData.height) / texH;
-        float regionW = (float)spriteData.width/ texW;
-        float regionH = (float)spriteData.height / texH;
+        float offY = 1-(spriteData.y+spriteData.height) / texH;
+        float regionW = spriteData.width/ texW;
+        float regionH = spriteData.height / texH;
         
         // Packed as (width, height, offsetX, offsetY) into the RGBA of every vertex. This replaces
         // any existing vertex colours.

@@ -121,8 +121,6 @@ public class NameGenerator
 
         var parsedStructure = Structure.Parse(randomStructure);
 
-        var name = parsedStructure.ToString();
-
-        return name;
+        return parsedStructure.ToString();
 	}
 }

@@ -98,11 +98,9 @@ public class PRButton : MonoBehaviour
     {
         m_lastClick = Time.unscaledTime;
 
-        TweenDelegate.TweenCallback action = null;
         if (WaitTweenFinish)
         {
-            action = ClickAction;
-            m_buttonAnimator.OnRelease(action);
+            m_buttonAnimator.OnRelease(ClickAction);
         }
         else
         {

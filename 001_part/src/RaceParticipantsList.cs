@@ -89,7 +89,7 @@ public class RaceParticipantsList : MonoBehaviour
         ScrollView.MoveRelative(3*Grid.cellWidth*Vector3.right);
         ScrollAmount = 0;
         TweenParms parms = new TweenParms().Prop("ScrollAmount", 1, false).OnUpdate(AdjustScroll).UpdateType(UpdateType.TimeScaleIndependentUpdate);
-        m_tickerTween = Holoville.HOTween.HOTween.To(this, Grid.transform.childCount*2, parms);
+        m_tickerTween = HOTween.To(this, Grid.transform.childCount*2, parms);
     }
 
     private void AdjustScroll()

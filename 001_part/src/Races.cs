@@ -317,8 +317,7 @@ public class Races
     {
         // A new list, so callers can reorder or trim it without touching the catalogue. The race
         // objects themselves are shared.
-        List<RaceParameters> list = new List<RaceParameters>(m_model);
-        return list;
+        return new List<RaceParameters>(m_model);
     }
 
     /// <summary>

@@ -350,7 +350,6 @@ public class Scoring {
     }
 
     public static int GetCupNodeCredits(Tournament data){
-        int result = 0;
         float prize = ConvertPriceToPrize(data.Parameters);
         float relativeResult = 0;
         if (data.ParticipantCount > 1)
@@ -360,7 +359,7 @@ public class Scoring {
         if (reward < 0) {
             reward = 0;
         }
-        return result = Mathf.RoundToInt(prize * reward);
+        return Mathf.RoundToInt(prize * reward);
     }
     /// Gives credits on level ups.
     public static int GetLevelUpCredits(int level) {
@@ -377,10 +376,8 @@ public class Scoring {
         return xp;
     }
     public static int GetTournamentPoints(int participants, int position){
-        int points = 0;
         // Last place scores 0 points.
-        points = participants - position;
-        return points;
+        return participants - position;
     }
     public static int GetTournamentTeamXP(TournamentParameters data, int position){
         float[] multiplier = new float[]{1.0f, 0.9f, 0.81f, 0.73f, 0.66f, 0.6f, 0.55f, 0.5f, 0.45f, 0.4f, 0.35f, 0.31f, 0.27f, 0.23f, 0.19f, 0.15f, 0.12f, 0.09f, 0.06f, 0.03f, 0, 0};

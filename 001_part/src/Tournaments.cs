@@ -88,10 +88,8 @@ public class Tournaments {
     }
 
     public TournamentData GetSaveGame(string playerId, string tournamentId) {
-        TournamentData data = null;
         // For example, player "p7" and tournament "3" read "Save_p7_3.bytes".
-        data = ObjectReadWriter.ReadFile<TournamentData>(StorageLocator.InternalDataPath() + "/Save_" + playerId + "_" + tournamentId + ".bytes");
-        return data;
+        return ObjectReadWriter.ReadFile<TournamentData>(StorageLocator.InternalDataPath() + "/Save_" + playerId + "_" + tournamentId + ".bytes");
     }
 
     public void DiscardSaveGame(string playerId, string tournamentId) {

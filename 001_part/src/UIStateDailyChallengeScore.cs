@@ -33,7 +33,6 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
     }
 
     private void MedalFinishConfig() {
-        var raceController = GameController.RaceController;
         DelayedShow.SetActive(true);
     }
 

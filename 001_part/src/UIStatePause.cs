@@ -240,7 +240,7 @@ public class UIStatePause : IUIStateBehaviour
         DrivingControls.SetActive(true);
         VehicleHUD.SetActive(true);
 
-        Transform camTransform = GameController.RaceController.IntroCamera.transform;;
+        Transform camTransform = GameController.RaceController.IntroCamera.transform;
 
         // This also uses time-scale independent updates, because the game is still frozen at
         // timeScale 0 until CameraInCar runs.

@@ -24,8 +24,7 @@ public class UIStateWarmupOutro : IUIStateBehaviour
         // without a compile error.
         Invoke("DelayedStopOutro", OutroDuration);
 		
-		var raceController = GameController.RaceController;
-		raceController.PlayRaceOutro();
+		GameController.RaceController.PlayRaceOutro();
 		Ads.Show();
     }
 
