@@ -1,6 +1,5 @@
 /// <summary>
-/// Addresses the game opens outside itself. The real ones are not in the files; these are
-/// placeholders.
+/// Addresses the game opens outside itself; these are placeholders.
 /// </summary>
 public static class ExternalUrl
 {

@@ -37,15 +37,15 @@ public class GhostCar : MonoBehaviour
 	
 	public bool IsPlaying;
 	
-	private bool m_shadowEnabled = false;
+	private bool m_fastShadow = false;
 	/// <summary>
 	/// Enabling one shadow turns the other off; disabling only hides this one and leaves m_shadow
 	/// pointing at it.
 	/// </summary>
 	public void SetFastShadow(bool enabled){
-		m_shadowEnabled = enabled;
-		FastShadow.gameObject.SetActive(m_shadowEnabled);
-		if(m_shadowEnabled){
+		m_fastShadow = enabled;
+		FastShadow.gameObject.SetActive(m_fastShadow);
+		if(m_fastShadow){
 			TransparentShadow.gameObject.SetActive(false);
 			m_shadow = FastShadow;	
 		}
@@ -140,7 +140,7 @@ public class GhostCar : MonoBehaviour
 		// when in replay, which frame should we be at?
 		m_currentPlaybackTime = Time.fixedTime - m_replayStartTime 
 			// we collect data one FixedUpdate later, so we increase artifical Time to return the expected value
-			+ 2 * Time.fixedDeltaTime;
+			+ CAPTURE_OFFSET_COMPENSATION * Time.fixedDeltaTime;
 		// Example: interval 5 at 0.02 s gives 0.1 s per frame, so a playback time of 0.34 s
 		// selects frame 3.
 		m_currentFrameIndex = (int)( m_currentPlaybackTime / m_intervalInS );

@@ -23,7 +23,7 @@ public class GhostDetector : MonoBehaviour
     private float m_highestHighlight;
     // The physics time of the latest trigger stay; none pending at the start.
     private float m_lastStayTime = float.MaxValue;
-    private float m_triggerRadiius;
+    private float m_triggerRadius;
     
 
     void Start()
@@ -91,7 +91,7 @@ public class GhostDetector : MonoBehaviour
         float highlightValue = 1 - Mathf.Clamp01(Mathf.Abs(dist));
 
         m_lastStayTime = Time.fixedTime;
-        // Highest highlight value is used to color the outline of player vehisle
+        // Highest highlight value is used to color the outline of player vehicle
         if (highlightValue > m_highestHighlight)
         {
             m_highestHighlight = highlightValue;

@@ -22,14 +22,14 @@ public static class NickNameTools
 		// Only one apostrophe is allowed in the whole text, and never beside another.
 		if (addedChar == '\'')
 		{
-			var isEmpty = !char.IsWhiteSpace(addedChar);
-			var isRowingUp = lastChar != '\'';
-			var isRowingDown = nextChar != '\'';
+			var isNotWhiteSpace = !char.IsWhiteSpace(addedChar);
+			var noApostropheBefore = lastChar != '\'';
+			var noApostropheAfter = nextChar != '\'';
 			var noApostropheInText = !text.Contains("'");
 
-			var isCorrectApostrofe = isEmpty && isRowingUp && isRowingDown && noApostropheInText;
+			var isCorrectApostrophe = isNotWhiteSpace && noApostropheBefore && noApostropheAfter && noApostropheInText;
 
-			if (isCorrectApostrofe)
+			if (isCorrectApostrophe)
 				return addedChar;
 		}
 		else if (addedChar == '-')
@@ -42,10 +42,10 @@ public static class NickNameTools
 		else if (char.IsWhiteSpace(addedChar))
 		{
 			// A space is refused next to whitespace or an apostrophe.
-			var isReverseMove = char.IsWhiteSpace(lastChar) || lastChar == '\'';
-			var isReverseMove2 = char.IsWhiteSpace(nextChar) || nextChar == '\'';
+			var spaceOrApostropheBefore = char.IsWhiteSpace(lastChar) || lastChar == '\'';
+			var spaceOrApostropheAfter = char.IsWhiteSpace(nextChar) || nextChar == '\'';
 
-			var isCorrectSpace = !isReverseMove && !isReverseMove2;
+			var isCorrectSpace = !spaceOrApostropheBefore && !spaceOrApostropheAfter;
 
 			if(isCorrectSpace)
 				return addedChar;

@@ -202,8 +202,8 @@ public class OrbitFollow : MonoBehaviour
     {
         wantedCameraPosition = m_orbitCenter + Vector3.RotateTowards(m_fromDirection, m_toDirection, m_animatedAngle * Mathf.Deg2Rad, 100);
         transform.position = Vector3.Slerp(transform.position, wantedCameraPosition, m_smoothSlerp);
-        Vector3 wantetLookAt = Vector3.Slerp(transform.position + transform.forward, transform.position + transform.position - m_animatedLap, m_smoothSlerp);
-        transform.LookAt(wantetLookAt, m_animatedUp);
+        Vector3 wantedLookAt = Vector3.Slerp(transform.position + transform.forward, transform.position + transform.position - m_animatedLap, m_smoothSlerp);
+        transform.LookAt(wantedLookAt, m_animatedUp);
 
         m_smoothSlerp += 0.1f * Time.fixedDeltaTime;
         if (m_smoothSlerp >= 1)
@@ -231,10 +231,10 @@ public class OrbitFollow : MonoBehaviour
 
         // dampen
         Vector3 dampenUp = Vector3.Slerp(target.forward, transform.up, ChaseRotationDamping);
-        Vector3 balz = target.position + LookAtPositionUVW[2] * target.forward + LookAtPositionUVW[0] * target.right + LookAtPositionUVW[1] * target.up;
+        Vector3 lookAtPoint = target.position + LookAtPositionUVW[2] * target.forward + LookAtPositionUVW[0] * target.right + LookAtPositionUVW[1] * target.up;
 
         // Looks along the negated direction to the look-at point, so the camera faces away from
         // it.
-        transform.rotation = Quaternion.LookRotation(-(balz - transform.position).normalized, dampenUp);
+        transform.rotation = Quaternion.LookRotation(-(lookAtPoint - transform.position).normalized, dampenUp);
     }
 }

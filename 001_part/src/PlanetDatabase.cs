@@ -222,8 +222,8 @@ public class PlanetDatabase
 	/// </summary>
 	public void GetRandomPlanetAndTrack(out PlanetParameters pp, out TrackParameters tp)
 	{
-		int si = Random.Range(0, Model.Count);
-		pp = Model[si];
+		int pi = Random.Range(0, Model.Count);
+		pp = Model[pi];
 		int ti = Random.Range(0, pp.Tracks.Count);
 		tp = pp.Tracks[ti];
 	}
@@ -299,7 +299,7 @@ public class PlanetDatabase
     /// </summary>
     public TrackParameters GetNextTrack(string planetId, string id)
     {
-        int pi = -1;
+        int ti = -1;
         PlanetParameters pp = GetPlanet(planetId);
 
         if (pp == null)
@@ -309,22 +309,22 @@ public class PlanetDatabase
         {
             if (id == pp.Tracks[i].Id)
             {
-                pi = i;
+                ti = i;
                 break;
             }
         }
 
-        if (pi < 0)
+        if (ti < 0)
         {
             return null;
         }
-        else if (pi == pp.Tracks.Count - 1)
+        else if (ti == pp.Tracks.Count - 1)
         {
             return pp.Tracks[0];
         }
         else
         {
-            return pp.Tracks[pi + 1];
+            return pp.Tracks[ti + 1];
         }
     }
 
@@ -333,7 +333,7 @@ public class PlanetDatabase
     /// </summary>
     public TrackParameters GetPrevTrack(string planetId, string id)
     {
-        int pi = -1;
+        int ti = -1;
         PlanetParameters pp = GetPlanet(planetId);
 
         if (pp == null)
@@ -343,22 +343,22 @@ public class PlanetDatabase
         {
             if (id == pp.Tracks[i].Id)
             {
-                pi = i;
+                ti = i;
                 break;
             }
         }
 
-        if (pi < 0)
+        if (ti < 0)
         {
             return null;
         }
-        else if (pi == 0)
+        else if (ti == 0)
         {
             return pp.Tracks[pp.Tracks.Count-1];
         }
         else
         {
-            return pp.Tracks[pi - 1];
+            return pp.Tracks[ti - 1];
         }
     }
 

@@ -914,9 +914,9 @@ public class RaceController
 
 	public 			void		   				ShowTopGhostIndicators()
 	{
-		List<string> topThreGhosts = CurrentTournament.GetTop3Ghosts();
+		List<string> topThreeGhosts = CurrentTournament.GetTop3Ghosts();
 		List<RaceData> topDogs = new List<RaceData>();
-		foreach (string id in topThreGhosts)
+		foreach (string id in topThreeGhosts)
 		{
 			RaceData race = GetRaceDataWithId(id);
 			if (race != null)
@@ -1057,8 +1057,7 @@ public class RaceController
 			ReferenceRaces = new List<RaceData>();
 		}
 		
-		List<RaceData> ghosts = ReferenceRaces;
-	    GhostPlayer.Init(ghosts, 1);
+	    GhostPlayer.Init(ReferenceRaces, 1);
 	 	GhostPlayer.Play();
 	}
 

@@ -131,10 +131,10 @@ public class RaceFilter
             return true;
 
         // Estimated time per lap
-        float driveTimeFor20s = candidate.RaceTimeEstimate / (float)candidate.LapCount;
+        float timePerLap = candidate.RaceTimeEstimate / candidate.LapCount;
 
         // From time per lap to the right filter
-        int category = (int)driveTimeFor20s / 21;
+        int category = (int)timePerLap / 21;
         category = UnityEngine.Mathf.Clamp( category, 0, 3 );
 
         return category == Checks[FilterTest.TrackLengthShortLong];

@@ -54,11 +54,11 @@ public class ReplayDatabase
         }
         else
         {
-            var rdRemoveFirst = m_raceDataPerPlayer[rd.PlayerId].RemoveFirst(rd.RaceId);
+            var removedReplay = m_raceDataPerPlayer[rd.PlayerId].RemoveFirst(rd.RaceId);
             // The evicted replay also leaves the flat list so both collections hold the same
             // replays.
-            if (rdRemoveFirst != null)
-                m_offlineRaceData.Remove(rdRemoveFirst);
+            if (removedReplay != null)
+                m_offlineRaceData.Remove(removedReplay);
             m_raceDataPerPlayer[rd.PlayerId].AddReplay(rd);
         }
         return m_raceDataPerPlayer[rd.PlayerId].GetCount(rd.RaceId);

@@ -152,16 +152,16 @@ public class SurfaceMeshGenerator : MonoBehaviour
 
             Ray ray;
             ray = new Ray(pos, direction);
-            float width = Right.GetClosestPointParamToRay(ray, 5, 0.0f, 1.0f, 0.01f);
+            float closestParam = Right.GetClosestPointParamToRay(ray, 5, 0.0f, 1.0f, 0.01f);
             // The side parameter may only move forward. If the closest point does not advance, it
             // steps by 0.01 so slices cannot fold back along a curving edge.
-            if (width - paramOnRight <= 0)
+            if (closestParam - paramOnRight <= 0)
             {
                 paramOnRight += 0.01f;
             }
             else
             {
-                paramOnRight = width;
+                paramOnRight = closestParam;
             }
             Vector3 pRight = Right.GetPositionOnSpline(paramOnRight);
             if (!ClosestSurfaceFinder.GetSurface(out pRight, out normalRight, pRight, 1, normalRight))
@@ -172,14 +172,14 @@ public class SurfaceMeshGenerator : MonoBehaviour
             pRight = pRight + HeightFromGround * normalRight;
 
             ray = new Ray(pos, -direction);
-            width = Left.GetClosestPointParamToRay(ray, 5, 0.0f, 1.0f, 0.01f);
-            if (width - paramOnLeft <= 0)
+            closestParam = Left.GetClosestPointParamToRay(ray, 5, 0.0f, 1.0f, 0.01f);
+            if (closestParam - paramOnLeft <= 0)
             {
                 paramOnLeft += 0.01f;
             }
             else
             {
-                paramOnLeft = width;
+                paramOnLeft = closestParam;
             }
             Vector3 pLeft = Left.GetPositionOnSpline(paramOnLeft);
             if (!ClosestSurfaceFinder.GetSurface(out pLeft, out normalLeft, pLeft, 1, normalLeft))
@@ -200,13 +200,13 @@ public class SurfaceMeshGenerator : MonoBehaviour
                 vtxCount++;
             }
 
-            Vector3 ctop = pRight - pLeft;
+            Vector3 leftToRight = pRight - pLeft;
             float u1 = (float)i / (float)(SliceCount - 1);
             for (int j = 1; j < SliceVtxCount - 1; j++)
             {
                 float vwidth = SliceProfile[j].x;
                 // correct height
-                Vector3 pWidth = pLeft + vwidth * ctop;
+                Vector3 pWidth = pLeft + vwidth * leftToRight;
                 Vector3 hint = vertexNormals[j];
                 if (!ClosestSurfaceFinder.GetSurface(out pWidth, out hint, pWidth, 1, hint))
                 {

@@ -130,31 +130,31 @@ public class Team
 		}
 	}
 	
-	public void HackDoWhatServerWould(TournamentResults resu, int teamXP)
+	public void HackDoWhatServerWould(TournamentResults result, int teamXP)
 	{
-		TournamentResults team;
+		TournamentResults teamResult;
 		bool dirty = false;
-		if (m_teamData.TeamCupResults.ContainsKey(resu.TournamentId))
+		if (m_teamData.TeamCupResults.ContainsKey(result.TournamentId))
 		{
-			team = m_teamData.TeamCupResults[resu.TournamentId];
-			if (team.BestFinish > resu.BestFinish)
+			teamResult = m_teamData.TeamCupResults[result.TournamentId];
+			if (teamResult.BestFinish > result.BestFinish)
 			{
-				team.BestFinish = resu.BestFinish;
-				team.PlayerId = resu.PlayerId;
+				teamResult.BestFinish = result.BestFinish;
+				teamResult.PlayerId = result.PlayerId;
 				dirty = true;
 			}
 		}
 		else 
 		{
-			team = new TournamentResults();
-			team.BestFinish = resu.BestFinish;
-			team.PlayerId = resu.PlayerId;
-			team.TournamentId = resu.TournamentId;
-			m_teamData.TeamCupResults.Add(team.TournamentId, team);
+			teamResult = new TournamentResults();
+			teamResult.BestFinish = result.BestFinish;
+			teamResult.PlayerId = result.PlayerId;
+			teamResult.TournamentId = result.TournamentId;
+			m_teamData.TeamCupResults.Add(teamResult.TournamentId, teamResult);
 			dirty = true;
 		}
 		
-		TeamMember member = m_teamData.Members.Find(x => x.PlayerId == resu.PlayerId);
+		TeamMember member = m_teamData.Members.Find(x => x.PlayerId == result.PlayerId);
 		if (member != null)
 		{
 			Debug.Log ("Refreshing my team XP in team member subview XP " + teamXP);

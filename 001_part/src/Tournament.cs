@@ -30,7 +30,7 @@ public class Tournament
         Participants = new List<TournamentData>();
         ParticipantStates = new List<TournamentParticipant>();
         Parameters = tp;
-        InitWarmpUps(WARMUPS_AVAILABLE);
+        InitWarmUps(WARMUPS_AVAILABLE);
         IsDataReady = false;
     }
 
@@ -281,7 +281,7 @@ public class Tournament
     }
 
 
-    private void InitWarmpUps(int availableAmount)
+    private void InitWarmUps(int availableAmount)
     {
         // The capacity argument only reserves space; the loop below adds one entry per race.
         WarmUpsAvailable = new List<int>(CurrentState.Parameters.RaceIds.Count);

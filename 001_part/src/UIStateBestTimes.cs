@@ -154,8 +154,8 @@ public class UIStateBestTimes : IUIStateBehaviour {
         if (m_playerPosition > 3) {
             // Converts a rank into a child index. For example, a start of 1 with the player at
             // rank 20 gives ScrollToItem(16).
-            var o = Mathf.Max(4, data.TheRestRangeStart);
-            ScrollToItem(m_playerPosition - o);
+            var offset = Mathf.Max(4, data.TheRestRangeStart);
+            ScrollToItem(m_playerPosition - offset);
         }
     }
 

@@ -15,7 +15,7 @@ public class UIStateRacePlaying : IUIStateBehaviour
     public ButtonSlider PauseButton;
 
     /// <summary>
-    /// Never read in the shown code.
+    /// Never read.
     /// </summary>
     private int m_racePos;
     /// <summary>

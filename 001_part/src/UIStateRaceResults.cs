@@ -75,7 +75,7 @@ public class UIStateRaceResults : IUIStateBehaviour
         ScrollView.ResetPosition();
 
         var race = GameController.RaceController;
-        int ghostCount = 1;
+        int position = 1;
 
         // Winner time is the fastest of the player and the first ghost; ghosts are assumed to be
         // ordered by finish.
@@ -91,39 +91,39 @@ public class UIStateRaceResults : IUIStateBehaviour
         // numbered 1 to 4.
         foreach(var ghost in race.RaceGhostCars)
         {            
-            if(ghostCount == race.CurrentRaceResults.LatestPosition)
+            if(position == race.CurrentRaceResults.LatestPosition)
             {
                 // Whoever is first shows an absolute time; everyone else shows a gap.
-                if(ghostCount == 1)
+                if(position == 1)
                 {
-                    m_results.Add(SpawnResult(ghostCount, race.Career.PlayerName, race.Career.Flag,
+                    m_results.Add(SpawnResult(position, race.Career.PlayerName, race.Career.Flag,
                     TimeFormatter.FormatTime(race.CurrentRace.RaceTime), true));
                 }
                 else
                 {
-                    m_results.Add(SpawnResult(ghostCount, race.Career.PlayerName, race.Career.Flag,
+                    m_results.Add(SpawnResult(position, race.Career.PlayerName, race.Career.Flag,
                     race.CurrentRaceResults.GetGapString(), true));
                 }
 
-                ghostCount++;
+                position++;
             }
 
-            if(ghostCount == 1)
+            if(position == 1)
             {
-                m_results.Add(SpawnResult(ghostCount, ghost.PlayerName, ghost.Flag, TimeFormatter.FormatTime(ghost.RaceTime), false));
+                m_results.Add(SpawnResult(position, ghost.PlayerName, ghost.Flag, TimeFormatter.FormatTime(ghost.RaceTime), false));
             }
             else
             {
-                m_results.Add(SpawnResult(ghostCount, ghost.PlayerName, ghost.Flag, GetGhostGap(ghost, ghostWinnerTime), false));
+                m_results.Add(SpawnResult(position, ghost.PlayerName, ghost.Flag, GetGhostGap(ghost, ghostWinnerTime), false));
             }
 
-            ghostCount++;
+            position++;
         }
 
         // With no ghosts the loop added nothing, so the player is the only row.
         if(race.RaceGhostCars.Count == 0) //player is first
         {
-            m_results.Add(SpawnResult(ghostCount, race.Career.PlayerName, race.Career.Flag,
+            m_results.Add(SpawnResult(position, race.Career.PlayerName, race.Career.Flag,
                     TimeFormatter.FormatTime(race.CurrentRace.RaceTime), true));
         }
         else if(m_results.Count == race.RaceGhostCars.Count) //player is last
@@ -182,7 +182,7 @@ public class UIStateRaceResults : IUIStateBehaviour
     {
         var race = GameController.RaceController;
         // Ghosts plus the player take positions 1 to Count+1, so the first DNS row is Count+2.
-        int ghostCount = race.RaceGhostCars.Count + 2;
+        int position = race.RaceGhostCars.Count + 2;
 
         if(race.IsTournament)
         {
@@ -194,8 +194,8 @@ public class UIStateRaceResults : IUIStateBehaviour
                 {
                     if(!DidStart(ghost.Id))
                     {
-                        m_results.Add(SpawnResult(ghostCount, ghost.Name, ghost.Flag, "DNS", false));
-                        ghostCount++;
+                        m_results.Add(SpawnResult(position, ghost.Name, ghost.Flag, "DNS", false));
+                        position++;
                     }
                 }
             }
@@ -267,8 +267,8 @@ public class UIStateRaceResults : IUIStateBehaviour
         // Keeps the target row inside the scrollable range so the list does not scroll past either
         // end.
         index = Mathf.Clamp(index, 4, ResultGrid.transform.childCount - 4);
-        float newX = ScrollView.transform.localPosition.y + (index - 4) *ResultGrid.cellHeight;
-        SpringPanel.Begin(ScrollView.gameObject, newX * Vector3.up, 10f);
+        float y = ScrollView.transform.localPosition.y + (index - 4) *ResultGrid.cellHeight;
+        SpringPanel.Begin(ScrollView.gameObject, y * Vector3.up, 10f);
     }
 
     public override void Deactivate()

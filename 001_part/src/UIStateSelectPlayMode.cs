@@ -26,7 +26,7 @@ public class UIStateSelectPlayMode : IUIStateBehaviour
 		BackButton.ButtonClicked += BackClicked;
 		PerfButton.ButtonClicked += PerfClicked;
 		
-		RatingOk.ButtonClicked += NicknameOkClicked;	
+		RatingOk.ButtonClicked += RatingOkClicked;	
 		
 		SpendCreditsButton.ButtonClicked += SpendCreditsClicked;
 		
@@ -36,7 +36,7 @@ public class UIStateSelectPlayMode : IUIStateBehaviour
 	/// Empty input is ignored. Non-numeric text fails TryParse, leaving r at 0, so the rating is
 	/// saved as 0.
 	/// </summary>
-	private void NicknameOkClicked()
+	private void RatingOkClicked()
 	{
 		if (RatingInput.value.Length > 0)
 		{

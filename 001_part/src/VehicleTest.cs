@@ -91,11 +91,11 @@ public class VehicleTest : Vehicle {
 		RaycastHit hit = new RaycastHit();
 		RaycastHit earlyhit = new RaycastHit();
 		
-		bool hit2 = Physics.Raycast(earlyraycast, out earlyhit, castLength);
-		bool hit1 = Physics.Raycast(raycast, out hit, castLength);
+		bool hasEarlyHit = Physics.Raycast(earlyraycast, out earlyhit, castLength);
+		bool hasHit = Physics.Raycast(raycast, out hit, castLength);
 		normal = 0.5f*(earlyhit.normal + hit.normal);
 
-		if (hit2 && hit1) {
+		if (hasEarlyHit && hasHit) {
 			distance = 0.5f*(earlyhit.distance + hit.distance);
 			normal = 0.5f*(earlyhit.normal + hit.normal);
 
@@ -106,7 +106,7 @@ public class VehicleTest : Vehicle {
 			Shadow.gameObject.SetActive(true);
 			Shadow.position = hit.point;
 		}
-		else if (hit1) {
+		else if (hasHit) {
 			distance = hit.distance;
 			normal = hit.normal;
 
@@ -117,7 +117,7 @@ public class VehicleTest : Vehicle {
 
 			isValid = true;
 		}
-		else if (hit2) {
+		else if (hasEarlyHit) {
 			distance = earlyhit.distance;
 			normal = earlyhit.normal;
 
