@@ -35,8 +35,8 @@ public class BestRaceTimesCache
         m_pendingRequest = callback;
 
         CloudStorage.RequestHandle<BestRaceTimes> requestHandle;
-        // Filters 20 and 21 send the friends' id list instead of the personal best.
-        if ( Filter == 20u || Filter == 21u )
+        // The friends filters send the friends' id list instead of the personal best.
+        if ( Filter == VMessage.FILTER_FRIENDS_ALLTIME || Filter == VMessage.FILTER_FRIENDS_DAILY )
         {
             requestHandle = CloudStorage.LoadFriendsBestRaceTimes( raceId, Filter, GameController.Friends.GetIds() );
         }

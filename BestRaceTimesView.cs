@@ -17,13 +17,13 @@ public class BestRaceTimesView {
     /// </summary>
     static BestRaceTimesView s_instance;
     private BestRaceTimesView() {
-        // Each cache gets a different id. The meaning of each id is set inside BestRaceTimesCache.
-        GlobalAllTime = new BestRaceTimesCache(0u);
-        GlobalDaily = new BestRaceTimesCache(1u);
-        LocalAllTime = new BestRaceTimesCache(10u);
-        LocalDaily = new BestRaceTimesCache(11u);
-        FriendsAllTime = new BestRaceTimesCache(20u);
-        FriendsDaily = new BestRaceTimesCache(21u);
+        // Each cache asks the server with its own filter code.
+        GlobalAllTime = new BestRaceTimesCache(VMessage.FILTER_GLOBAL_ALLTIME);
+        GlobalDaily = new BestRaceTimesCache(VMessage.FILTER_GLOBAL_DAILY);
+        LocalAllTime = new BestRaceTimesCache(VMessage.FILTER_LOCAL_ALLTIME);
+        LocalDaily = new BestRaceTimesCache(VMessage.FILTER_LOCAL_DAILY);
+        FriendsAllTime = new BestRaceTimesCache(VMessage.FILTER_FRIENDS_ALLTIME);
+        FriendsDaily = new BestRaceTimesCache(VMessage.FILTER_FRIENDS_DAILY);
     }
     public static BestRaceTimesView Instance {
         get {

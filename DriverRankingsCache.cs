@@ -42,8 +42,8 @@ public class DriverRankingsCache
 
         // Fetch the cache content
         CloudStorage.RequestHandle<DriverRankings> h;
-        // Filters 20 and 21 load rankings for friend ids and not for the player's points.
-        if(Filter == 20u || Filter == 21u)
+        // The friends filters load rankings for friend ids and not for the player's points.
+        if(Filter == VMessage.FILTER_FRIENDS_ALLTIME || Filter == VMessage.FILTER_FRIENDS_DAILY)
         {
             h = CloudStorage.LoadFriendsDriverRankings( Filter, GameController.Friends.GetIds() );
         }

@@ -19,14 +19,14 @@ public class DriverRankingsView
 	private DriverRankingsView()
 	{
 		// Each cache gets its own id here. All six are built on the first access to Instance.
-		GlobalAllTime = new DriverRankingsCache(0u);
-		GlobalDaily = new DriverRankingsCache(1u);
+		GlobalAllTime = new DriverRankingsCache(VMessage.FILTER_GLOBAL_ALLTIME);
+		GlobalDaily = new DriverRankingsCache(VMessage.FILTER_GLOBAL_DAILY);
 		
-		LocalAllTime = new DriverRankingsCache(10u);
-		LocalDaily = new DriverRankingsCache(11u);
+		LocalAllTime = new DriverRankingsCache(VMessage.FILTER_LOCAL_ALLTIME);
+		LocalDaily = new DriverRankingsCache(VMessage.FILTER_LOCAL_DAILY);
 		
-		FriendsAllTime = new DriverRankingsCache(20u);
-		FriendsDaily = new DriverRankingsCache(21u);
+		FriendsAllTime = new DriverRankingsCache(VMessage.FILTER_FRIENDS_ALLTIME);
+		FriendsDaily = new DriverRankingsCache(VMessage.FILTER_FRIENDS_DAILY);
 	}
 	
 	public static DriverRankingsView Instance {
