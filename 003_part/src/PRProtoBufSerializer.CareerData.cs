@@ -215,10 +215,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.PlayerId = text;
+					value.PlayerId = text;
 				}
 				continue;
 			}
@@ -228,10 +227,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.PlayerName = text;
+					value.PlayerName = text;
 				}
 				continue;
 			}
@@ -241,10 +239,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.TeamId = text;
+					value.TeamId = text;
 				}
 				continue;
 			}
@@ -281,10 +278,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.Flag = text;
+					value.Flag = text;
 				}
 				continue;
 			}
@@ -294,10 +290,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				// Entries go into the existing dictionary when there is one. Otherwise a new one
 				// is built and assigned only at the end.
-				Dictionary<string, TournamentResults> tournamentResults = career.TournamentResults;
+				Dictionary<string, TournamentResults> tournamentResults = value.TournamentResults;
 				Dictionary<string, TournamentResults> dictionary = tournamentResults;
 				if (tournamentResults == null) {
 					tournamentResults = new Dictionary<string, TournamentResults>();
@@ -320,7 +315,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				// existing one was filled in place and needs no setter call.
 				Dictionary<string, TournamentResults> dictionary2 = (((object)dictionary != tournamentResults) ? tournamentResults : null);
 				if (dictionary2 != null) {
-					career.TournamentResults = dictionary2;
+					value.TournamentResults = dictionary2;
 				}
 				continue;
 			}
@@ -348,8 +343,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				Dictionary<string, float> personalBests = career.PersonalBests;
+				Dictionary<string, float> personalBests = value.PersonalBests;
 				Dictionary<string, float> dictionary3 = personalBests;
 				if (personalBests == null) {
 					personalBests = new Dictionary<string, float>();
@@ -367,7 +361,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				while (reader.TryReadFieldHeader(fieldNumber));
 				Dictionary<string, float> dictionary4 = (((object)dictionary3 != personalBests) ? personalBests : null);
 				if (dictionary4 != null) {
-					career.PersonalBests = dictionary4;
+					value.PersonalBests = dictionary4;
 				}
 				continue;
 			}
@@ -395,8 +389,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				List<GhostCaptureFrame> sizeTest = career.SizeTest;
+				List<GhostCaptureFrame> sizeTest = value.SizeTest;
 				List<GhostCaptureFrame> list = sizeTest;
 				if (sizeTest == null) {
 					sizeTest = new List<GhostCaptureFrame>();
@@ -413,7 +406,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				while (reader.TryReadFieldHeader(fieldNumber));
 				List<GhostCaptureFrame> list2 = (((object)list != sizeTest) ? sizeTest : null);
 				if (list2 != null) {
-					career.SizeTest = list2;
+					value.SizeTest = list2;
 				}
 				continue;
 			}
@@ -423,10 +416,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.CareerProgress = text;
+					value.CareerProgress = text;
 				}
 				continue;
 			}
@@ -436,10 +428,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.FacebookId = text;
+					value.FacebookId = text;
 				}
 				continue;
 			}
@@ -467,8 +458,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				List<string> racesPurchased = career.RacesPurchased;
+				List<string> racesPurchased = value.RacesPurchased;
 				List<string> list3 = racesPurchased;
 				if (racesPurchased == null) {
 					racesPurchased = new List<string>();
@@ -483,7 +473,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				// The setter runs only when the list was created here, as with the dictionaries.
 				List<string> list4 = (((object)list3 != racesPurchased) ? racesPurchased : null);
 				if (list4 != null) {
-					career.RacesPurchased = list4;
+					value.RacesPurchased = list4;
 				}
 				continue;
 			}
@@ -493,8 +483,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				List<string> planetsPurchased = career.PlanetsPurchased;
+				List<string> planetsPurchased = value.PlanetsPurchased;
 				List<string> list5 = planetsPurchased;
 				if (planetsPurchased == null) {
 					planetsPurchased = new List<string>();
@@ -506,7 +495,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				while (reader.TryReadFieldHeader(fieldNumber));
 				List<string> list6 = (((object)list5 != planetsPurchased) ? planetsPurchased : null);
 				if (list6 != null) {
-					career.PlanetsPurchased = list6;
+					value.PlanetsPurchased = list6;
 				}
 				continue;
 			}
@@ -516,8 +505,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				Dictionary<string, long> dailyChallengeTimestamps = career.DailyChallengeTimestamps;
+				Dictionary<string, long> dailyChallengeTimestamps = value.DailyChallengeTimestamps;
 				Dictionary<string, long> dictionary5 = dailyChallengeTimestamps;
 				if (dailyChallengeTimestamps == null) {
 					dailyChallengeTimestamps = new Dictionary<string, long>();
@@ -535,7 +523,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				while (reader.TryReadFieldHeader(fieldNumber));
 				Dictionary<string, long> dictionary6 = (((object)dictionary5 != dailyChallengeTimestamps) ? dailyChallengeTimestamps : null);
 				if (dictionary6 != null) {
-					career.DailyChallengeTimestamps = dictionary6;
+					value.DailyChallengeTimestamps = dictionary6;
 				}
 				continue;
 			}
@@ -545,8 +533,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
-				Dictionary<string, CupNodeStatus> cupNodeStatuses = career.CupNodeStatuses;
+				Dictionary<string, CupNodeStatus> cupNodeStatuses = value.CupNodeStatuses;
 				Dictionary<string, CupNodeStatus> dictionary7 = cupNodeStatuses;
 				if (cupNodeStatuses == null) {
 					cupNodeStatuses = new Dictionary<string, CupNodeStatus>();
@@ -564,7 +551,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				while (reader.TryReadFieldHeader(fieldNumber));
 				Dictionary<string, CupNodeStatus> dictionary8 = (((object)dictionary7 != cupNodeStatuses) ? cupNodeStatuses : null);
 				if (dictionary8 != null) {
-					career.CupNodeStatuses = dictionary8;
+					value.CupNodeStatuses = dictionary8;
 				}
 				continue;
 			}
@@ -574,10 +561,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				CareerData career = value;
 				string text = reader.ReadString();
 				if (text != null) {
-					career.Platform = text;
+					value.Platform = text;
 				}
 				continue;
 			}
@@ -659,8 +645,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 					ProtoReader.NoteObject(instance, reader);
 					value = instance;
 				}
-				TrackSurfaceData surface = value;
-				List<int> data = surface.Data;
+				List<int> data = value.Data;
 				List<int> list = data;
 				if (data == null) {
 					data = new List<int>();
@@ -686,7 +671,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel {
 				// were appended in place.
 				List<int> list2 = (((object)list != data) ? data : null);
 				if (list2 != null) {
-					surface.Data = list2;
+					value.Data = list2;
 				}
 				continue;
 			}

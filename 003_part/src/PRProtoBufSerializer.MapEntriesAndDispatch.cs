@@ -13,10 +13,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		TournamentResults value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -30,9 +30,8 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			case 2:
 				// The current value is passed in, so a repeated field 2 merges into the same
 				// object instead of replacing it. A null result keeps the previous value.
-				TournamentResults instance = value;
 				SubItemToken token = ProtoReader.StartSubItem(reader);
-				TournamentResults tournamentResult = PRProtoBufSerializer.Read(instance, reader);
+				TournamentResults tournamentResult = PRProtoBufSerializer.Read(value, reader);
 				ProtoReader.EndSubItem(token, reader);
 				if (tournamentResult != null)
 				{
@@ -77,10 +76,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		float value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -123,10 +122,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		long value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -174,10 +173,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		CupNodeStatus value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -187,13 +186,12 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				break;
 			case 2:
-				CupNodeStatus instance = value;
 				SubItemToken token = ProtoReader.StartSubItem(reader);
-				CupNodeStatus cupNodeStatu = PRProtoBufSerializer.Read(instance, reader);
+				CupNodeStatus cupNodeStatus = PRProtoBufSerializer.Read(value, reader);
 				ProtoReader.EndSubItem(token, reader);
-				if (cupNodeStatu != null)
+				if (cupNodeStatus != null)
 				{
-					value = cupNodeStatu;
+					value = cupNodeStatus;
 				}
 				break;
 			default:
@@ -312,10 +310,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	/// </summary>
 	private static RaceParameters Read(RaceParameters item, ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num == 1)
+			if (field == 1)
 			{
 				if (item == null)
 				{
@@ -327,7 +325,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.LapCount = reader.ReadInt32();
 			}
-			else if (num == 2)
+			else if (field == 2)
 			{
 				if (item == null)
 				{
@@ -335,14 +333,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(raceParameter1, reader);
 					item = raceParameter1;
 				}
-				RaceParameters raceParameter2 = item;
 				string str = reader.ReadString();
 				if (str != null)
 				{
-					raceParameter2.TrackId = str;
+					item.TrackId = str;
 				}
 			}
-			else if (num == 3)
+			else if (field == 3)
 			{
 				if (item == null)
 				{
@@ -350,14 +347,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(raceParameter3, reader);
 					item = raceParameter3;
 				}
-				RaceParameters raceParameter4 = item;
 				string str1 = reader.ReadString();
 				if (str1 != null)
 				{
-					raceParameter4.PlanetId = str1;
+					item.PlanetId = str1;
 				}
 			}
-			else if (num == 4)
+			else if (field == 4)
 			{
 				if (item == null)
 				{
@@ -365,14 +361,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(raceParameter5, reader);
 					item = raceParameter5;
 				}
-				RaceParameters raceParameter6 = item;
 				string str2 = reader.ReadString();
 				if (str2 != null)
 				{
-					raceParameter6.Id = str2;
+					item.Id = str2;
 				}
 			}
-			else if (num == 5)
+			else if (field == 5)
 			{
 				if (item == null)
 				{
@@ -382,7 +377,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.FieldSize = reader.ReadInt32();
 			}
-			else if (num == 6)
+			else if (field == 6)
 			{
 				if (item == null)
 				{
@@ -390,14 +385,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(raceParameter8, reader);
 					item = raceParameter8;
 				}
-				RaceParameters raceParameter9 = item;
 				string str3 = reader.ReadString();
 				if (str3 != null)
 				{
-					raceParameter9.Name = str3;
+					item.Name = str3;
 				}
 			}
-			else if (num == 7)
+			else if (field == 7)
 			{
 				if (item == null)
 				{
@@ -407,7 +401,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.Price = reader.ReadInt32();
 			}
-			else if (num == 8)
+			else if (field == 8)
 			{
 				if (item == null)
 				{
@@ -417,7 +411,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.IsReverse = reader.ReadBoolean();
 			}
-			else if (num == 9)
+			else if (field == 9)
 			{
 				if (item == null)
 				{
@@ -427,7 +421,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.DifficultyFactor = reader.ReadSingle();
 			}
-			else if (num == 10)
+			else if (field == 10)
 			{
 				if (item == null)
 				{
@@ -437,7 +431,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.SurvivalFactor = reader.ReadSingle();
 			}
-			else if (num == 11)
+			else if (field == 11)
 			{
 				if (item == null)
 				{
@@ -447,7 +441,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.RaceTimeEstimate = reader.ReadSingle();
 			}
-			else if (num == 12)
+			else if (field == 12)
 			{
 				if (item == null)
 				{
@@ -457,7 +451,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.RequiredXPLevel = reader.ReadInt32();
 			}
-			else if (num == 13)
+			else if (field == 13)
 			{
 				if (item == null)
 				{
@@ -467,7 +461,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.RaceTypeRoadOval = reader.ReadInt32();
 			}
-			else if (num != 14)
+			else if (field != 14)
 			{
 				if (item == null)
 				{
@@ -522,10 +516,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		TournamentParameters value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -535,9 +529,8 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				break;
 			case 2:
-				TournamentParameters instance = value;
 				SubItemToken token = ProtoReader.StartSubItem(reader);
-				TournamentParameters tournamentParameter = PRProtoBufSerializer.Read(instance, reader);
+				TournamentParameters tournamentParameter = PRProtoBufSerializer.Read(value, reader);
 				ProtoReader.EndSubItem(token, reader);
 				if (tournamentParameter != null)
 				{
@@ -573,10 +566,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	{
 		string key = pair.Key;
 		int value = pair.Value;
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				string str = reader.ReadString();
@@ -645,10 +638,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	/// </summary>
 	private static DriverRankingsItem Read(DriverRankingsItem item, ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num == 1)
+			if (field == 1)
 			{
 				if (item == null)
 				{
@@ -656,14 +649,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(driverRankingsItem, reader);
 					item = driverRankingsItem;
 				}
-				DriverRankingsItem driverRankingsItem1 = item;
 				string str = reader.ReadString();
 				if (str != null)
 				{
-					driverRankingsItem1.PlayerId = str;
+					item.PlayerId = str;
 				}
 			}
-			else if (num == 2)
+			else if (field == 2)
 			{
 				if (item == null)
 				{
@@ -671,14 +663,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(driverRankingsItem2, reader);
 					item = driverRankingsItem2;
 				}
-				DriverRankingsItem driverRankingsItem3 = item;
 				string str1 = reader.ReadString();
 				if (str1 != null)
 				{
-					driverRankingsItem3.PlayerName = str1;
+					item.PlayerName = str1;
 				}
 			}
-			else if (num == 3)
+			else if (field == 3)
 			{
 				if (item == null)
 				{
@@ -686,14 +677,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 					ProtoReader.NoteObject(driverRankingsItem4, reader);
 					item = driverRankingsItem4;
 				}
-				DriverRankingsItem driverRankingsItem5 = item;
 				string str2 = reader.ReadString();
 				if (str2 != null)
 				{
-					driverRankingsItem5.Flag = str2;
+					item.Flag = str2;
 				}
 			}
-			else if (num == 4)
+			else if (field == 4)
 			{
 				if (item == null)
 				{
@@ -703,7 +693,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				}
 				item.DriverPoints = reader.ReadSingle();
 			}
-			else if (num != 5)
+			else if (field != 5)
 			{
 				if (item == null)
 				{
@@ -768,36 +758,36 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	/// </summary>
 	private static CupNodeStatus Read(CupNodeStatus item, ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num == 1)
+			if (field == 1)
 			{
 				if (item == null)
 				{
-					CupNodeStatus cupNodeStatu = new CupNodeStatus();
-					ProtoReader.NoteObject(cupNodeStatu, reader);
-					item = cupNodeStatu;
+					CupNodeStatus cupNodeStatus = new CupNodeStatus();
+					ProtoReader.NoteObject(cupNodeStatus, reader);
+					item = cupNodeStatus;
 				}
 				item.TryCount = reader.ReadInt32();
 			}
-			else if (num == 2)
+			else if (field == 2)
 			{
 				if (item == null)
 				{
-					CupNodeStatus cupNodeStatu1 = new CupNodeStatus();
-					ProtoReader.NoteObject(cupNodeStatu1, reader);
-					item = cupNodeStatu1;
+					CupNodeStatus cupNodeStatus1 = new CupNodeStatus();
+					ProtoReader.NoteObject(cupNodeStatus1, reader);
+					item = cupNodeStatus1;
 				}
 				item.FreezeRating = reader.ReadSingle();
 			}
-			else if (num != 3)
+			else if (field != 3)
 			{
 				if (item == null)
 				{
-					CupNodeStatus cupNodeStatu2 = new CupNodeStatus();
-					ProtoReader.NoteObject(cupNodeStatu2, reader);
-					item = cupNodeStatu2;
+					CupNodeStatus cupNodeStatus2 = new CupNodeStatus();
+					ProtoReader.NoteObject(cupNodeStatus2, reader);
+					item = cupNodeStatus2;
 				}
 				reader.SkipField();
 			}
@@ -805,29 +795,29 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			{
 				if (item == null)
 				{
-					CupNodeStatus cupNodeStatu3 = new CupNodeStatus();
-					ProtoReader.NoteObject(cupNodeStatu3, reader);
-					item = cupNodeStatu3;
+					CupNodeStatus cupNodeStatus3 = new CupNodeStatus();
+					ProtoReader.NoteObject(cupNodeStatus3, reader);
+					item = cupNodeStatus3;
 				}
 				item.IsCompleted = reader.ReadBoolean();
 			}
 		}
 		if (item == null)
 		{
-			CupNodeStatus cupNodeStatu4 = new CupNodeStatus();
-			ProtoReader.NoteObject(cupNodeStatu4, reader);
-			item = cupNodeStatu4;
+			CupNodeStatus cupNodeStatus4 = new CupNodeStatus();
+			ProtoReader.NoteObject(cupNodeStatus4, reader);
+			item = cupNodeStatus4;
 		}
 		return item;
 	}
 
 	protected override int GetKeyImpl(Type key)
 	{
-		int num;
+		int index;
 		// -1 tells the TypeModel base that this model has no serializer for the type.
-		if (PRProtoBufSerializer.knownTypes.TryGetValue(key, out num))
+		if (PRProtoBufSerializer.knownTypes.TryGetValue(key, out index))
 		{
-			return num;
+			return index;
 		}
 		return -1;
 	}

@@ -6,72 +6,72 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 {
 	private static VMessage Read(VMessage instance, ProtoBuf.ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
-				if (num != 2)
+				if (field != 2)
 				{
-					if (num != 3)
+					if (field != 3)
 					{
-						if (num != 4)
+						if (field != 4)
 						{
-							if (num != 5)
+							if (field != 5)
 							{
-								if (num != 7)
+								if (field != 7)
 								{
-									if (num != 8)
+									if (field != 8)
 									{
-										if (num != 9)
+										if (field != 9)
 										{
-											if (num != 10)
+											if (field != 10)
 											{
-												if (num != 11)
+												if (field != 11)
 												{
-													if (num != 12)
+													if (field != 12)
 													{
-														if (num != 13)
+														if (field != 13)
 														{
-															if (num != 14)
+															if (field != 14)
 															{
-																if (num != 15)
+																if (field != 15)
 																{
-																	if (num != 16)
+																	if (field != 16)
 																	{
-																		if (num != 17)
+																		if (field != 17)
 																		{
-																			if (num != 18)
+																			if (field != 18)
 																			{
-																				if (num != 19)
+																				if (field != 19)
 																				{
-																					if (num != 20)
+																					if (field != 20)
 																					{
-																						if (num != 21)
+																						if (field != 21)
 																						{
-																							if (num != 22)
+																							if (field != 22)
 																							{
-																								if (num != 23)
+																								if (field != 23)
 																								{
-																									if (num != 24)
+																									if (field != 24)
 																									{
-																										if (num != 25)
+																										if (field != 25)
 																										{
-																											if (num != 26)
+																											if (field != 26)
 																											{
-																												if (num != 27)
+																												if (field != 27)
 																												{
-																													if (num != 28)
+																													if (field != 28)
 																													{
-																														if (num != 29)
+																														if (field != 29)
 																														{
-																															if (num != 30)
+																															if (field != 30)
 																															{
-																																if (num != 31)
+																																if (field != 31)
 																																{
-																																	if (num != 32)
+																																	if (field != 32)
 																																	{
-																																		if (num != 33)
+																																		if (field != 33)
 																																		{
 																																			// Unknown field numbers are skipped rather than
 																																			// rejected, so newer senders can add fields. Field 6
@@ -96,7 +96,6 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																				ProtoBuf.ProtoReader.NoteObject(message2, reader);
 																																				instance = message2;
 																																			}
-																																			VMessage VMessage = instance;
 																																			DriverRankings value = instance.DriverRankings;
 																																			// Nested messages are read between StartSubItem and
 																																			// EndSubItem. This limits the inner read to its
@@ -113,7 +112,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																			// below.
 																																			if (value2 != null)
 																																			{
-																																				VMessage.DriverRankings = value2;
+																																				instance.DriverRankings = value2;
 																																			}
 																																		}
 																																	}
@@ -136,13 +135,12 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																		ProtoBuf.ProtoReader.NoteObject(message4, reader);
 																																		instance = message4;
 																																	}
-																																	VMessage VMessage2 = instance;
 																																	// A string that reads as null never overwrites a
 																																	// value that is already set.
 																																	string text = reader.ReadString();
 																																	if (text != null)
 																																	{
-																																		VMessage2.Platform = text;
+																																		instance.Platform = text;
 																																	}
 																																}
 																															}
@@ -154,8 +152,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																	ProtoBuf.ProtoReader.NoteObject(message5, reader);
 																																	instance = message5;
 																																}
-																																VMessage VMessage3 = instance;
-																																List<PlanetParameters> value3 = VMessage3.PlanetParameters;
+																																List<PlanetParameters> value3 = instance.PlanetParameters;
 																																List<PlanetParameters> y = value3;
 																																if (value3 == null)
 																																{
@@ -171,12 +168,12 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																do
 																																{
 																																	List<PlanetParameters> value4 = value3;
-																																	ProtoBuf.SubItemToken token2 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																																	ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																																	// Each list element is read into a fresh object
 																																	// (null instance) rather than merged into an
 																																	// existing one.
 																																	PlanetParameters value5 = PRProtoBufSerializer.Read((PlanetParameters)null, reader);
-																																	ProtoBuf.ProtoReader.EndSubItem(token2, reader);
+																																	ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																																	value4.Add(value5);
 																																}
 																																while (reader.TryReadFieldHeader(fieldNumber));
@@ -186,7 +183,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																List<PlanetParameters> list = (y != value3) ? value3 : null;
 																																if (list != null)
 																																{
-																																	VMessage3.PlanetParameters = list;
+																																	instance.PlanetParameters = list;
 																																}
 																															}
 																														}
@@ -198,14 +195,13 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																																ProtoBuf.ProtoReader.NoteObject(message6, reader);
 																																instance = message6;
 																															}
-																															VMessage VMessage4 = instance;
 																															ScoringParameters value6 = instance.ScoringParameters;
-																															ProtoBuf.SubItemToken token3 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																															ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																															ScoringParameters value7 = PRProtoBufSerializer.Read(value6, reader);
-																															ProtoBuf.ProtoReader.EndSubItem(token3, reader);
+																															ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																															if (value7 != null)
 																															{
-																																VMessage4.ScoringParameters = value7;
+																																instance.ScoringParameters = value7;
 																															}
 																														}
 																													}
@@ -261,8 +257,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																											ProtoBuf.ProtoReader.NoteObject(message11, reader);
 																											instance = message11;
 																										}
-																										VMessage VMessage5 = instance;
-																										List<CareerData> value8 = VMessage5.CareerList;
+																										List<CareerData> value8 = instance.CareerList;
 																										List<CareerData> z = value8;
 																										if (value8 == null)
 																										{
@@ -272,16 +267,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																										do
 																										{
 																											List<CareerData> value9 = value8;
-																											ProtoBuf.SubItemToken token4 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																											ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																											CareerData value10 = PRProtoBufSerializer.Read((CareerData)null, reader);
-																											ProtoBuf.ProtoReader.EndSubItem(token4, reader);
+																											ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																											value9.Add(value10);
 																										}
 																										while (reader.TryReadFieldHeader(fieldNumber2));
 																										List<CareerData> list2 = (z != value8) ? value8 : null;
 																										if (list2 != null)
 																										{
-																											VMessage5.CareerList = list2;
+																											instance.CareerList = list2;
 																										}
 																									}
 																								}
@@ -293,8 +288,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																										ProtoBuf.ProtoReader.NoteObject(message12, reader);
 																										instance = message12;
 																									}
-																									VMessage VMessage6 = instance;
-																									List<string> value11 = VMessage6.GenericIds;
+																									List<string> value11 = instance.GenericIds;
 																									List<string> y2 = value11;
 																									if (value11 == null)
 																									{
@@ -309,7 +303,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																									List<string> list3 = (y2 != value11) ? value11 : null;
 																									if (list3 != null)
 																									{
-																										VMessage6.GenericIds = list3;
+																										instance.GenericIds = list3;
 																									}
 																								}
 																							}
@@ -332,11 +326,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																								ProtoBuf.ProtoReader.NoteObject(message14, reader);
 																								instance = message14;
 																							}
-																							VMessage VMessage7 = instance;
 																							string text2 = reader.ReadString();
 																							if (text2 != null)
 																							{
-																								VMessage7.TournamentId = text2;
+																								instance.TournamentId = text2;
 																							}
 																						}
 																					}
@@ -348,8 +341,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																							ProtoBuf.ProtoReader.NoteObject(message15, reader);
 																							instance = message15;
 																						}
-																						VMessage VMessage8 = instance;
-																						List<TournamentData> value12 = VMessage8.TournamentData;
+																						List<TournamentData> value12 = instance.TournamentData;
 																						List<TournamentData> y3 = value12;
 																						if (value12 == null)
 																						{
@@ -359,16 +351,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																						do
 																						{
 																							List<TournamentData> value13 = value12;
-																							ProtoBuf.SubItemToken token5 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																							ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																							TournamentData value14 = PRProtoBufSerializer.Read((TournamentData)null, reader);
-																							ProtoBuf.ProtoReader.EndSubItem(token5, reader);
+																							ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																							value13.Add(value14);
 																						}
 																						while (reader.TryReadFieldHeader(fieldNumber4));
 																						List<TournamentData> list4 = (y3 != value12) ? value12 : null;
 																						if (list4 != null)
 																						{
-																							VMessage8.TournamentData = list4;
+																							instance.TournamentData = list4;
 																						}
 																					}
 																				}
@@ -380,8 +372,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																						ProtoBuf.ProtoReader.NoteObject(message16, reader);
 																						instance = message16;
 																					}
-																					VMessage VMessage9 = instance;
-																					List<string> value15 = VMessage9.RaceDataIds;
+																					List<string> value15 = instance.RaceDataIds;
 																					List<string> y4 = value15;
 																					if (value15 == null)
 																					{
@@ -396,7 +387,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																					List<string> list5 = (y4 != value15) ? value15 : null;
 																					if (list5 != null)
 																					{
-																						VMessage9.RaceDataIds = list5;
+																						instance.RaceDataIds = list5;
 																					}
 																				}
 																			}
@@ -408,11 +399,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																					ProtoBuf.ProtoReader.NoteObject(message17, reader);
 																					instance = message17;
 																				}
-																				VMessage VMessage10 = instance;
 																				string text3 = reader.ReadString();
 																				if (text3 != null)
 																				{
-																					VMessage10.GeoIpFlag = text3;
+																					instance.GeoIpFlag = text3;
 																				}
 																			}
 																		}
@@ -424,14 +414,13 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																				ProtoBuf.ProtoReader.NoteObject(message18, reader);
 																				instance = message18;
 																			}
-																			VMessage VMessage11 = instance;
 																			BestRaceTimesItem value16 = instance.RaceRecord;
-																			ProtoBuf.SubItemToken token6 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																			ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																			BestRaceTimesItem value17 = PRProtoBufSerializer.Read(value16, reader);
-																			ProtoBuf.ProtoReader.EndSubItem(token6, reader);
+																			ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																			if (value17 != null)
 																			{
-																				VMessage11.RaceRecord = value17;
+																				instance.RaceRecord = value17;
 																			}
 																		}
 																	}
@@ -465,14 +454,13 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																	ProtoBuf.ProtoReader.NoteObject(message21, reader);
 																	instance = message21;
 																}
-																VMessage VMessage12 = instance;
 																CareerData value18 = instance.CareerData;
-																ProtoBuf.SubItemToken token7 = ProtoBuf.ProtoReader.StartSubItem(reader);
+																ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 																CareerData value19 = PRProtoBufSerializer.Read(value18, reader);
-																ProtoBuf.ProtoReader.EndSubItem(token7, reader);
+																ProtoBuf.ProtoReader.EndSubItem(token, reader);
 																if (value19 != null)
 																{
-																	VMessage12.CareerData = value19;
+																	instance.CareerData = value19;
 																}
 															}
 														}
@@ -484,14 +472,13 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 																ProtoBuf.ProtoReader.NoteObject(message22, reader);
 																instance = message22;
 															}
-															VMessage VMessage13 = instance;
 															SkillRankings value20 = instance.SkillRankings;
-															ProtoBuf.SubItemToken token8 = ProtoBuf.ProtoReader.StartSubItem(reader);
+															ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 															SkillRankings value21 = PRProtoBufSerializer.Read(value20, reader);
-															ProtoBuf.ProtoReader.EndSubItem(token8, reader);
+															ProtoBuf.ProtoReader.EndSubItem(token, reader);
 															if (value21 != null)
 															{
-																VMessage13.SkillRankings = value21;
+																instance.SkillRankings = value21;
 															}
 														}
 													}
@@ -503,14 +490,13 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 															ProtoBuf.ProtoReader.NoteObject(message23, reader);
 															instance = message23;
 														}
-														VMessage VMessage14 = instance;
 														BestRaceTimes value22 = instance.BestRaceTimes;
-														ProtoBuf.SubItemToken token9 = ProtoBuf.ProtoReader.StartSubItem(reader);
+														ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 														BestRaceTimes value23 = PRProtoBufSerializer.Read(value22, reader);
-														ProtoBuf.ProtoReader.EndSubItem(token9, reader);
+														ProtoBuf.ProtoReader.EndSubItem(token, reader);
 														if (value23 != null)
 														{
-															VMessage14.BestRaceTimes = value23;
+															instance.BestRaceTimes = value23;
 														}
 													}
 												}
@@ -522,8 +508,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 														ProtoBuf.ProtoReader.NoteObject(message24, reader);
 														instance = message24;
 													}
-													VMessage VMessage15 = instance;
-													List<RaceData> value24 = VMessage15.RaceData;
+													List<RaceData> value24 = instance.RaceData;
 													List<RaceData> y5 = value24;
 													if (value24 == null)
 													{
@@ -533,16 +518,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 													do
 													{
 														List<RaceData> value25 = value24;
-														ProtoBuf.SubItemToken token10 = ProtoBuf.ProtoReader.StartSubItem(reader);
+														ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 														RaceData value26 = PRProtoBufSerializer.Read((RaceData)null, reader);
-														ProtoBuf.ProtoReader.EndSubItem(token10, reader);
+														ProtoBuf.ProtoReader.EndSubItem(token, reader);
 														value25.Add(value26);
 													}
 													while (reader.TryReadFieldHeader(fieldNumber6));
 													List<RaceData> list6 = (y5 != value24) ? value24 : null;
 													if (list6 != null)
 													{
-														VMessage15.RaceData = list6;
+														instance.RaceData = list6;
 													}
 												}
 											}
@@ -554,11 +539,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 													ProtoBuf.ProtoReader.NoteObject(message25, reader);
 													instance = message25;
 												}
-												VMessage VMessage16 = instance;
 												string text4 = reader.ReadString();
 												if (text4 != null)
 												{
-													VMessage16.RaceId = text4;
+													instance.RaceId = text4;
 												}
 											}
 										}
@@ -570,11 +554,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 												ProtoBuf.ProtoReader.NoteObject(message26, reader);
 												instance = message26;
 											}
-											VMessage VMessage17 = instance;
 											string text5 = reader.ReadString();
 											if (text5 != null)
 											{
-												VMessage17.CounterId = text5;
+												instance.CounterId = text5;
 											}
 										}
 									}
@@ -586,11 +569,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 											ProtoBuf.ProtoReader.NoteObject(message27, reader);
 											instance = message27;
 										}
-										VMessage VMessage18 = instance;
 										string text6 = reader.ReadString();
 										if (text6 != null)
 										{
-											VMessage18.GlobalId = text6;
+											instance.GlobalId = text6;
 										}
 									}
 								}
@@ -602,11 +584,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 										ProtoBuf.ProtoReader.NoteObject(message28, reader);
 										instance = message28;
 									}
-									VMessage VMessage19 = instance;
 									string text7 = reader.ReadString();
 									if (text7 != null)
 									{
-										VMessage19.ClientId = text7;
+										instance.ClientId = text7;
 									}
 								}
 							}
@@ -618,12 +599,11 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 									ProtoBuf.ProtoReader.NoteObject(message29, reader);
 									instance = message29;
 								}
-								VMessage VMessage20 = instance;
 								// Packed and unpacked entries both append to any Version array
 								// already on the instance, so merging a second message keeps the
 								// old numbers first. For example, existing {1, 2} plus wire values
 								// 3 and 4 gives {1, 2, 3, 4}.
-								int[] value27 = VMessage20.Version;
+								int[] value27 = instance.Version;
 								List<int> list7 = new List<int>();
 								// A length-delimited wire type means the packed form, in which
 								// every int sits inside one sub-item. Any other wire type means
@@ -640,12 +620,12 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 								}
 								else
 								{
-									ProtoBuf.SubItemToken token11 = ProtoBuf.ProtoReader.StartSubItem(reader);
+									ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
 									while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, reader))
 									{
 										list7.Add(reader.ReadInt32());
 									}
-									ProtoBuf.ProtoReader.EndSubItem(token11, reader);
+									ProtoBuf.ProtoReader.EndSubItem(token, reader);
 								}
 								int num2;
 								if (value27 == null)
@@ -666,7 +646,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 								int[] array2 = array;
 								if (array != null)
 								{
-									VMessage20.Version = array2;
+									instance.Version = array2;
 								}
 							}
 						}
@@ -700,7 +680,6 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 						ProtoBuf.ProtoReader.NoteObject(message32, reader);
 						instance = message32;
 					}
-					VMessage VMessage21 = instance;
 					// Only wire values 0 through 5 map to ResponseCode members. Any other value
 					// makes the reader throw an enum exception. The assignment after that call is
 					// only reached if the call returns.
@@ -746,7 +725,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 					{
 						responseCode2 = ResponseCode.ERROR;
 					}
-					VMessage21.ResponseCode = responseCode2;
+					instance.ResponseCode = responseCode2;
 				}
 			}
 			else
@@ -830,16 +809,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 	/// </summary>
 	private static PlanetParameters Read(PlanetParameters instance, ProtoBuf.ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
-				if (num != 2)
+				if (field != 2)
 				{
-					if (num != 3)
+					if (field != 3)
 					{
-						if (num != 4)
+						if (field != 4)
 						{
 							if (instance == null)
 							{
@@ -857,8 +836,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 								ProtoBuf.ProtoReader.NoteObject(obj2, reader);
 								instance = obj2;
 							}
-							PlanetParameters obj3 = instance;
-							List<TrackParameters> list = obj3.Tracks;
+							List<TrackParameters> list = instance.Tracks;
 							List<TrackParameters> list2 = list;
 							if (list == null)
 							{
@@ -879,7 +857,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 							List<TrackParameters> list3 = (list2 != list) ? list : null;
 							if (list3 != null)
 							{
-								obj3.Tracks = list3;
+								instance.Tracks = list3;
 							}
 						}
 					}
@@ -891,11 +869,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 							ProtoBuf.ProtoReader.NoteObject(obj5, reader);
 							instance = obj5;
 						}
-						PlanetParameters obj6 = instance;
 						string text = reader.ReadString();
 						if (text != null)
 						{
-							obj6.ResourceUrl = text;
+							instance.ResourceUrl = text;
 						}
 					}
 				}
@@ -907,11 +884,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 						ProtoBuf.ProtoReader.NoteObject(obj7, reader);
 						instance = obj7;
 					}
-					PlanetParameters obj8 = instance;
 					string text2 = reader.ReadString();
 					if (text2 != null)
 					{
-						obj8.Name = text2;
+						instance.Name = text2;
 					}
 				}
 			}
@@ -923,11 +899,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 					ProtoBuf.ProtoReader.NoteObject(obj9, reader);
 					instance = obj9;
 				}
-				PlanetParameters obj10 = instance;
 				string text3 = reader.ReadString();
 				if (text3 != null)
 				{
-					obj10.Id = text3;
+					instance.Id = text3;
 				}
 			}
 		}
@@ -976,16 +951,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 
 	private static TrackParameters Read(TrackParameters instance, ProtoBuf.ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
-				if (num != 2)
+				if (field != 2)
 				{
-					if (num != 3)
+					if (field != 3)
 					{
-						if (num != 4)
+						if (field != 4)
 						{
 							if (instance == null)
 							{
@@ -1014,11 +989,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 							ProtoBuf.ProtoReader.NoteObject(obj3, reader);
 							instance = obj3;
 						}
-						TrackParameters obj4 = instance;
 						string text = reader.ReadString();
 						if (text != null)
 						{
-							obj4.ResourceUrl = text;
+							instance.ResourceUrl = text;
 						}
 					}
 				}
@@ -1030,11 +1004,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 						ProtoBuf.ProtoReader.NoteObject(obj5, reader);
 						instance = obj5;
 					}
-					TrackParameters obj6 = instance;
 					string text2 = reader.ReadString();
 					if (text2 != null)
 					{
-						obj6.Name = text2;
+						instance.Name = text2;
 					}
 				}
 			}
@@ -1046,11 +1019,10 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 					ProtoBuf.ProtoReader.NoteObject(obj7, reader);
 					instance = obj7;
 				}
-				TrackParameters obj8 = instance;
 				string text3 = reader.ReadString();
 				if (text3 != null)
 				{
-					obj8.Id = text3;
+					instance.Id = text3;
 				}
 			}
 		}
@@ -1105,12 +1077,12 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 	/// </summary>
 	private static Lap Read(Lap instance, ProtoBuf.ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
-				if (num != 2)
+				if (field != 2)
 				{
 					if (instance == null)
 					{
@@ -1128,8 +1100,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 						ProtoBuf.ProtoReader.NoteObject(obj2, reader);
 						instance = obj2;
 					}
-					Lap obj3 = instance;
-					List<float> list = obj3.CheckpointTimes;
+					List<float> list = instance.CheckpointTimes;
 					List<float> list2 = list;
 					if (list == null)
 					{
@@ -1158,7 +1129,7 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 					List<float> list3 = (list2 != list) ? list : null;
 					if (list3 != null)
 					{
-						obj3.CheckpointTimes = list3;
+						instance.CheckpointTimes = list3;
 					}
 				}
 			}
@@ -1210,16 +1181,16 @@ public sealed partial class PRProtoBufSerializer : ProtoBuf.Meta.TypeModel
 	/// </summary>
 	private static Data_Quaternion Read(Data_Quaternion instance, ProtoBuf.ProtoReader reader)
 	{
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
-				if (num != 2)
+				if (field != 2)
 				{
-					if (num != 3)
+					if (field != 3)
 					{
-						if (num != 4)
+						if (field != 4)
 						{
 							if (instance == null)
 							{

@@ -28,8 +28,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::SkillRankings obj0 = instance;
-                    var oldVal0 = list0 = obj0.Top3;
+                    var oldVal0 = list0 = instance.Top3;
                     if (list0 == null) list0 = new List<SkillRankingsItem>();
                     int num0 = source.FieldNumber;
                     // A repeated field can arrive as consecutive headers with the same number. The
@@ -52,7 +51,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     // list is assigned only when Top3 started out null.
                     var val0 = ((object)oldVal0 == (object)list0) ? null : list0;
                     if (val0 == null) continue;
-                    obj0.Top3 = val0;
+                    instance.Top3 = val0;
                     continue;
                 case 2:
                     if (instance == null)
@@ -61,8 +60,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::SkillRankings obj1 = instance;
-                    var oldVal1 = list0 = obj1.TheRest;
+                    var oldVal1 = list0 = instance.TheRest;
                     if (list0 == null) list0 = new List<SkillRankingsItem>();
                     int num1 = source.FieldNumber;
                     do
@@ -75,7 +73,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     while (source.TryReadFieldHeader(num1));
                     var val1 = ((object)oldVal1 == (object)list0) ? null : list0;
                     if (val1 == null) continue;
-                    obj1.TheRest = val1;
+                    instance.TheRest = val1;
                     continue;
                 case 3:
                     if (instance == null)
@@ -180,11 +178,10 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::SkillRankingsItem val0 = instance;
                     string val0_ = source.ReadString();
                     // A null string leaves the existing PlayerId untouched instead of clearing it.
                     if (val0_ == null) continue;
-                    val0.PlayerId = val0_;
+                    instance.PlayerId = val0_;
                     continue;
                 case 2:
                     if (instance == null)
@@ -193,10 +190,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::SkillRankingsItem val1 = instance;
                     string val1_ = source.ReadString();
                     if (val1_ == null) continue;
-                    val1.PlayerName = val1_;
+                    instance.PlayerName = val1_;
                     continue;
                 case 3:
                     if (instance == null)
@@ -205,10 +201,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::SkillRankingsItem val2 = instance;
                     string val2_ = source.ReadString();
                     if (val2_ == null) continue;
-                    val2.Flag = val2_;
+                    instance.Flag = val2_;
                     continue;
                 case 4:
                     if (instance == null)
@@ -311,10 +306,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::PlayerData val0 = instance;
                     string val0_ = source.ReadString();
                     if (val0_ == null) continue;
-                    val0.Id = val0_;
+                    instance.Id = val0_;
                     continue;
                 case 2:
                     if (instance == null)
@@ -323,10 +317,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::PlayerData val1 = instance;
                     string val1_ = source.ReadString();
                     if (val1_ == null) continue;
-                    val1.Name = val1_;
+                    instance.Name = val1_;
                     continue;
                 case 3:
                     if (instance == null)
@@ -344,10 +337,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::PlayerData val3 = instance;
                     string val3_ = source.ReadString();
                     if (val3_ == null) continue;
-                    val3.Flag = val3_;
+                    instance.Flag = val3_;
                     continue;
                 case 5:
                     if (instance == null)
@@ -356,10 +348,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    global::PlayerData val4 = instance;
                     string val4_ = source.ReadString();
                     if (val4_ == null) continue;
-                    val4.TeamId = val4_;
+                    instance.TeamId = val4_;
                     continue;
             }
             if (instance == null)
@@ -502,10 +493,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration val0 = instance;
                     string val0_ = source.ReadString();
                     if (val0_ == null) continue;
-                    val0.Id = val0_;
+                    instance.Id = val0_;
                     continue;
                 case 2:
                     if (instance == null)
@@ -514,8 +504,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration obj0 = instance;
-                    var oldVal0 = list0 = obj0.Parents;
+                    var oldVal0 = list0 = instance.Parents;
                     if (list0 == null) list0 = new List<string>();
                     int num0 = source.FieldNumber;
                     // Strings are read one per header while the field number repeats, appending to
@@ -525,7 +514,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     // null. An existing list was already modified in place.
                     var val1 = ((object)oldVal0 == (object)list0) ? null : list0;
                     if (val1 == null) continue;
-                    obj0.Parents = val1;
+                    instance.Parents = val1;
                     continue;
                 case 3:
                     if (instance == null)
@@ -534,14 +523,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration obj1 = instance;
-                    var oldVal1 = list0 = obj1.Children;
+                    var oldVal1 = list0 = instance.Children;
                     if (list0 == null) list0 = new List<string>();
                     int num1 = source.FieldNumber;
                     do list0.Add(source.ReadString()); while (source.TryReadFieldHeader(num1));
                     var val2 = ((object)oldVal1 == (object)list0) ? null : list0;
                     if (val2 == null) continue;
-                    obj1.Children = val2;
+                    instance.Children = val2;
                     continue;
                 case 4:
                     if (instance == null)
@@ -550,7 +538,6 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration val3 = instance;
                     // The existing PositionInGraph is passed in, so the nested read merges into
                     // it. A null result leaves the property as it was.
                     Data_Vector3 oldVal2 = instance.PositionInGraph;
@@ -560,7 +547,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     Data_Vector3 val3_ = global::PRProtoBufSerializer.Read(oldVal2, source);
                     ProtoReader.EndSubItem(token, source);
                     if (val3_ == null) continue;
-                    val3.PositionInGraph = val3_;
+                    instance.PositionInGraph = val3_;
                     continue;
                 case 5:
                     if (instance == null)
@@ -569,10 +556,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration val4 = instance;
                     string val4_ = source.ReadString();
                     if (val4_ == null) continue;
-                    val4.ResourceName = val4_;
+                    instance.ResourceName = val4_;
                     continue;
                 case 6:
                     if (instance == null)
@@ -581,7 +567,6 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                         ProtoReader.NoteObject(newinstance, source);
                         instance = newinstance;
                     }
-                    CareerMapDecoration val5 = instance;
                     // RotationInGraph is merged the same way as PositionInGraph, so a partial
                     // rotation message updates only the axes it carries.
                     Data_Vector3 oldVal3 = instance.RotationInGraph;
@@ -589,7 +574,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
                     Data_Vector3 val5_ = global::PRProtoBufSerializer.Read(oldVal3, source);
                     ProtoReader.EndSubItem(token, source);
                     if (val5_ == null) continue;
-                    val5.RotationInGraph = val5_;
+                    instance.RotationInGraph = val5_;
                     continue;
             }
             if (instance == null)

@@ -21,11 +21,10 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
                 // NoteObject registers it with the reader so that reference tracking can resolve
                 // it. This same check is repeated before every field.
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp25 = instance;
-                var __old25 = __tmp25.XpLevelLimits;
+                var old = instance.XpLevelLimits;
                 // New items are appended to any list the instance already holds rather than
                 // replacing it. Reading into a pre-filled instance therefore accumulates entries.
-                var __list25 = __old25 ?? new global::System.Collections.Generic.List<int>();
+                var list = old ?? new global::System.Collections.Generic.List<int>();
                 // Each entry arrives as its own length-delimited field 1. Both branches append to
                 // the same list, so a message may mix the packed and unpacked forms.
                 if (source.WireType != global::ProtoBuf.WireType.String)
@@ -33,26 +32,26 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
                     // Unpacked form: repeated fields with the same number and no tag in between
                     // are read in one pass. TryReadFieldHeader stops at the first header with a
                     // different number, which leaves that header for the outer loop.
-                    var __fieldNumber = source.FieldNumber;
-                    do __list25.Add(source.ReadInt32());
-                    while (source.TryReadFieldHeader(__fieldNumber));
+                    var repeatedField = source.FieldNumber;
+                    do list.Add(source.ReadInt32());
+                    while (source.TryReadFieldHeader(repeatedField));
                 }
                 else
                 {
                     // Packed form: one length prefix followed by back-to-back varints. The loop
                     // reads until the sub-item's length is used up. For example, a prefix of 3
                     // with bytes 05 0A 14 yields 5, 10 and 20.
-                    var __tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, source))
                     {
-                        __list25.Add(source.ReadInt32());
+                        list.Add(source.ReadInt32());
                     }
 
-                    global::ProtoBuf.ProtoReader.EndSubItem(__tmp, source);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
                 }
                 // The property is assigned only when a new list was created. An existing list has
                 // already been filled in place.
-                if (__list25 != __old25) __tmp25.XpLevelLimits = __list25;
+                if (list != old) instance.XpLevelLimits = list;
                 continue;
             }
 
@@ -206,61 +205,58 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
             if (fieldNumber == 23)
             {
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp200 = instance;
-                var __old200 = __tmp200.TimeToRatingMap;
-                var __list200 = __old200 ?? new global::System.Collections.Generic.List<global::Data_Vector3>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.TimeToRatingMap;
+                var list = old ?? new global::System.Collections.Generic.List<global::Data_Vector3>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     // Each vector is read into a new object because null is passed. Items are
                     // never merged into existing list entries.
                     var item = Read((global::Data_Vector3)null, source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    __list200.Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    list.Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__list200 != __old200) __tmp200.TimeToRatingMap = __list200;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (list != old) instance.TimeToRatingMap = list;
                 continue;
             }
 
             if (fieldNumber == 24)
             {
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp247 = instance;
-                var __old247 = __tmp247.RacePrices;
-                var __dict247 = __old247 ?? new global::System.Collections.Generic.Dictionary<string, int>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.RacePrices;
+                var dict = old ?? new global::System.Collections.Generic.Dictionary<string, int>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     // Each map entry is a nested message holding a key and a value. A fresh
                     // default pair is read for every entry.
                     var item = Read(default(global::System.Collections.Generic.KeyValuePair<string, int>), source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)__dict247).Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)dict).Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__dict247 != __old247) __tmp247.RacePrices = __dict247;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (dict != old) instance.RacePrices = dict;
                 continue;
             }
 
             if (fieldNumber == 25)
             {
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp225 = instance;
-                var __old225 = __tmp225.PlanetPrices;
-                var __dict225 = __old225 ?? new global::System.Collections.Generic.Dictionary<string, int>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.PlanetPrices;
+                var dict = old ?? new global::System.Collections.Generic.Dictionary<string, int>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     var item = Read(default(global::System.Collections.Generic.KeyValuePair<string, int>), source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)__dict225).Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)dict).Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__dict225 != __old225) __tmp225.PlanetPrices = __dict225;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (dict != old) instance.PlanetPrices = dict;
                 continue;
             }
 
@@ -326,19 +322,18 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
             if (fieldNumber == 34)
             {
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp187 = instance;
-                var __old187 = __tmp187.IAPBundles;
-                var __dict187 = __old187 ?? new global::System.Collections.Generic.Dictionary<string, int>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.IAPBundles;
+                var dict = old ?? new global::System.Collections.Generic.Dictionary<string, int>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     var item = Read(default(global::System.Collections.Generic.KeyValuePair<string, int>), source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)__dict187).Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<string, int>>)dict).Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__dict187 != __old187) __tmp187.IAPBundles = __dict187;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (dict != old) instance.IAPBundles = dict;
                 continue;
             }
 
@@ -425,8 +420,8 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
                 if (instance == null) { instance = new global::ScoringParameters(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
                 // ReadString is checked before assignment, so a null result never overwrites the
                 // current FeaturedRace.
-                var __featuredRace = source.ReadString();
-                if (__featuredRace != null) instance.FeaturedRace = __featuredRace;
+                var featuredRace = source.ReadString();
+                if (featuredRace != null) instance.FeaturedRace = featuredRace;
                 continue;
             }
 
@@ -485,12 +480,12 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static void Write(global::ResponseCode value, global::ProtoBuf.ProtoWriter dest)
     {
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
-        if (value == (global::ResponseCode)0) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
-        else if (value == (global::ResponseCode)1) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
-        else if (value == (global::ResponseCode)2) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
-        else if (value == (global::ResponseCode)3) global::ProtoBuf.ProtoWriter.WriteInt32(3, dest);
-        else if (value == (global::ResponseCode)4) global::ProtoBuf.ProtoWriter.WriteInt32(4, dest);
-        else if (value == (global::ResponseCode)5) global::ProtoBuf.ProtoWriter.WriteInt32(5, dest);
+        if (value == global::ResponseCode.ERROR) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
+        else if (value == global::ResponseCode.OK) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
+        else if (value == global::ResponseCode.GO_OFFLINE_OLD_CLIENT) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
+        else if (value == global::ResponseCode.GO_OFFLINE_BUSY) global::ProtoBuf.ProtoWriter.WriteInt32(3, dest);
+        else if (value == global::ResponseCode.NEW_VERSION_AVAILABLE) global::ProtoBuf.ProtoWriter.WriteInt32(4, dest);
+        else if (value == global::ResponseCode.OK_HANDSHAKE) global::ProtoBuf.ProtoWriter.WriteInt32(5, dest);
         else ProtoBuf.ProtoWriter.ThrowEnumException(dest, value);
     }
     /// <summary>
@@ -500,31 +495,31 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static global::ResponseCode Read(global::ResponseCode value, global::ProtoBuf.ProtoReader source)
     {
         value = default(global::ResponseCode);
-        int __raw = source.ReadInt32();
-        switch (__raw)
+        int wireValue = source.ReadInt32();
+        switch (wireValue)
         {
             case 0:
-                value = (global::ResponseCode)0;
+                value = global::ResponseCode.ERROR;
                 break;
             case 1:
-                value = (global::ResponseCode)1;
+                value = global::ResponseCode.OK;
                 break;
             case 2:
-                value = (global::ResponseCode)2;
+                value = global::ResponseCode.GO_OFFLINE_OLD_CLIENT;
                 break;
             case 3:
-                value = (global::ResponseCode)3;
+                value = global::ResponseCode.GO_OFFLINE_BUSY;
                 break;
             case 4:
-                value = (global::ResponseCode)4;
+                value = global::ResponseCode.NEW_VERSION_AVAILABLE;
                 break;
             case 5:
-                value = (global::ResponseCode)5;
+                value = global::ResponseCode.OK_HANDSHAKE;
                 break;
             default:
                 // If ThrowEnumException did not throw, the default assigned above would be
                 // returned.
-                source.ThrowEnumException(typeof(global::ResponseCode), __raw);
+                source.ThrowEnumException(typeof(global::ResponseCode), wireValue);
                 break;
         }
         return value;
@@ -537,46 +532,46 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static void Write(global::DriverRankings instance, ProtoBuf.ProtoWriter dest)
     {
         if (instance.GetType() != typeof(global::DriverRankings)) ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(global::DriverRankings), instance.GetType());
-        var __tmp0 = instance.Top3;
+        var top3 = instance.Top3;
         // A null list writes nothing, and so does an empty one. The reader then leaves Top3 at
         // whatever the new instance holds, so null and empty cannot be told apart after a round
         // trip.
-        if (__tmp0 != null)
+        if (top3 != null)
         {
-            foreach (var item in __tmp0)
+            foreach (var item in top3)
             {
                 // Each item becomes its own length-delimited field 1, which is the unpacked form
                 // that the reader's do/while expects.
                 global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, dest);
-                var tmp = global::ProtoBuf.ProtoWriter.StartSubItem(item, dest);
+                var token = global::ProtoBuf.ProtoWriter.StartSubItem(item, dest);
                 Write(item, dest);
-                global::ProtoBuf.ProtoWriter.EndSubItem(tmp, dest);
+                global::ProtoBuf.ProtoWriter.EndSubItem(token, dest);
             }
         }
 
-        var __tmp1 = instance.TheRest;
-        if (__tmp1 != null)
+        var theRest = instance.TheRest;
+        if (theRest != null)
         {
-            foreach (var item in __tmp1)
+            foreach (var item in theRest)
             {
                 // TheRest items use field 2 so the reader can keep them apart from Top3 even if
                 // the two are interleaved.
                 global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, dest);
-                var tmp = global::ProtoBuf.ProtoWriter.StartSubItem(item, dest);
+                var token = global::ProtoBuf.ProtoWriter.StartSubItem(item, dest);
                 Write(item, dest);
-                global::ProtoBuf.ProtoWriter.EndSubItem(tmp, dest);
+                global::ProtoBuf.ProtoWriter.EndSubItem(token, dest);
             }
 
         }
 
-        var __tmp2 = instance.TheRestRangeStart;
+        var theRestRangeStart = instance.TheRestRangeStart;
         // Zero is not written, since it is the protobuf default. A reader that gets no field 3
         // keeps the value the new instance starts with. Changing that initial value away from 0
         // would alter the meaning of a missing field.
-        if (__tmp2 != 0)
+        if (theRestRangeStart != 0)
         {
             global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
-            global::ProtoBuf.ProtoWriter.WriteInt32(__tmp2, dest);
+            global::ProtoBuf.ProtoWriter.WriteInt32(theRestRangeStart, dest);
         }
     }
 
@@ -592,41 +587,39 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
             if (fieldNumber == 1)
             {
                 if (instance == null) { instance = new global::DriverRankings(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp13 = instance;
-                var __old13 = __tmp13.Top3;
-                var __list13 = __old13 ?? new global::System.Collections.Generic.List<global::DriverRankingsItem>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.Top3;
+                var list = old ?? new global::System.Collections.Generic.List<global::DriverRankingsItem>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     // Each ranking item is read into a fresh object and then added in stream
                     // order, so the sender's ordering is preserved.
                     var item = Read((global::DriverRankingsItem)null, source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    __list13.Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    list.Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__list13 != __old13) __tmp13.Top3 = __list13;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (list != old) instance.Top3 = list;
                 continue;
             }
 
             if (fieldNumber == 2)
             {
                 if (instance == null) { instance = new global::DriverRankings(); global::ProtoBuf.ProtoReader.NoteObject(instance, source); }
-                var __tmp29 = instance;
-                var __old29 = __tmp29.TheRest;
-                var __list29 = __old29 ?? new global::System.Collections.Generic.List<global::DriverRankingsItem>();
-                var __fieldNumber = source.FieldNumber;
+                var old = instance.TheRest;
+                var list = old ?? new global::System.Collections.Generic.List<global::DriverRankingsItem>();
+                var repeatedField = source.FieldNumber;
                 do
                 {
-                    var tmp = global::ProtoBuf.ProtoReader.StartSubItem(source);
+                    var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                     // Same as Top3: fresh items, appended in arrival order.
                     var item = Read((global::DriverRankingsItem)null, source);
-                    global::ProtoBuf.ProtoReader.EndSubItem(tmp, source);
-                    __list29.Add(item);
+                    global::ProtoBuf.ProtoReader.EndSubItem(token, source);
+                    list.Add(item);
                 }
-                while (source.TryReadFieldHeader(__fieldNumber));
-                if (__list29 != __old29) __tmp29.TheRest = __list29;
+                while (source.TryReadFieldHeader(repeatedField));
+                if (list != old) instance.TheRest = list;
                 continue;
             }
 
@@ -651,12 +644,12 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static void Write(RaceEvent value, global::ProtoBuf.ProtoWriter dest)
     {
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
-        if (value == (global::RaceEvent)0) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
-        else if (value == (global::RaceEvent)1) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
-        else if (value == (global::RaceEvent)2) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
-        else if (value == (global::RaceEvent)3) global::ProtoBuf.ProtoWriter.WriteInt32(3, dest);
-        else if (value == (global::RaceEvent)4) global::ProtoBuf.ProtoWriter.WriteInt32(4, dest);
-        else if (value == (global::RaceEvent)5) global::ProtoBuf.ProtoWriter.WriteInt32(5, dest);
+        if (value == global::RaceEvent.Invalid) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
+        else if (value == global::RaceEvent.SoftHit) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
+        else if (value == global::RaceEvent.HardHit) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
+        else if (value == global::RaceEvent.BreakingHit) global::ProtoBuf.ProtoWriter.WriteInt32(3, dest);
+        else if (value == global::RaceEvent.TurboOn) global::ProtoBuf.ProtoWriter.WriteInt32(4, dest);
+        else if (value == global::RaceEvent.TurboOff) global::ProtoBuf.ProtoWriter.WriteInt32(5, dest);
         else ProtoBuf.ProtoWriter.ThrowEnumException(dest, value);
     }
     /// <summary>
@@ -665,29 +658,29 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static global::RaceEvent Read(RaceEvent value, global::ProtoBuf.ProtoReader source)
     {
         value = default(global::RaceEvent);
-        int __raw = source.ReadInt32();
-        switch (__raw)
+        int wireValue = source.ReadInt32();
+        switch (wireValue)
         {
             case 0:
-                value = (global::RaceEvent)0;
+                value = global::RaceEvent.Invalid;
                 break;
             case 1:
-                value = (global::RaceEvent)1;
+                value = global::RaceEvent.SoftHit;
                 break;
             case 2:
-                value = (global::RaceEvent)2;
+                value = global::RaceEvent.HardHit;
                 break;
             case 3:
-                value = (global::RaceEvent)3;
+                value = global::RaceEvent.BreakingHit;
                 break;
             case 4:
-                value = (global::RaceEvent)4;
+                value = global::RaceEvent.TurboOn;
                 break;
             case 5:
-                value = (global::RaceEvent)5;
+                value = global::RaceEvent.TurboOff;
                 break;
             default:
-                source.ThrowEnumException(typeof(global::RaceEvent), __raw);
+                source.ThrowEnumException(typeof(global::RaceEvent), wireValue);
                 break;
         }
         return value;
@@ -699,9 +692,9 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static void Write(RaceResult value, global::ProtoBuf.ProtoWriter dest)
     {
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
-        if (value == (global::RaceResult)0) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
-        else if (value == (global::RaceResult)1) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
-        else if (value == (global::RaceResult)2) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
+        if (value == global::RaceResult.Finished) global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
+        else if (value == global::RaceResult.Crashed) global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
+        else if (value == global::RaceResult.Aborted) global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
         else ProtoBuf.ProtoWriter.ThrowEnumException(dest, value);
     }
     /// <summary>
@@ -710,20 +703,20 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     private static RaceResult Read(RaceResult value, global::ProtoBuf.ProtoReader source)
     {
         value = default(global::RaceResult);
-        int __raw = source.ReadInt32();
-        switch (__raw)
+        int wireValue = source.ReadInt32();
+        switch (wireValue)
         {
             case 0:
-                value = (global::RaceResult)0;
+                value = global::RaceResult.Finished;
                 break;
             case 1:
-                value = (global::RaceResult)1;
+                value = global::RaceResult.Crashed;
                 break;
             case 2:
-                value = (global::RaceResult)2;
+                value = global::RaceResult.Aborted;
                 break;
             default:
-                source.ThrowEnumException(typeof(global::RaceResult), __raw);
+                source.ThrowEnumException(typeof(global::RaceResult), wireValue);
                 break;
         }
         return value;
@@ -734,25 +727,25 @@ public sealed partial class PRProtoBufSerializer : global::ProtoBuf.Meta.TypeMod
     /// </summary>
     private static void Write(global::System.Collections.Generic.KeyValuePair<string, TournamentResults> instance, global::ProtoBuf.ProtoWriter ctx)
     {
-        var __tmp0 = instance.Key;
+        var key = instance.Key;
         // A null key is left out entirely rather than written as empty. On reading, the entry's
         // key then depends on how the pair reader handles a missing field 1.
-        if (__tmp0 != null)
+        if (key != null)
         {
             global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, ctx);
-            global::ProtoBuf.ProtoWriter.WriteString(__tmp0, ctx);
+            global::ProtoBuf.ProtoWriter.WriteString(key, ctx);
         }
-        var __tmp24 = instance.Value;
+        var value = instance.Value;
         // A null TournamentResults value is likewise omitted, so only the key goes out for that
         // entry.
-        if (__tmp24 != null)
+        if (value != null)
         {
             global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, ctx);
             // StartSubItem reserves the length prefix, and EndSubItem backfills it once the nested
             // value has been written. The two calls must stay paired around the Write call.
-            var tmp = global::ProtoBuf.ProtoWriter.StartSubItem(__tmp24, ctx);
-            Write(__tmp24, ctx);
-            global::ProtoBuf.ProtoWriter.EndSubItem(tmp, ctx);
+            var token = global::ProtoBuf.ProtoWriter.StartSubItem(value, ctx);
+            Write(value, ctx);
+            global::ProtoBuf.ProtoWriter.EndSubItem(token, ctx);
         }
     }
 }

@@ -11,10 +11,10 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	/// instance.
 	/// </summary>
 	static TournamentSaved Read(TournamentSaved value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
 			SubItemToken token;
-			if (num == 1) {
+			if (field == 1) {
 				if (value == null) {
 					TournamentSaved created = new TournamentSaved();
 					// NoteObject registers the new instance with the reader before its fields are
@@ -22,30 +22,28 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TournamentSaved saved = value;
 				// Passes the existing TournamentData in, so a field 1 that appears again merges
 				// into the same object rather than replacing it.
 				TournamentData tournamentData = value.TournamentData;
 				token = ProtoReader.StartSubItem(reader);
-				TournamentData tc = Read(tournamentData, reader);
+				TournamentData readData = Read(tournamentData, reader);
 				ProtoReader.EndSubItem(token, reader);
 				// The nested Read never returns null, so this assignment always runs.
-				if (tc != null) {
-					saved.TournamentData = tc;
+				if (readData != null) {
+					value.TournamentData = readData;
 					continue;
 				}
 				continue;
 			} else {
 				List<TournamentParticipant> participantStates;
 				List<TournamentParticipant> originalStates;
-				if (num == 2) {
+				if (field == 2) {
 					if (value == null) {
 						TournamentSaved created = new TournamentSaved();
 						ProtoReader.NoteObject(created, reader);
 						value = created;
 					}
-					TournamentSaved saved = value;
-					participantStates = saved.ParticipantStates;
+					participantStates = value.ParticipantStates;
 					originalStates = participantStates;
 					if (participantStates == null) {
 						participantStates = new List<TournamentParticipant>();
@@ -67,18 +65,17 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 					// existed, it was filled in place, and assigning it again would be redundant.
 					List<TournamentParticipant> result = (!(originalStates == participantStates)) ? participantStates : null;
 					if (result != null) {
-						saved.ParticipantStates = result;
+						value.ParticipantStates = result;
 						continue;
 					}
 					continue;
-				} else if (num == 3) {
+				} else if (field == 3) {
 					if (value == null) {
 						TournamentSaved created = new TournamentSaved();
 						ProtoReader.NoteObject(created, reader);
 						value = created;
 					}
-					TournamentSaved saved = value;
-					List<TournamentData> participants = saved.Participants;
+					List<TournamentData> participants = value.Participants;
 					List<TournamentData> originalParticipants = participants;
 					if (participants == null) {
 						participants = new List<TournamentData>();
@@ -93,11 +90,11 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 					} while (reader.TryReadFieldHeader(fieldNumber));
 					List<TournamentData> result = (!(originalParticipants == participants)) ? participants : null;
 					if (result != null) {
-						saved.Participants = result;
+						value.Participants = result;
 						continue;
 					}
 					continue;
-				} else if (num == 4) {
+				} else if (field == 4) {
 					if (value == null) {
 						TournamentSaved created = new TournamentSaved();
 						ProtoReader.NoteObject(created, reader);
@@ -107,14 +104,13 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 					// values, so a default of false round-trips correctly.
 					value.IsParticipantsReady = reader.ReadBoolean();
 					continue;
-				} else if (num == 5) {
+				} else if (field == 5) {
 					if (value == null) {
 						TournamentSaved created = new TournamentSaved();
 						ProtoReader.NoteObject(created, reader);
 						value = created;
 					}
-					TournamentSaved saved = value;
-					List<int> warmUps = saved.WarmUpsAvailable;
+					List<int> warmUps = value.WarmUpsAvailable;
 					List<int> originalWarmUps = warmUps;
 					if (warmUps == null) {
 						warmUps = new List<int>();
@@ -138,7 +134,7 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 					}
 					List<int> result = (!(originalWarmUps == warmUps)) ? warmUps : null;
 					if (result != null) {
-						saved.WarmUpsAvailable = result;
+						value.WarmUpsAvailable = result;
 						continue;
 					}
 					continue;
@@ -203,50 +199,47 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	}
 
 	static TournamentParticipant Read(TournamentParticipant value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
-			if (num == 1) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
+			if (field == 1) {
 				if (value == null) {
 					TournamentParticipant created = new TournamentParticipant();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TournamentParticipant the_tp = value;
 				// A ReadString result that is not null overwrites any earlier value. If the same
 				// field appears twice, the last one wins.
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tp.Id = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.Id = text;
 					continue;
 				}
 				continue;
-			} else if (num == 2) {
+			} else if (field == 2) {
 				if (value == null) {
 					TournamentParticipant created = new TournamentParticipant();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TournamentParticipant the_tp = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tp.Name = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.Name = text;
 					continue;
 				}
 				continue;
-			} else if (num == 3) {
+			} else if (field == 3) {
 				if (value == null) {
 					TournamentParticipant created = new TournamentParticipant();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TournamentParticipant the_tp = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tp.Flag = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.Flag = text;
 					continue;
 				}
 				continue;
-			} else if (num == 4) {
+			} else if (field == 4) {
 				if (value == null) {
 					TournamentParticipant created = new TournamentParticipant();
 					ProtoReader.NoteObject(created, reader);
@@ -256,7 +249,7 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 				// therefore takes ten bytes on the wire.
 				value.CumulativeScore = reader.ReadInt32();
 				continue;
-			} else if (num == 5) {
+			} else if (field == 5) {
 				if (value == null) {
 					TournamentParticipant created = new TournamentParticipant();
 					ProtoReader.NoteObject(created, reader);
@@ -318,48 +311,45 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	/// As with the other readers, this returns a non-null TeamMember and ignores unknown fields.
 	/// </summary>
 	static TeamMember Read(TeamMember value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
-			if (num == 1) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
+			if (field == 1) {
 				if (value == null) {
 					TeamMember created = new TeamMember();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamMember the_tm = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tm.PlayerId = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.PlayerId = text;
 					continue;
 				}
 				continue;
-			} else if (num == 2) {
+			} else if (field == 2) {
 				if (value == null) {
 					TeamMember created = new TeamMember();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamMember the_tm = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tm.PlayerName = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.PlayerName = text;
 					continue;
 				}
 				continue;
-			} else if (num == 3) {
+			} else if (field == 3) {
 				if (value == null) {
 					TeamMember created = new TeamMember();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamMember the_tm = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tm.Flag = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.Flag = text;
 					continue;
 				}
 				continue;
-			} else if (num == 4) {
+			} else if (field == 4) {
 				if (value == null) {
 					TeamMember created = new TeamMember();
 					ProtoReader.NoteObject(created, reader);
@@ -432,35 +422,33 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	}
 
 	static TeamCupData Read(TeamCupData value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
-			if (num == 1) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
+			if (field == 1) {
 				if (value == null) {
 					TeamCupData created = new TeamCupData();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamCupData the_tcD = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tcD.TeamCupId = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.TeamCupId = text;
 					continue;
 				}
 				continue;
-			} else if (num == 2) {
+			} else if (field == 2) {
 				if (value == null) {
 					TeamCupData created = new TeamCupData();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamCupData the_tcD = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_tcD.TeamCupName = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.TeamCupName = text;
 					continue;
 				}
 				continue;
-			} else if (num == 3) {
+			} else if (field == 3) {
 				if (value == null) {
 					TeamCupData created = new TeamCupData();
 					ProtoReader.NoteObject(created, reader);
@@ -468,14 +456,13 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 				}
 				value.Level = reader.ReadInt32();
 				continue;
-			} else if (num == 4) {
+			} else if (field == 4) {
 				if (value == null) {
 					TeamCupData created = new TeamCupData();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamCupData cupData = value;
-				Dictionary<string, TournamentParameters> tentative = cupData.CupEvents;
+				Dictionary<string, TournamentParameters> tentative = value.CupEvents;
 				Dictionary<string, TournamentParameters> tcD = tentative;
 				if (tentative == null) {
 					tentative = new Dictionary<string, TournamentParameters>();
@@ -494,18 +481,17 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 				} while (reader.TryReadFieldHeader(fieldNumber));
 				Dictionary<string, TournamentParameters> result = (!(tcD == tentative)) ? tentative : null;
 				if (result != null) {
-					cupData.CupEvents = result;
+					value.CupEvents = result;
 					continue;
 				}
 				continue;
-			} else if (num == 5) {
+			} else if (field == 5) {
 				if (value == null) {
 					TeamCupData created = new TeamCupData();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				TeamCupData cupData = value;
-				List<CareerMapDecoration> tentative2 = cupData.MapDecorations;
+				List<CareerMapDecoration> tentative2 = value.MapDecorations;
 				List<CareerMapDecoration> original = tentative2;
 				if (tentative2 == null) {
 					tentative2 = new List<CareerMapDecoration>();
@@ -522,7 +508,7 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 				// built.
 				List<CareerMapDecoration> result = (!(object.ReferenceEquals(original, tentative2))) ? tentative2 : null;
 				if (result != null) {
-					cupData.MapDecorations = result;
+					value.MapDecorations = result;
 					continue;
 				}
 				continue;
@@ -586,75 +572,72 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	/// appends to its list if one is already present.
 	/// </summary>
 	static BestRaceTimes Read(BestRaceTimes value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
-			if (num == 1) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
+			if (field == 1) {
 				if (value == null) {
 					BestRaceTimes created = new BestRaceTimes();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimes the_grts = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_grts.RaceId = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.RaceId = text;
 					continue;
 				}
 				continue;
-			} else if (num == 2) {
+			} else if (field == 2) {
 				if (value == null) {
 					BestRaceTimes created = new BestRaceTimes();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimes times = value;
-				List<BestRaceTimesItem> tentative = times.Top3;
-				List<BestRaceTimesItem> the_grts2 = tentative;
+				List<BestRaceTimesItem> tentative = value.Top3;
+				List<BestRaceTimesItem> original = tentative;
 				if (tentative == null) {
 					tentative = new List<BestRaceTimesItem>();
 				}
 				int fieldNumber = reader.FieldNumber;
 				do {
 					List<BestRaceTimesItem> target = tentative;
-					SubItemToken tc = ProtoReader.StartSubItem(reader);
+					SubItemToken token = ProtoReader.StartSubItem(reader);
 					// Each item is read from null, so every entry becomes a new BestRaceTimesItem.
 					BestRaceTimesItem item = Read((BestRaceTimesItem)null, reader);
-					ProtoReader.EndSubItem(tc, reader);
+					ProtoReader.EndSubItem(token, reader);
 					target.Add(item);
 				} while (reader.TryReadFieldHeader(fieldNumber));
-				List<BestRaceTimesItem> result = (!(the_grts2 == tentative)) ? tentative : null;
+				List<BestRaceTimesItem> result = (!(original == tentative)) ? tentative : null;
 				if (result != null) {
-					times.Top3 = result;
+					value.Top3 = result;
 					continue;
 				}
 				continue;
-			} else if (num == 3) {
+			} else if (field == 3) {
 				if (value == null) {
 					BestRaceTimes created = new BestRaceTimes();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimes times = value;
-				List<BestRaceTimesItem> tentative = times.TheRest;
-				List<BestRaceTimesItem> the_grts2 = tentative;
+				List<BestRaceTimesItem> tentative = value.TheRest;
+				List<BestRaceTimesItem> original = tentative;
 				if (tentative == null) {
 					tentative = new List<BestRaceTimesItem>();
 				}
 				int fieldNumber = reader.FieldNumber;
 				do {
 					List<BestRaceTimesItem> target = tentative;
-					SubItemToken tc = ProtoReader.StartSubItem(reader);
+					SubItemToken token = ProtoReader.StartSubItem(reader);
 					BestRaceTimesItem item = Read((BestRaceTimesItem)null, reader);
-					ProtoReader.EndSubItem(tc, reader);
+					ProtoReader.EndSubItem(token, reader);
 					target.Add(item);
 				} while (reader.TryReadFieldHeader(fieldNumber));
-				List<BestRaceTimesItem> result = (!(the_grts2 == tentative)) ? tentative : null;
+				List<BestRaceTimesItem> result = (!(original == tentative)) ? tentative : null;
 				if (result != null) {
-					times.TheRest = result;
+					value.TheRest = result;
 					continue;
 				}
 				continue;
-			} else if (num == 4) {
+			} else if (field == 4) {
 				if (value == null) {
 					BestRaceTimes created = new BestRaceTimes();
 					ProtoReader.NoteObject(created, reader);
@@ -725,61 +708,57 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 	/// Fixed32 encoding the writer uses.
 	/// </summary>
 	static BestRaceTimesItem Read(BestRaceTimesItem value, ProtoReader reader) {
-		int num;
-		while ((num = reader.ReadFieldHeader()) > 0) {
-			if (num == 1) {
+		int field;
+		while ((field = reader.ReadFieldHeader()) > 0) {
+			if (field == 1) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimesItem the_grti = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_grti.RaceId = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.RaceId = text;
 					continue;
 				}
 				continue;
-			} else if (num == 2) {
+			} else if (field == 2) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimesItem the_grti = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_grti.PlayerId = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.PlayerId = text;
 					continue;
 				}
 				continue;
-			} else if (num == 3) {
+			} else if (field == 3) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimesItem the_grti = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_grti.PlayerName = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.PlayerName = text;
 					continue;
 				}
 				continue;
-			} else if (num == 4) {
+			} else if (field == 4) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);
 					value = created;
 				}
-				BestRaceTimesItem the_grti = value;
-				string tc = reader.ReadString();
-				if (tc != null) {
-					the_grti.Flag = tc;
+				string text = reader.ReadString();
+				if (text != null) {
+					value.Flag = text;
 					continue;
 				}
 				continue;
-			} else if (num == 5) {
+			} else if (field == 5) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);
@@ -787,7 +766,7 @@ public sealed partial class PRProtoBufSerializer: ProtoBuf.Meta.TypeModel {
 				}
 				value.Time = reader.ReadSingle();
 				continue;
-			} else if (num == 6) {
+			} else if (field == 6) {
 				if (value == null) {
 					BestRaceTimesItem created = new BestRaceTimesItem();
 					ProtoReader.NoteObject(created, reader);

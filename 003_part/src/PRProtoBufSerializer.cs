@@ -67,21 +67,21 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 	/// default value (0, null or ERROR) is left out, so a reader must take a missing field as that
 	/// default.
 	/// </summary>
-	private static void Write(VMessage recv, ProtoWriter dest)
+	private static void Write(VMessage message, ProtoWriter dest)
 	{
 		// Only the exact type is supported, because a subclass's extra members would be silently
 		// dropped from the output.
-		if (recv.GetType() != typeof(VMessage))
+		if (message.GetType() != typeof(VMessage))
 		{
-			ThrowUnexpectedSubtype(typeof(VMessage), recv.GetType());
+			ThrowUnexpectedSubtype(typeof(VMessage), message.GetType());
 		}
-		uint messageType = recv.MessageType;
+		uint messageType = message.MessageType;
 		if (messageType != 0u)
 		{
 			ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
 			ProtoWriter.WriteUInt32(messageType, dest);
 		}
-		ResponseCode responseCode = recv.ResponseCode;
+		ResponseCode responseCode = message.ResponseCode;
 		// ERROR is the default and is never written, so it has no wire value of its own here.
 		if (responseCode != ResponseCode.ERROR)
 		{
@@ -113,13 +113,13 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				break;
 			}
 		}
-		int messageNumber = recv.MessageNumber;
+		int messageNumber = message.MessageNumber;
 		if (messageNumber != 0)
 		{
 			ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
 			ProtoWriter.WriteInt32(messageNumber, dest);
 		}
-		long session = recv.Session;
+		long session = message.Session;
 		if (session != 0)
 		{
 			ProtoWriter.WriteFieldHeader(4, WireType.Variant, dest);
@@ -127,7 +127,7 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		}
 		// The array is written unpacked, as one field-5 entry per element. An empty array writes
 		// nothing and reads back the same as null.
-		int[] version = recv.Version;
+		int[] version = message.Version;
 		if (version != null)
 		{
 			foreach (int versionPart in version)
@@ -136,7 +136,8 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				ProtoWriter.WriteInt32(versionPart, dest);
 			}
 		}
-		string clientId = recv.ClientId;
+		// Field 6 is never written by this method; the field numbers jump from 5 to 7.
+		string clientId = message.ClientId;
 		// A string is left out only when null, so an empty string is still sent as a zero-length
 		// field.
 		if (clientId != null)
@@ -144,19 +145,19 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			ProtoWriter.WriteFieldHeader(7, WireType.String, dest);
 			ProtoWriter.WriteString(clientId, dest);
 		}
-		string globalId = recv.GlobalId;
+		string globalId = message.GlobalId;
 		if (globalId != null)
 		{
 			ProtoWriter.WriteFieldHeader(8, WireType.String, dest);
 			ProtoWriter.WriteString(globalId, dest);
 		}
-		string counterId = recv.CounterId;
+		string counterId = message.CounterId;
 		if (counterId != null)
 		{
 			ProtoWriter.WriteFieldHeader(9, WireType.String, dest);
 			ProtoWriter.WriteString(counterId, dest);
 		}
-		string raceId = recv.RaceId;
+		string raceId = message.RaceId;
 		if (raceId != null)
 		{
 			ProtoWriter.WriteFieldHeader(10, WireType.String, dest);
@@ -164,9 +165,9 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 		}
 		// Each element becomes its own length-delimited field 11. StartSubItem and EndSubItem must
 		// bracket the nested Write so its length prefix matches the bytes written.
-		if (recv.RaceData != null)
+		if (message.RaceData != null)
 		{
-			foreach (RaceData raceItem in recv.RaceData)
+			foreach (RaceData raceItem in message.RaceData)
 			{
 				ProtoWriter.WriteFieldHeader(11, WireType.String, dest);
 				SubItemToken token = ProtoWriter.StartSubItem(raceItem, dest);
@@ -174,35 +175,35 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 				ProtoWriter.EndSubItem(token, dest);
 			}
 		}
-		if (recv.BestRaceTimes != null)
+		if (message.BestRaceTimes != null)
 		{
 			ProtoWriter.WriteFieldHeader(12, WireType.String, dest);
-			SubItemToken token1 = ProtoWriter.StartSubItem(recv.BestRaceTimes, dest);
-			Write(recv.BestRaceTimes, dest);
-			ProtoWriter.EndSubItem(token1, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.BestRaceTimes, dest);
+			Write(message.BestRaceTimes, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
-		if (recv.SkillRankings != null)
+		if (message.SkillRankings != null)
 		{
 			ProtoWriter.WriteFieldHeader(13, WireType.String, dest);
-			SubItemToken subItemToken = ProtoWriter.StartSubItem(recv.SkillRankings, dest);
-			Write(recv.SkillRankings, dest);
-			ProtoWriter.EndSubItem(subItemToken, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.SkillRankings, dest);
+			Write(message.SkillRankings, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
-		if (recv.CareerData != null)
+		if (message.CareerData != null)
 		{
 			ProtoWriter.WriteFieldHeader(14, WireType.String, dest);
-			SubItemToken subItemToken1 = ProtoWriter.StartSubItem(recv.CareerData, dest);
-			Write(recv.CareerData, dest);
-			ProtoWriter.EndSubItem(subItemToken1, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.CareerData, dest);
+			Write(message.CareerData, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
-		float personalBest = recv.PersonalBest;
+		float personalBest = message.PersonalBest;
 		// An exact 0 is skipped, so a personal best of 0 reads back as unset.
 		if (personalBest != 0f)
 		{
 			ProtoWriter.WriteFieldHeader(15, WireType.Fixed32, dest);
 			ProtoWriter.WriteSingle(personalBest, dest);
 		}
-		float skillRating = recv.SkillRating;
+		float skillRating = message.SkillRating;
 		// The default here is -1 rather than 0, which means a rating of 0 is sent. The reader must
 		// use the same -1 default, or a missing field would read back as 0.
 		if (skillRating != -1f)
@@ -210,128 +211,127 @@ public sealed partial class PRProtoBufSerializer : TypeModel
 			ProtoWriter.WriteFieldHeader(16, WireType.Fixed32, dest);
 			ProtoWriter.WriteSingle(skillRating, dest);
 		}
-		if (recv.RaceRecord != null)
+		if (message.RaceRecord != null)
 		{
 			ProtoWriter.WriteFieldHeader(17, WireType.String, dest);
-			SubItemToken token2 = ProtoWriter.StartSubItem(recv.RaceRecord, dest);
-			Write(recv.RaceRecord, dest);
-			ProtoWriter.EndSubItem(token2, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.RaceRecord, dest);
+			Write(message.RaceRecord, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
-		string geoIpFlag = recv.GeoIpFlag;
+		string geoIpFlag = message.GeoIpFlag;
 		if (geoIpFlag != null)
 		{
 			ProtoWriter.WriteFieldHeader(18, WireType.String, dest);
 			ProtoWriter.WriteString(geoIpFlag, dest);
 		}
-		if (recv.RaceDataIds != null)
+		if (message.RaceDataIds != null)
 		{
 			// A null element inside the list is not checked for here.
-			foreach (string raceDataId in recv.RaceDataIds)
+			foreach (string raceDataId in message.RaceDataIds)
 			{
 				ProtoWriter.WriteFieldHeader(19, WireType.String, dest);
 				ProtoWriter.WriteString(raceDataId, dest);
 			}
 		}
-		if (recv.TournamentData != null)
+		if (message.TournamentData != null)
 		{
-			foreach (TournamentData tournament in recv.TournamentData)
+			foreach (TournamentData tournament in message.TournamentData)
 			{
 				ProtoWriter.WriteFieldHeader(20, WireType.String, dest);
-				SubItemToken token3 = ProtoWriter.StartSubItem(tournament, dest);
+				SubItemToken token = ProtoWriter.StartSubItem(tournament, dest);
 				Write(tournament, dest);
-				ProtoWriter.EndSubItem(token3, dest);
+				ProtoWriter.EndSubItem(token, dest);
 			}
 		}
-		string tournamentId = recv.TournamentId;
+		string tournamentId = message.TournamentId;
 		if (tournamentId != null)
 		{
 			ProtoWriter.WriteFieldHeader(21, WireType.String, dest);
 			ProtoWriter.WriteString(tournamentId, dest);
 		}
-		int ranking = recv.Ranking;
+		int ranking = message.Ranking;
 		if (ranking != 0)
 		{
 			ProtoWriter.WriteFieldHeader(22, WireType.Variant, dest);
 			ProtoWriter.WriteInt32(ranking, dest);
 		}
-		if (recv.GenericIds != null)
+		if (message.GenericIds != null)
 		{
-			foreach (string genericId in recv.GenericIds)
+			foreach (string genericId in message.GenericIds)
 			{
 				ProtoWriter.WriteFieldHeader(23, WireType.String, dest);
 				ProtoWriter.WriteString(genericId, dest);
 			}
 		}
-		if (recv.CareerList != null)
+		if (message.CareerList != null)
 		{
-			foreach (CareerData career in recv.CareerList)
+			foreach (CareerData career in message.CareerList)
 			{
 				ProtoWriter.WriteFieldHeader(24, WireType.String, dest);
-				SubItemToken token4 = ProtoWriter.StartSubItem(career, dest);
+				SubItemToken token = ProtoWriter.StartSubItem(career, dest);
 				Write(career, dest);
-				ProtoWriter.EndSubItem(token4, dest);
+				ProtoWriter.EndSubItem(token, dest);
 			}
 		}
-		uint filter = recv.Filter;
-		// Field 6 is never written by this method; the field numbers jump from 5 to 7.
+		uint filter = message.Filter;
 		if (filter != 0)
 		{
 			ProtoWriter.WriteFieldHeader(25, WireType.Variant, dest);
 			ProtoWriter.WriteUInt32(filter, dest);
 		}
-		int difficulty = recv.Difficulty;
+		int difficulty = message.Difficulty;
 		if (difficulty != 0)
 		{
 			ProtoWriter.WriteFieldHeader(26, WireType.Variant, dest);
 			ProtoWriter.WriteInt32(difficulty, dest);
 		}
-		uint challengeLength = recv.ChallengeLength;
+		uint challengeLength = message.ChallengeLength;
 		if (challengeLength != 0)
 		{
 			ProtoWriter.WriteFieldHeader(27, WireType.Variant, dest);
 			ProtoWriter.WriteUInt32(challengeLength, dest);
 		}
-		long playerSession = recv.PlayerSession;
+		long playerSession = message.PlayerSession;
 		if (playerSession != 0)
 		{
 			ProtoWriter.WriteFieldHeader(28, WireType.Variant, dest);
 			ProtoWriter.WriteInt64(playerSession, dest);
 		}
-		if (recv.ScoringParameters != null)
+		if (message.ScoringParameters != null)
 		{
 			ProtoWriter.WriteFieldHeader(29, WireType.String, dest);
-			SubItemToken subItemToken2 = ProtoWriter.StartSubItem(recv.ScoringParameters, dest);
-			Write(recv.ScoringParameters, dest);
-			ProtoWriter.EndSubItem(subItemToken2, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.ScoringParameters, dest);
+			Write(message.ScoringParameters, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
-		if (recv.PlanetParameters != null)
+		if (message.PlanetParameters != null)
 		{
-			foreach (PlanetParameters planetParameter in recv.PlanetParameters)
+			foreach (PlanetParameters planetParameter in message.PlanetParameters)
 			{
 				ProtoWriter.WriteFieldHeader(30, WireType.String, dest);
-				SubItemToken token5 = ProtoWriter.StartSubItem(planetParameter, dest);
+				SubItemToken token = ProtoWriter.StartSubItem(planetParameter, dest);
 				Write(planetParameter, dest);
-				ProtoWriter.EndSubItem(token5, dest);
+				ProtoWriter.EndSubItem(token, dest);
 			}
 		}
-		string platform = recv.Platform;
+		string platform = message.Platform;
 		if (platform != null)
 		{
 			ProtoWriter.WriteFieldHeader(31, WireType.String, dest);
 			ProtoWriter.WriteString(platform, dest);
 		}
-		float driverPoints = recv.DriverPoints;
+		float driverPoints = message.DriverPoints;
 		if (driverPoints != 0f)
 		{
 			ProtoWriter.WriteFieldHeader(32, WireType.Fixed32, dest);
 			ProtoWriter.WriteSingle(driverPoints, dest);
 		}
-		if (recv.DriverRankings != null)
+		if (message.DriverRankings != null)
 		{
 			ProtoWriter.WriteFieldHeader(33, WireType.String, dest);
-			SubItemToken token6 = ProtoWriter.StartSubItem(recv.DriverRankings, dest);
-			Write(recv.DriverRankings, dest);
-			ProtoWriter.EndSubItem(token6, dest);
+			SubItemToken token = ProtoWriter.StartSubItem(message.DriverRankings, dest);
+			Write(message.DriverRankings, dest);
+			ProtoWriter.EndSubItem(token, dest);
 		}
 	}
 }
