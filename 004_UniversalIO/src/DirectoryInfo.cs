@@ -19,9 +19,7 @@ namespace UniversalIO
 			System.IO.FileInfo[] infos = m_info.GetFiles (searchPattern);
 			// Each entry goes through the implicit conversion in FileInfo; an empty match gives an
 			// empty array.
-			FileInfo[] uniInfos = Array.ConvertAll (infos, item => (FileInfo) item);
-
-			return uniInfos;
+			return Array.ConvertAll (infos, item => (FileInfo) item);
 		}
 	}
 }

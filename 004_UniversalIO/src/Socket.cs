@@ -46,15 +46,13 @@ namespace UniversalIO
 		}
 
 		public int Send (byte[] data, int size, SocketFlags flags) {
-			System.Net.Sockets.SocketFlags realFlag = Convert2RealSocketFlags (flags);
 			// Returns the count actually sent, which may be less than size.
-			return base.Send (data, size, realFlag);
+			return base.Send (data, size, Convert2RealSocketFlags (flags));
 		}
 
 		public int Receive (byte[] data, int size, SocketFlags flags) {
-			System.Net.Sockets.SocketFlags realFlag = Convert2RealSocketFlags (flags);
 			// Returns bytes read; zero means the peer closed its sending side.
-			return base.Receive (data, size, realFlag);
+			return base.Receive (data, size, Convert2RealSocketFlags (flags));
 		}
 
 		public int Receive(byte[] data)
