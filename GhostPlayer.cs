@@ -175,8 +175,8 @@ public class GhostPlayer : MonoBehaviour
     {
         foreach (KeyValuePair<RaceData, GameObject> p in m_cars)
         {
-            GhostCar mScript = p.Value.GetComponent<GhostCar>();
-            mScript.Play();
+            GhostCar ghostCar = p.Value.GetComponent<GhostCar>();
+            ghostCar.Play();
         }
     }
 
@@ -185,8 +185,8 @@ public class GhostPlayer : MonoBehaviour
     {
         foreach (KeyValuePair<RaceData, GameObject> p in m_cars)
         {            
-            GhostCar mScript = p.Value.GetComponent<GhostCar>();
-            mScript.Stop();
+            GhostCar ghostCar = p.Value.GetComponent<GhostCar>();
+            ghostCar.Stop();
         }
     }
 }

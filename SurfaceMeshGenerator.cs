@@ -201,7 +201,6 @@ public class SurfaceMeshGenerator : MonoBehaviour
             }
 
             Vector3 leftToRight = pRight - pLeft;
-            float u1 = (float)i / (float)(SliceCount - 1);
             for (int j = 1; j < SliceVtxCount - 1; j++)
             {
                 float vwidth = SliceProfile[j].x;
@@ -210,7 +209,7 @@ public class SurfaceMeshGenerator : MonoBehaviour
                 Vector3 hint = vertexNormals[j];
                 if (!ClosestSurfaceFinder.GetSurface(out pWidth, out hint, pWidth, 1, hint))
                 {
-                    Debug.Log("u, v" + u1 + "," + vwidth + " at i " + i);
+                    Debug.Log("u, v" + u + "," + vwidth + " at i " + i);
                 }
                 vertexNormals[j] = hint;
                 pWidth = pWidth + HeightFromGround * hint;

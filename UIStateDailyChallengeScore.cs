@@ -23,10 +23,10 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
     private int m_total;
 
     public override void Init() {
-        ContinueButton.ButtonClicked += GoHome;
+        ContinueButton.ButtonClicked += ToTrackSelection;
     }
 
-    private void GoHome() {
+    private void ToTrackSelection() {
         var raceController = GameController.RaceController;
         raceController.CompleteRaceOutro();
         GameController.UI.ChangeState(UIController.State.SelectTrack);
@@ -134,7 +134,7 @@ public class UIStateDailyChallengeScore : IUIStateBehaviour {
     }
 
     public override void Back() {
-        GoHome();
+        ToTrackSelection();
     }
 
     public override void ConnectionStateChanged(bool isOnline) {

@@ -370,8 +370,8 @@ public class VehicleThruster : Vehicle
             m_rigid.AddForceAtPosition(m_rightVector * SideThrusterForce * curveValue,
                                        m_transform.TransformPoint(m_backSideThruster), ForceMode.Force);
 
-            float right = TurningThrustScale.Value(magnitude);
-            turnThrusterScale = Mathf.Max(turnThrusterScale, right);
+            float left = TurningThrustScale.Value(magnitude);
+            turnThrusterScale = Mathf.Max(turnThrusterScale, left);
 
             inputExist = true;
         }
