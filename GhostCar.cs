@@ -37,25 +37,21 @@ public class GhostCar : MonoBehaviour
 	
 	public bool IsPlaying;
 	
-	private bool m_fastShadow = false;
 	/// <summary>
 	/// Enabling one shadow turns the other off; disabling only hides this one and leaves m_shadow
 	/// pointing at it.
 	/// </summary>
 	public void SetFastShadow(bool enabled){
-		m_fastShadow = enabled;
-		FastShadow.gameObject.SetActive(m_fastShadow);
-		if(m_fastShadow){
+		FastShadow.gameObject.SetActive(enabled);
+		if(enabled){
 			TransparentShadow.gameObject.SetActive(false);
 			m_shadow = FastShadow;	
 		}
 	}
 	
-	private bool m_transparentShadow = false;
 	public void SetTransparentShadow(bool enabled){
-		m_transparentShadow = enabled;
-		TransparentShadow.gameObject.SetActive(m_transparentShadow);
-		if(m_transparentShadow){
+		TransparentShadow.gameObject.SetActive(enabled);
+		if(enabled){
 			FastShadow.gameObject.SetActive(false);
 			m_shadow = TransparentShadow;	
 		}

@@ -60,8 +60,7 @@ public class SceneLoader : MonoBehaviour {
 	}
 
 	public static void LoadHome(){
-		var race = GameController.Races.GetFeaturedRace();
-		Load(race, UIController.State.Home);
+		LoadHome(UIController.State.Home);
 	}
 
 	public static void LoadHome(UIController.State stateAfterLoad){
